@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CustomPlayerSpawnEscape : MonoBehaviour {
+    public Coordinates mPosition;
+    public int mRotation;
+}

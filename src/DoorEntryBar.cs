@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class DoorEntryBar : MonoBehaviour
+{
+	public UITable uiTable;
+
+	public TextMesh doorName;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class DoorSoldierIcon : MonoBehaviour
+{
+	public PlayerCharacter associatedCharacter;
+
+	public TextMesh soldierName;
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class EntryDoorButton : MonoBehaviour
+{
+	public UISprite doorIcon;
+
+	public TextMesh doorName;
+
+	public GameObject helperStuff;
+
+	private void Awake()
+	{
+		helperStuff.SetActive(false);
+	}
+}

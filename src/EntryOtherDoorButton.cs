@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class EntryOtherDoorButton : MonoBehaviour
+{
+	public UISprite circle;
+
+	public UISprite extension;
+
+	public TextMesh doorLetter;
+}

@@ -1,0 +1,53 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class FleeOpponents : Behavior {
+	public float maxDistToGetOutOfSight = 5f;
+	
+	public FleeOpponents(EnemyCharacter guy){
+		character = guy;
+	}
+	
+	public FleeOpponents(EnemyCharacter guy, float _maxDistToGetOutOfSight){
+		character = guy;
+		maxDistToGetOutOfSight = _maxDistToGetOutOfSight;
+	}
+	
+	public override bool areConditionsMet(){
+		int numEngagingMe = 1;
+		int numEngaged = character.behaviorKnowledge.guysEngagedWith.Count;
+		foreach(EnemyCharacter enemy in GameManager.m.enemyCharacters){
+			if(enemy == character){ continue; }
+			if(enemy.personShootingAt != null){
+				if (character.behaviorKnowledge.guysEngagedWith.Contains(enemy.personShootingAt)){
+					numEngagingMe++;
+				}
+			}else if(enemy.rotatingToFaceGuy){
+				numEngagingMe++;
+			}
+		}
+		if(numEngaged < numEngagingMe){ return false; }
+		
+		return true;
+	}
+	
+	public override CharacterAI aiToApply(){
+		List<CharacterPlacement> places = EnemyPlaceFinder.outOfSightWithinRange(character,maxDistToGetOutOfSight);
+		if(places == null || places.Count == 0){ return null; }
+		CharacterPlacement endPlace = places[0];
+		float shortestDistance = GridCell.LinearDistanceBetweenCells(character.MyGridCell,endPlace.cell);
+		for(int i=1;i<places.Count;i++){
+			float distToPlace = GridCell.LinearDistanceBetweenCells(character.MyGridCell,places[i].cell);
+			if(distToPlace < shortestDistance){
+				shortestDistance = distToPlace;
+				endPlace = places[i];
+			}
+		}
+		CharacterPlacementPath path = PathHelper.findPathAStar(character,endPlace.cell,true);
+		if(path == null){ return null; }
+		path.lastPlacement().rot = endPlace.rot;
+		path.makeFramePoint(path.placements.Count-1,false);
+		CurvedPath curve = new CurvedPath(path.placements,false,true);
+		return new MoveAlongCurvedPathAI(character,path,curve);
+	}
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class GlowingCircle : MonoBehaviour
+{
+	public GameObject pizzaCircle;
+
+	public MeshFilter pizzaMesh;
+
+	public Color unselectedColor;
+
+	public void LateUpdate()
+	{
+		Color[] array = new Color[pizzaMesh.mesh.colors.Length];
+		for (int i = 0; i < array.Length; i++)
+		{
+			array[i] = Color.Lerp(unselectedColor, Color.white, Mathf.PingPong(Time.realtimeSinceStartup, 0.6f));
+		}
+		pizzaMesh.mesh.colors = array;
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class HelmetAttachment : Gear 
+{
+	public Helmet helmetParent;
+}

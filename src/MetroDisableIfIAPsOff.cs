@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class MetroDisableIfIAPsOff : MonoBehaviour {
+	
+	void OnEnable ()
+	{
+	}
+	
+	
+	void Awake()
+	{
+		
+	}
+}

@@ -1,0 +1,71 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class MetroHelper
+{
+	public static Transform GetChild(Transform aParent, string aName)
+	{
+		Transform transform = aParent.FindChild(aName);
+		if (transform != null)
+		{
+			return transform;
+		}
+		for (int i = 0; i < aParent.childCount; i++)
+		{
+			transform = MetroHelper.GetChild(aParent.GetChild(i), aName);
+			if (transform != null)
+			{
+				return transform;
+			}
+		}
+		return null;
+	}
+
+	public static T GetComponent<T>(Transform aRoot, string aName) where T : Component
+	{
+		Transform child = MetroHelper.GetChild(aRoot, aName);
+		if (child == null)
+		{
+			return (T)((object)null);
+		}
+		T component = child.gameObject.GetComponent<T>();
+		return component;
+	}
+
+	public static Bounds GetChildBounds(Transform aRoot)
+	{
+		Bounds result = default(Bounds);
+		Renderer[] componentsInChildren = aRoot.transform.GetComponentsInChildren<Renderer>();
+		Renderer[] array = componentsInChildren;
+		for (int i = 0; i < array.Length; i++)
+		{
+			Renderer renderer = array[i];
+			result.Encapsulate(renderer.bounds);
+		}
+		return result;
+	}
+
+	public static void SetChildLayers(Transform aRoot, int aLayer)
+	{
+		aRoot.gameObject.layer = aLayer;
+		for (int i = 0; i < aRoot.childCount; i++)
+		{
+			MetroHelper.SetChildLayers(aRoot.GetChild(i), aLayer);
+		}
+	}
+
+	public static List<T> GetComponents<T>(Transform aRoot) where T : Component
+	{
+		List<T> list = new List<T>();
+		T component = aRoot.gameObject.GetComponent<T>();
+		if (component != null)
+		{
+			list.Add(component);
+		}
+		for (int i = 0; i < aRoot.childCount; i++)
+		{
+			list.AddRange(MetroHelper.GetComponents<T>(aRoot.GetChild(i)));
+		}
+		return list;
+	}
+}

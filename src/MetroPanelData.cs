@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[AddComponentMenu("MetroUI/Panel")]
+public class MetroPanelData : MonoBehaviour {
+	public string breadcrumbs = string.Empty;
+}

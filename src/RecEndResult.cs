@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class RecEndResult   {
+	
+	void Start () {
+		
+	}
+	
+	void Update () {
+		
+	}
+}

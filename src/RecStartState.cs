@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+public class RecStartState {
+	public List<RecPcInfo> playerCharacters;
+	public List<RecEnemyInfo> enemyCharacters;
+
+	public RecStartState() {
+
+	}
+}

@@ -1,0 +1,10 @@
+public class RecTimerEvent {
+	public int startFrame;
+	public bool hasEnded;
+	
+	public virtual void start() {
+	}
+	
+	public virtual void tick() {
+	}
+}

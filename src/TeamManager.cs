@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class TeamManager : MonoBehaviour 
+{
+	public TeamManager () 
+    {
+
+	}
+	
+	void Start () 
+    {
+
+	}
+	
+	void Update () 
+    {
+	
+	}
+}
