@@ -98,7 +98,7 @@ public class GameRecording : MonoBehaviour {
 	}
 
 	public void UpdateCharacterState(Character.alignment alignment, int recId, GridCell gC, float locX, float locZ, float moveDir, float viewDir, Character.CharAnimState animState) {
-		if(alignment == Character.alignment.pc) {
+		if(alignment == Character.alignment.player) {
 			CurrentTurn.playerPaths[recId].waypoints.Add(new RecWaypoint(gC, locX, locZ, moveDir, viewDir, animState));
 		} else {
 			CurrentTurn.enemyPaths[recId].waypoints.Add(new RecWaypoint(gC, locX, locZ, moveDir, viewDir, animState));
@@ -106,7 +106,7 @@ public class GameRecording : MonoBehaviour {
 	}
 
 	public void AddEndGameCharacterState(Character.alignment alignment, int recId) {
-		if(alignment == Character.alignment.pc) {
+		if(alignment == Character.alignment.player) {
 			RecWaypoint lastWP = CurrentTurn.playerPaths[recId].waypoints[CurrentTurn.playerPaths[recId].waypoints.Count-1];
 			lastWP.myAnimState._isMoving = false;
 			lastWP.myAnimState._isSprinting = false;

@@ -233,7 +233,7 @@ public class GridCell
 		fowState = FogOfWarState.visible;
 		foreach(Character character in occupants)
 		{
-			if(character.myAlignment != Character.alignment.playerParty)
+			if(character.myAlignment != Character.alignment.player)
 			{
 				EnemyCharacter _enemy = character as EnemyCharacter;
 				if(_enemy != null)
@@ -252,7 +252,7 @@ public class GridCell
 	{
 		foreach(Character character in occupants)
 		{
-			if(character.myAlignment != Character.alignment.playerParty)
+			if(character.myAlignment != Character.alignment.player)
 			{
 				character.hideMe();
 			}

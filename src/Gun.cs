@@ -125,7 +125,7 @@ public class Gun : EquipmentPiece
 		this.holder = _holder;
 		transform.parent = handle;
 		transform.localScale = Vector3.one * scaleOnWrist;
-		if(holder.myAlignment == Statistics.Alignment.player)
+		if(holder.myAlignment == Character.alignment.player)
 		{
 			transform.localPosition = Vector3.zero;
 			transform.localEulerAngles = Vector3.zero;
@@ -323,7 +323,7 @@ public class Gun : EquipmentPiece
                 targetCell = target.cellLeaningInto;
             }
 			//conscious shot means it makes noise
-			if(this.holder.myAlignment == Statistics.Alignment.player)
+			if(this.holder.myAlignment == Character.alignment.player)
 				GameManager.m.propogateSound(this.holder.MyGridCell, this.ModifiedNoise);
 			
 			int mod = holder.ModifiedAccuracy();
@@ -344,7 +344,7 @@ public class Gun : EquipmentPiece
 			float dist = GridCell.LinearDistanceBetweenCells(holderCell, targetCell);
 			Shot shot = new Shot(mod, holderCell, targetCell, holder, target);
 		
-            if(this.holder.myAlignment == Statistics.Alignment.player)
+            if(this.holder.myAlignment == Character.alignment.player)
 				PostActionPopup.roundsUsed += 1;
 			
 			shot.doShot();
@@ -362,7 +362,7 @@ public class Gun : EquipmentPiece
                 targetCell = target.cellLeaningInto;
             }
 			//conscious shot means it makes noise
-			if(this.holder.myAlignment == Statistics.Alignment.player)
+			if(this.holder.myAlignment == Character.alignment.player)
 				GameManager.m.propogateSound(this.holder.MyGridCell, this.ModifiedNoise);
 
             GridCell holderCell = holder.MyGridCell;
@@ -372,7 +372,7 @@ public class Gun : EquipmentPiece
             }
 			Shot shot = new Shot(50, holderCell, targetCell, holder, target);
 		
-            if(this.holder.myAlignment == Statistics.Alignment.player)
+            if(this.holder.myAlignment == Character.alignment.player)
 				PostActionPopup.roundsUsed += 1;
 						
 			shot.shotHits(damage, isCrit);

@@ -55,7 +55,7 @@ public class ListClickHandler : MonoBehaviour
 				listMan.StartCoroutine(listMan.FadeToMenu(node, false));
 
 				if (node.blockSideMenu)
-					listMan.setAllOptionsActive(false);
+					listMan.setAllOptionsActive(false, null);
 			}
 		}
 	}
@@ -63,7 +63,7 @@ public class ListClickHandler : MonoBehaviour
 	public void playerConfirmed() {
 		listMan.showToFinalDepth(myNode);
 		if(myNode.blockSideMenu)
-			listMan.setAllOptionsActive(false);
+			listMan.setAllOptionsActive(false, null);
 		}
 	
 	private void Cancel() {

@@ -2,7 +2,6 @@ using UnityEngine;
 
 using System.Collections.Generic;
 
-using Sage;
 
 public class MetroItemListCustom : MonoBehaviour, IRefreshable
 {

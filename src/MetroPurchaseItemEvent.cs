@@ -37,11 +37,11 @@ public class MetroPurchaseItemEvent : MonoBehaviour
 					btn = btn.Replace("{price}", string.Empty + IapManager.iapProducts[iapCard.iapId.Replace("_", string.Empty).ToLower()].price);
 					if (myDataSquad != null)
 					{
-						MetroMessageBox.Show(title, msg, MetroMsg.OKCancel, myDataSquad.OnPurchase, btn, string.Empty, "Cancel", null, 0, iapCard);
+						MetroMessageBox.Show(title, msg, MetroMsg.OKCancel, myDataSquad.OnPurchase, btn, null, "Cancel", null, 0, iapCard);
 					}
 					else
 					{
-						MetroMessageBox.Show(title, msg, MetroMsg.OKCancel, null, btn, string.Empty, "Cancel", null, 0, iapCard);
+						MetroMessageBox.Show(title, msg, MetroMsg.OKCancel, null, btn, null, "Cancel", null, 0, iapCard);
 					}
 				}
 				else
@@ -52,11 +52,11 @@ public class MetroPurchaseItemEvent : MonoBehaviour
 						string msg = LocStrings.strings[iapCard.iapId];
 						if (myDataSquad != null)
 						{
-							MetroMessageBox.Show("Buy " + iapCard.iapId + "?", msg, MetroMsg.OKCancel, myDataSquad.OnPurchase, "Buy\n$X.XX", string.Empty, "Cancel", null, 0, iapCard);
+							MetroMessageBox.Show("Buy " + iapCard.iapId + "?", msg, MetroMsg.OKCancel, myDataSquad.OnPurchase, "Buy\n$X.XX", null, "Cancel", null, 0, iapCard);
 						}
 						else
 						{
-							MetroMessageBox.Show("Buy " + iapCard.iapId + "?", msg, MetroMsg.OKCancel, null, "Buy\n$X.XX", string.Empty, "Cancel", null, 0, iapCard);
+							MetroMessageBox.Show("Buy " + iapCard.iapId + "?", msg, MetroMsg.OKCancel, null, "Buy\n$X.XX", null, "Cancel", null, 0, iapCard);
 						}
 					}
 				}
@@ -93,7 +93,7 @@ public class MetroPurchaseItemEvent : MonoBehaviour
 						msg = LocStrings.strings["purchase?"];
 					}
 					title = title.Replace("{itemName}", LocStrings.strings[dataItem.gameObject.name]);
-					MetroMessageBox.Show(msg, title, MetroMsg.OKCancel, BuyTheThing, LocStrings.strings["buy"].ToUpper(), string.Empty, LocStrings.strings["cancel"].ToUpper(), dataItem);
+					MetroMessageBox.Show(msg, title, MetroMsg.OKCancel, BuyTheThing, LocStrings.strings["buy"].ToUpper(), null, LocStrings.strings["cancel"].ToUpper(), dataItem);
 				}
 				else
 				{

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Sage;
 
 /// <summary>
 /// Display the Squad Name in a UILabel.

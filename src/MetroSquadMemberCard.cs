@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Sage;
 
 /// <summary>
 /// Squad member card.

@@ -1,5 +1,4 @@
 using System;
-using Sage;
 using UnityEngine;
 
 public class PCSoldierStatsPage : PCMenu

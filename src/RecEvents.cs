@@ -122,7 +122,7 @@ public class RecEventGunshot : RecEvent {
         // the recorder does this at the record point, so I will need to do this at the playback part,
         // since we are storing this when it happened
         if ( shooter.myGun.myType == Gun.gunType.shotgun ) {
-            if ( shooter.myGun.myShotAnim == Gun.shotgunAnims.noPump ) {
+            if ( shooter.myGun.myShotAnim == Gun.shotAnim.fire ) {
                 shooter.playShotgun = true;
             } else {
                 shooter.playShotgunPump = true;
@@ -670,7 +670,7 @@ public class RecEventThrowGrenade : RecTimerEvent {
         animateOnThisFrame = Time.frameCount + 1;
         
         if ( hasAudio ) {
-            if ( thrownGrenade.behavior == Grenade.GrenadeBehavior.Fragmentation ) {
+            if ( thrownGrenade.behavior == Grenade.GrenadeBehavior.Frag ) {
                 AudioController.Play( thrower.voiceType + "Fragout", 1f, Random.Range( 0.2f, 1f ) );
             } else if ( thrownGrenade.behavior == Grenade.GrenadeBehavior.Flashbang ) {
                 AudioController.Play( thrower.voiceType + "Flashbang", 1f, Random.Range( 0.2f, 1f ) );
@@ -756,7 +756,7 @@ public class RecEventThrowGrenade : RecTimerEvent {
 
             thrownGrenade.gameObject.SetActive( false );
             
-            if ( thrownGrenade.behavior == Grenade.GrenadeBehavior.Fragmentation ) {
+            if ( thrownGrenade.behavior == Grenade.GrenadeBehavior.Frag ) {
                 if ( thrower.isFrozenSynapse ) {
                     myParticles = GameManager.m.particlePlayer.playParticleEffect("frozenSynapseFrag", thrownGrenade.transform.position );
                 } else {

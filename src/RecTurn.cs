@@ -69,7 +69,7 @@ public class RecTurn  {
 	}
 
 	public RecWaypoint TweenWaypoint(Character.alignment myAlignment, int charIndex, float playbackTime) {
-		if(myAlignment == Character.alignment.pc) {
+		if(myAlignment == Character.alignment.player) {
 			if(playbackTime >= totalFramesRecorded-1) {
 				return playerPaths[charIndex].waypoints[playerPaths[charIndex].waypoints.Count-1];
 			}
