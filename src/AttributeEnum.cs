@@ -1,0 +1,1 @@
+public enum AttributeEnum {speed, accuracy, evasion, health, reaction, special};

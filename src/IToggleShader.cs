@@ -1,0 +1,3 @@
+public interface IToggleShader {
+	void ToggleEnabled(bool aEnable);
+}

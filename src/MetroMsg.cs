@@ -1,0 +1,1 @@
+public enum MetroMsg {OKCancel, OKOnly, CancelOnly};

@@ -1,0 +1,8 @@
+// SURFACE: declared from its callers; the behaviour is still to be written.
+using UnityEngine;
+
+public class NGUI_SpriteFade : MonoBehaviour {
+
+	public void fadeUp(float duration) {
+	}
+}

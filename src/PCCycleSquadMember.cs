@@ -1,0 +1,5 @@
+// SURFACE: declared from its callers; the behaviour is still to be written.
+using UnityEngine;
+
+public class PCCycleSquadMember : MonoBehaviour {
+}

@@ -1,0 +1,1 @@
+public enum PCPopupStyle {OKCancel, OKOnly, CancelOnly};

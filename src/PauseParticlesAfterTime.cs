@@ -1,0 +1,6 @@
+// SURFACE: declared from its callers; the behaviour is still to be written.
+using UnityEngine;
+
+public class PauseParticlesAfterTime : MonoBehaviour {
+	public float timer;
+}

@@ -1,0 +1,1 @@
+public enum UICellType {AllowedMoveCell, AllowedViewCell};
