@@ -1,0 +1,17 @@
+// The start: boots the first scene (or the one named on the command line) and reads the player's commands.
+using System;
+using UnityEngine;
+
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		Host.Boot(args.Length > 0 ? args[0] : Host.firstScene);
+		string line;
+		while (!Application.quitRequested && (line = Console.ReadLine()) != null) {
+			if (!Host.Execute(line, Console.Out))
+				break;
+		}
+		return 0;
+	}
+}
