@@ -1,0 +1,123 @@
+// Stands in for part of Unity's UnityEngine: WWW (real HTTP GET/POST through HttpClient; file:// URLs read the file) and WWWForm.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+	public sealed class WWWForm
+	{
+		List<KeyValuePair<string, string>> m_Fields = new List<KeyValuePair<string, string>>();
+		public Dictionary<string, string> headers {
+			get { Dictionary<string, string> h = new Dictionary<string, string>(); h["Content-Type"] = "application/x-www-form-urlencoded"; return h; }
+		}
+		public void AddField(string fieldName, string value) { m_Fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
+		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
+		public void AddBinaryData(string fieldName, byte[] contents) { AddField(fieldName, Convert.ToBase64String(contents)); }
+		public void AddBinaryData(string fieldName, byte[] contents, string fileName) { AddBinaryData(fieldName, contents); }
+		public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType) { AddBinaryData(fieldName, contents); }
+		public byte[] data {
+			get {
+				StringBuilder sb = new StringBuilder();
+				foreach (KeyValuePair<string, string> f in m_Fields) {
+					if (sb.Length > 0) sb.Append('&');
+					sb.Append(WWW.EscapeURL(f.Key)).Append('=').Append(WWW.EscapeURL(f.Value));
+				}
+				return Encoding.UTF8.GetBytes(sb.ToString());
+			}
+		}
+	}
+
+	public sealed class WWW : IDisposable
+	{
+		static HttpClient s_Client;
+		readonly string m_Url;
+		Task<Result> m_Task;
+		Result m_Result;
+
+		class Result
+		{
+			public byte[] bytes = new byte[0];
+			public string error;
+			public Dictionary<string, string> headers = new Dictionary<string, string>();
+		}
+
+		public WWW(string url) : this(url, (byte[])null, null) { }
+		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
+		public WWW(string url, byte[] postData) : this(url, postData, null) { }
+		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+		{
+			m_Url = url;
+			if (s_Client == null) { s_Client = new HttpClient(); s_Client.Timeout = TimeSpan.FromSeconds(30); }
+			m_Task = Fetch(url, postData, headers);
+		}
+
+		static async Task<Result> Fetch(string url, byte[] postData, Dictionary<string, string> headers)
+		{
+			Result r = new Result();
+			try {
+				if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase)) {
+					r.bytes = File.ReadAllBytes(new Uri(url).LocalPath);
+					return r;
+				}
+				HttpRequestMessage req = new HttpRequestMessage(postData != null ? HttpMethod.Post : HttpMethod.Get, url);
+				if (postData != null) {
+					req.Content = new ByteArrayContent(postData);
+					req.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
+				}
+				if (headers != null)
+					foreach (KeyValuePair<string, string> h in headers) {
+						if (h.Key.Equals("Content-Type", StringComparison.OrdinalIgnoreCase) && req.Content != null) {
+							req.Content.Headers.Remove("Content-Type");
+							req.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
+						} else req.Headers.TryAddWithoutValidation(h.Key, h.Value);
+					}
+				using (HttpResponseMessage resp = await s_Client.SendAsync(req).ConfigureAwait(false)) {
+					r.bytes = await resp.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+					foreach (KeyValuePair<string, IEnumerable<string>> h in resp.Headers) r.headers[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
+					foreach (KeyValuePair<string, IEnumerable<string>> h in resp.Content.Headers) r.headers[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
+					if (!resp.IsSuccessStatusCode) r.error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
+				}
+			} catch (Exception e) {
+				r.error = e.InnerException != null ? e.InnerException.Message : e.Message;
+			}
+			return r;
+		}
+
+		Result Done { get { if (m_Result == null && m_Task.IsCompleted) m_Result = m_Task.Result; return m_Result; } }
+
+		public string url { get { return m_Url; } }
+		public bool isDone { get { return m_Task.IsCompleted; } }
+		public float progress { get { return isDone ? 1f : 0f; } }
+		public float uploadProgress { get { return isDone ? 1f : 0f; } }
+		public string error { get { Result r = Done; return r != null ? r.error : null; } }
+		public byte[] bytes { get { Result r = Done; return r != null ? r.bytes : new byte[0]; } }
+		public string text { get { return Encoding.UTF8.GetString(bytes); } }
+		public int size { get { return bytes.Length; } }
+		public Dictionary<string, string> responseHeaders { get { Result r = Done; return r != null ? r.headers : new Dictionary<string, string>(); } }
+		public Texture2D texture { get { Texture2D t = new Texture2D(2, 2); t.LoadImage(bytes); return t; } }
+		public AudioClip audioClip { get { return new AudioClip(); } }
+		public AudioClip GetAudioClip(bool threeD) { return new AudioClip(); }
+		public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(bytes); }
+		public void Dispose() { }
+
+		public static string EscapeURL(string s) { return EscapeURL(s, Encoding.UTF8); }
+		public static string EscapeURL(string s, Encoding e)
+		{
+			if (s == null) return null;
+			StringBuilder sb = new StringBuilder();
+			foreach (byte b in e.GetBytes(s)) {
+				char c = (char)b;
+				if ((c >= 'a' && c <= 'z') || (c >= 'A' && c <= 'Z') || (c >= '0' && c <= '9') || c == '-' || c == '_' || c == '.' || c == '*') sb.Append(c);
+				else if (c == ' ') sb.Append('+');
+				else sb.Append('%').Append(((int)b).ToString("x2"));
+			}
+			return sb.ToString();
+		}
+		public static string UnEscapeURL(string s) { return s == null ? null : Uri.UnescapeDataString(s.Replace('+', ' ')); }
+		public static string UnEscapeURL(string s, Encoding e) { return UnEscapeURL(s); }
+	}
+}
