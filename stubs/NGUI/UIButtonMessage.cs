@@ -1,0 +1,37 @@
+// Stands in for NGUI (the Tasharen Entertainment UI plug-in): UIButtonMessage, which sends a named message (with the
+// button's GameObject as its argument) to a target when the button is clicked, pressed, released or hovered.
+using UnityEngine;
+
+public class UIButtonMessage : MonoBehaviour {
+	public enum Trigger { OnClick, OnMouseOver, OnMouseOut, OnPress, OnRelease, OnDoubleClick }
+
+	public GameObject target;
+	public string functionName;
+	public Trigger trigger = Trigger.OnClick;
+	public bool includeChildren = false;
+
+	void OnHover(bool isOver) {
+		if (!enabled) return;
+		if ((isOver && trigger == Trigger.OnMouseOver) || (!isOver && trigger == Trigger.OnMouseOut)) Send();
+	}
+
+	void OnPress(bool isPressed) {
+		if (!enabled) return;
+		if ((isPressed && trigger == Trigger.OnPress) || (!isPressed && trigger == Trigger.OnRelease)) Send();
+	}
+
+	void OnClick() { if (enabled && trigger == Trigger.OnClick) Send(); }
+
+	void OnDoubleClick() { if (enabled && trigger == Trigger.OnDoubleClick) Send(); }
+
+	void Send() {
+		if (string.IsNullOrEmpty(functionName)) return;
+		if (target == null) target = gameObject;
+		if (includeChildren) {
+			foreach (Transform t in target.GetComponentsInChildren<Transform>())
+				t.gameObject.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
+		} else {
+			target.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
+		}
+	}
+}
