@@ -72,9 +72,10 @@ namespace UnityEngine
 		static int s_Seed;
 
 		public static int seed { get { return s_Seed; } set { s_Seed = value; s_Rng = new System.Random(value); } }
-		public static float value { get { return (float)s_Rng.NextDouble(); } }
+		// 0 and 1 inclusive
+		public static float value { get { return Range(0f, 1f); } }
 		// min inclusive, max exclusive (max == min gives min)
-		public static int Range(int min, int max) { return max > min ? s_Rng.Next(min, max) : min; }
+		public static int Range(int min, int max) { return max > min ? s_Rng.Next(min, max) : max < min ? s_Rng.Next(max + 1, min + 1) : min; }
 		// min and max inclusive
 		public static float Range(float min, float max) { return min + (max - min) * (float)(s_Rng.Next(0, 0x1000001) / (double)0x1000000); }
 		public static Vector3 insideUnitSphere {

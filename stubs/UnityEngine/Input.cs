@@ -180,7 +180,7 @@ namespace UnityEngine
 				if (i > 0 && char.IsUpper(s[i]) && !char.IsUpper(s[i - 1])) r += " ";
 				r += char.ToLowerInvariant(s[i]);
 			}
-			return r;
+			return r.Replace("control", "ctrl").Replace("command", "cmd").Replace("keypad enter", "enter");
 		}
 	}
 }

@@ -55,6 +55,7 @@ namespace UnityEngine
 		static List<KeyValuePair<Object, float>> s_TimedDestroy = new List<KeyValuePair<Object, float>>();
 		internal static string s_PendingLevel;
 		static float s_FixedAccum;
+		static bool s_Purge;
 
 		const int WaitFrame = 0, WaitTime = 1, WaitEndOfFrame = 2, WaitFixed = 3, WaitChild = 4, WaitDone = 5;
 
@@ -82,6 +83,8 @@ namespace UnityEngine
 			s_TimedDestroy.Clear();
 			s_PendingLevel = null;
 			s_FixedAccum = 0f;
+			s_Purge = false;
+			s_MouseDownOn = null;
 			Time.Reset();
 			Input.Reset();
 			Resources.Reset();
@@ -95,7 +98,7 @@ namespace UnityEngine
 			Type setupType = FindType("Scene_" + name);
 			MethodInfo setup = setupType != null ? setupType.GetMethod("Setup", BindingFlags.Public | BindingFlags.Static, null, Type.EmptyTypes, null) : null;
 			if (setup == null) throw new ArgumentException("No scene named " + name + " (no type Scene_" + name + " with a static Setup())");
-			foreach (GameObject go in RootObjects(false)) if (!go.m_DontDestroy) DestroyNow(go);
+			foreach (GameObject go in RootObjects(false)) if (!go.m_DontDestroy && (go.hideFlags & HideFlags.DontSave) == 0) DestroyNow(go);
 			Application.SetLoadedLevel(name);
 			Time.s_LevelLoadTime = Time.time;
 			s_Suspend++;
@@ -268,6 +271,11 @@ namespace UnityEngine
 				s_PendingDestroy.RemoveAt(0);
 				DestroyNow(o);
 			}
+			if (s_Purge) {
+				s_Purge = false;
+				s_Objects.RemoveAll(delegate(GameObject g) { return g.m_Destroyed; });
+				s_Behaviours.RemoveAll(delegate(MonoBehaviour b) { return b.m_Destroyed; });
+			}
 		}
 
 		internal static void DestroyNow(Object obj)
@@ -293,8 +301,8 @@ namespace UnityEngine
 					GameObject g = t.m_GameObject;
 					foreach (Component c in g.m_Components) Forget(c);
 					g.m_Destroyed = true;
-					s_Objects.Remove(g);
 				}
+				s_Purge = true;
 			} else if (comp != null) {
 				if (comp is Transform) { Debug.LogError("Destroying the transform component is not allowed; destroy the GameObject instead."); return; }
 				MonoBehaviour b = comp as MonoBehaviour;
@@ -314,7 +322,7 @@ namespace UnityEngine
 			c.OnRemoved();
 			MonoBehaviour b = c as MonoBehaviour;
 			if (b == null) return;
-			s_Behaviours.Remove(b);
+			s_Purge = true;
 			StopCoroutines(b, null, null);
 			s_Invokes.RemoveAll(delegate(InvokeEntry e) { return e.owner == b; });
 		}
@@ -409,8 +417,20 @@ namespace UnityEngine
 			return r;
 		}
 
+		static Dictionary<Type, Dictionary<string, MethodInfo>> s_NoArgs = new Dictionary<Type, Dictionary<string, MethodInfo>>();
+
 		internal static MethodInfo FindMethod(Type type, string name, int paramCount)
 		{
+			if (paramCount == 0) {
+				Dictionary<string, MethodInfo> byName;
+				if (!s_NoArgs.TryGetValue(type, out byName)) { byName = new Dictionary<string, MethodInfo>(); s_NoArgs[type] = byName; }
+				MethodInfo found;
+				if (byName.TryGetValue(name, out found)) return found;
+				found = null;
+				foreach (MethodInfo m in Methods(type, name)) if (m.GetParameters().Length == 0) { found = m; break; }
+				byName[name] = found;
+				return found;
+			}
 			foreach (MethodInfo m in Methods(type, name)) if (m.GetParameters().Length == paramCount) return m;
 			return null;
 		}
