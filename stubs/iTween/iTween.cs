@@ -47,7 +47,7 @@ public class iTween : MonoBehaviour {
 			object v = e.Value;
 			if (v is int) v = (float)(int)v;
 			else if (v is double) v = (float)(double)v;
-			clean[e.Key.ToString().ToLower()] = v;
+			clean[e.Key.ToString().ToLowerInvariant()] = v;
 		}
 		return clean;
 	}
