@@ -1,6 +1,6 @@
-// SURFACE: declared from its callers; the behaviour is still to be written.
 using UnityEngine;
 
+//one skinned mesh that MergeSkinnedMeshes puts on a character's skeleton: what to draw, where, and on which bones
 [System.Serializable]
 public class BodyPart {
 	public Mesh mesh;

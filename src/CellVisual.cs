@@ -1,5 +1,5 @@
-// SURFACE: declared from its callers; the behaviour is still to be written.
 using UnityEngine;
 
+//a pooled marker drawn on a grid cell (the cells a grenade may be thrown to)
 public class CellVisual : PooledObject {
 }
