@@ -1,9 +1,15 @@
-// SURFACE: declared from its callers; the behaviour is still to be written.
 using UnityEngine;
 
+// The legacy campaign's fuel: each deploy from the map spends some; kept in the save.
 public class CampaignProgression {
-	public static int fuel;
+	public const int startingFuel = 20;
+
+	public static int fuel {
+		get { return PizzaPrefs.GetInt("CampaignFuel", startingFuel); }
+		set { PizzaPrefs.SetInt("CampaignFuel", value); }
+	}
 
 	public static void UseFuel(int amount) {
+		fuel = Mathf.Max(0, fuel - amount);
 	}
 }

@@ -11,6 +11,7 @@ public class ChangeSoldierName : MonoBehaviour{
 
     private TouchScreenKeyboard firstNameKeyboard;
     private TouchScreenKeyboard lastNameKeyboard;
+	private CharacterInfo soldier;
 
 	private static string alphabetAndAccents = "QWERTYUIOPASDFGHJKLZXCVBNMqwertyuiopasdfghjklzxcvbnm'-";
 	
@@ -25,6 +26,7 @@ public class ChangeSoldierName : MonoBehaviour{
 	}
 	
 	public void Init ( CharacterInfo guy ){
+		soldier = guy;
 		string firstName = guy.firstName;
 		string lastName = guy.lastName;
 		
@@ -106,6 +108,8 @@ Profiler.EndSample();
 		}
 		else if( buttonId == "ConfirmNameChange" ){
 			if( firstNameKeyboard == null && lastNameKeyboard == null ){
+				soldier.firstName = firstNameLabel.text;
+				soldier.lastName = lastNameLabel.text;
 				this.gameObject.SetActiveRecursively( false );
 			}
 		}

@@ -35,6 +35,8 @@ public class MainMenu_Controller : MonoBehaviour {
 
 	public static bool currDebugMans = false;
 
+	public ChangeSoldierName nameChanger;
+
 	void Awake() {
 		SaveGame.Init();
 
@@ -111,6 +113,7 @@ public class MainMenu_Controller : MonoBehaviour {
 	public void SquadMemberChosen(int index) {
 		if (curMenuState != MenuState.memberStats) {
 			currentlySelectedSoldier = index;
+			nameChanger.Init(PlayerValues.currSquadInfo.teamMembers[index]);
 			MainMenu_3DCamera.camera3d.FocusOnMan(index);
 			MainMenu_3DCamera.camera3d.manCameraUpperRight.localPosition = new Vector3(-451.4061f, 250.3256f, -384.2968f);
 			MainMenu_3DCamera.camera3d.ChangeCameraRect(0.2f);
@@ -128,6 +131,9 @@ public class MainMenu_Controller : MonoBehaviour {
 			if (buttonName == "Mission_Button" && curMenuState != MenuState.mission) {
 				TransitionMenu(1);
 			}
+			
+			if (buttonName == "TeamCreate_Button") TransitionMenu(5);
+			if (buttonName == "Weapon_Button" && curMenuState == MenuState.memberStats) TransitionMenu(8);
 			
 			if (buttonName == "DebugStatsButton") {
 				if (currDebugStats == 50) currDebugStats = 75;

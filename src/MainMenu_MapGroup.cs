@@ -82,6 +82,10 @@ public class MainMenu_MapGroup : MainMenu_Submenu
 				curMission = missions.Length-1;
 			SwitchMissionLeft();
 		}
+		for(int i = 0; i < missions[curMission].rooms.Length; i ++)
+		{	if(buttonName == "Button_Room"+(i+1))
+				ChoiceSelected(i);
+		}
 	}
 	
 	public void setCurrentRoom(int room)

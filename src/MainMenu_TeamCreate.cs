@@ -104,6 +104,7 @@ public class MainMenu_TeamCreate : MainMenu_Submenu
 	
 	public override void additionalInit ()
 	{	if(!locSet) initLocalizationStuff();
+		if(MainMenu_Controller.teamInProgress == null) MainMenu_Controller.teamInProgress = TeamInfo.generateNewTeam();
 		
 		for(int i = 0; i < 4; i ++)
 		{	squadName[i].text = MainMenu_Controller.teamInProgress.teamMembers[i].FullName+"\n"+MainMenu_Controller.teamInProgress.teamMembers[i].specialization;
