@@ -39,7 +39,10 @@ public static class Scene_MainMenuMinotro
 
 		// the debug quick menu, shown when the menu is started without the splash
 		GameObject quick = Child("QuickMenu", root.transform, 420, 300);
-		quick.AddComponent<MainMenu_Submenu>();
+		MainMenu_Submenu quickSub = quick.AddComponent<MainMenu_Submenu>();
+		quickSub.textToFade = new Material[0];
+		quickSub.panels = new UIPanel[0];
+		quickSub.hardActivate = new GameObject[0];
 		menu.quickMenu = quick;
 		menu.debugStatsVal = Button("DebugStatsButton", quick.transform, 0, 0, menuGo, "50\nSTATS").GetComponent<UILabel>();
 		menu.debugMansVal = Button("DebugMansButton", quick.transform, 0, -70, menuGo, "JTF2\nFACT.").GetComponent<UILabel>();
@@ -287,6 +290,7 @@ public static class Scene_MainMenuMinotro
 	{
 		GameObject go = Child(name, root, 0, 0);
 		T sub = go.AddComponent<T>();
+		sub.textToFade = new Material[0];
 		sub.panels = new UIPanel[] { go.AddComponent<UIPanel>() };
 		go.AddComponent<UIPanelAlpha>();
 		sub.hardActivate = new GameObject[] { Child(name + "Content", go.transform, 0, 0) };
