@@ -56,7 +56,7 @@ public class MercData {
 
 public class Server {
 
-	const string mServerName = "http://game-server.example/";
+	public static string mServerName = Environment.GetEnvironmentVariable("BREACH_SERVER_URL") ?? "http://game-server.example/";
 	const string mServerKey = "SERVER_KEY_PLACEHOLDER";
 
 	private MonoBehaviour mServerObject;
