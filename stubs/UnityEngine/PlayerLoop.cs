@@ -372,7 +372,11 @@ namespace UnityEngine
 				foreach (Component c in go.m_Components) if (!c.m_Destroyed && type.IsInstanceOfType(c)) r.Add(c);
 				if (firstOnly && r.Count > 0) break;
 			}
-			return r.ToArray();
+			// as Unity, an array of the type asked for (callers write FindObjectsOfType(typeof(T)) as T[])
+			if (!typeof(Object).IsAssignableFrom(type)) return r.ToArray();
+			Object[] typed = (Object[])Array.CreateInstance(type, r.Count);
+			r.CopyTo(typed);
+			return typed;
 		}
 
 		internal static T[] Cast<T>(Component[] all)
