@@ -12,6 +12,7 @@ public static class Host
 
 	public static void Boot(string scene)
 	{
+		System.Reflection.Assembly.Load("Assembly-CSharp"); // the scenes live there; the engine finds them among loaded assemblies
 		Engine.Reset();
 		Engine.LoadScene(scene);
 		Engine.Run(settle);

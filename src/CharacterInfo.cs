@@ -1,8 +1,11 @@
-// SURFACE: declared from its callers; the behaviour is still to be written.
 using UnityEngine;
 
+// The soldier: names, looks, level and experience, stats and class. Its saved form is MetroSaveDataSquaddie (mSoldier.cs);
+// PlayerValues builds it from that and writes it back.
 public class CharacterInfo {
-	public enum EnumeratedSpec {FireteamLeader, WeaponsSergeant, Breacher, Intelligence, DirectAction, Medic, Generic, Leader, Field, Leadership};
+	// 0..5 in the order SquadCreationPage.soldierString numbers the classes; Generic, Leader, Field and Leadership are the
+	// names older screens test for the leader's class
+	public enum EnumeratedSpec {FireteamLeader, WeaponsSergeant, Breacher, Medic, DirectAction, Intelligence, Generic, Leader, Field, Leadership};
 
 	[System.Serializable]
 	public class Stat {
@@ -12,9 +15,9 @@ public class CharacterInfo {
 	public string firstName;
 	public string lastName;
 	public int portrait;
-	public int level;
+	public int level = 1;
 	public int funLevel;
-	public int experience;
+	public int experience;	// what is gained past the current level
 	public int skillPoints;
 	public bool isDead;
 
@@ -28,111 +31,161 @@ public class CharacterInfo {
 	public EnumeratedSpec enumeratedSpec;
 	public string specialization;
 
-	public int patchID;
-	public int patchID2;
-	public int uniformColor;
-	public int vestColor;
-	public int helmetColor;
+	public int patchID = -1;
+	public int patchID2 = -1;
+	public int uniformColor = -1;
+	public int vestColor = -1;
+	public int helmetColor = -1;
 
-	public Loadout loadout;
+	public Loadout loadout = new Loadout(true);
 	public bool hasSecondSlot;
 
+	// a new soldier has the stats a new squad's soldiers start with (MetroListDataSquad's defaults)
 	public CharacterInfo(string first, string last) {
+		firstName = first;
+		lastName = last;
+		health.rating = speed.rating = accuracy.rating = reaction.rating = evasion.rating = special.rating = 50;
 	}
 
 	public string FullName {
-		get { return null; }
+		get { return firstName + " " + lastName; }
 	}
 
 	public static string SpecNameFromInt(int spec) {
-		return null;
+		return ((EnumeratedSpec)spec).ToString();
 	}
 
+	// how far experience past the level goes towards the next one (0 at level 30)
 	public static float staticPercentage(int level, int experience) {
-		return 0f;
+		if (level >= 30) {
+			return 0f;
+		}
+		return Mathf.Clamp01((float)experience / Statistics.levelThreshold[level]);
 	}
 
 	public void setSpecialization(EnumeratedSpec spec) {
+		enumeratedSpec = spec;
+		specialization = LocStrings.strings[spec.ToString()];
 	}
 
+	// a class patch (2..7) makes the soldier act as that class
 	public EnumeratedSpec myOverridenClass() {
-		return default(EnumeratedSpec);
+		EnumeratedSpec spec;
+		if (classOfPatch(patchID, out spec) || classOfPatch(patchID2, out spec)) {
+			return spec;
+		}
+		return enumeratedSpec;
+	}
+
+	static bool classOfPatch(int patch, out EnumeratedSpec spec) {
+		switch (patch) {
+			case 2: spec = EnumeratedSpec.Breacher; return true;
+			case 3: spec = EnumeratedSpec.DirectAction; return true;
+			case 4: spec = EnumeratedSpec.FireteamLeader; return true;
+			case 5: spec = EnumeratedSpec.Intelligence; return true;
+			case 6: spec = EnumeratedSpec.Medic; return true;
+			case 7: spec = EnumeratedSpec.WeaponsSergeant; return true;
+		}
+		spec = EnumeratedSpec.FireteamLeader;
+		return false;
 	}
 
 	public string mySpecializationString() {
-		return null;
+		return LocStrings.strings[myOverridenClass().ToString()];
 	}
 
 	public float percentageTowardsNextLevel() {
-		return 0f;
+		return staticPercentage(level, experience);
 	}
 
+	// the part of the current level's bar that this much experience fills
 	public float percentageGainedFromExp(int exp) {
-		return 0f;
+		return staticPercentage(level, exp);
 	}
 
 	public CharacterInfo Copy() {
-		return null;
+		CharacterInfo c = (CharacterInfo)MemberwiseClone();
+		c.health = new Stat();
+		c.health.rating = health.rating;
+		c.speed = new Stat();
+		c.speed.rating = speed.rating;
+		c.accuracy = new Stat();
+		c.accuracy.rating = accuracy.rating;
+		c.reaction = new Stat();
+		c.reaction.rating = reaction.rating;
+		c.evasion = new Stat();
+		c.evasion.rating = evasion.rating;
+		c.special = new Stat();
+		c.special.rating = special.rating;
+		c.loadout = loadout.Copy();
+		return c;
 	}
 
 	public EquipmentPiece getGun() {
-		return null;
+		return loadout.getGun();
 	}
 
 	public EquipmentPiece getGrip() {
-		return null;
+		return loadout.getGrip();
 	}
 
 	public EquipmentPiece getMagazine() {
-		return null;
+		return loadout.getMagazine();
 	}
 
 	public EquipmentPiece getMuzzle() {
-		return null;
+		return loadout.getMuzzle();
 	}
 
 	public EquipmentPiece getOptics() {
-		return null;
+		return loadout.getOptics();
 	}
 
 	public EquipmentPiece getRailSystem() {
-		return null;
+		return loadout.getRailSystem();
 	}
 
 	public EquipmentPiece getSideRail() {
-		return null;
+		return loadout.getSideRail();
 	}
 
 	public EquipmentPiece getStock() {
-		return null;
+		return loadout.getStock();
 	}
 
 	public EquipmentPiece getTrigger() {
-		return null;
+		return loadout.getTrigger();
 	}
 
 	public EquipmentPiece getUpperRail() {
-		return null;
+		return loadout.getUpperRail();
 	}
 
 	public void swapGrip(string id) {
+		loadout.swapGrip(id);
 	}
 
 	public void swapMuzzle(string id) {
+		loadout.swapMuzzle(id);
 	}
 
 	public void swapOptics(string id) {
+		loadout.swapOptics(id);
 	}
 
 	public void swapRailSystem(string id) {
+		loadout.swapRailSystem(id);
 	}
 
 	public void swapSideRail(string id) {
+		loadout.swapSideRail(id);
 	}
 
 	public void swapStock(string id) {
+		loadout.swapStock(id);
 	}
 
 	public void swapTrigger(string id) {
+		loadout.swapTrigger(id);
 	}
 }

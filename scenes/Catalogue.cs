@@ -1,0 +1,146 @@
+// The MetroData object that the menu scenes (and the levels that read the profile) hold: the catalogue of items, squads
+// and missions as GameObjects with MetroListData* components, one child a category, as it lived in the scenes.
+using UnityEngine;
+using System.Collections.Generic;
+
+public static class Catalogue
+{
+	public const string missionCategory = "Office";
+
+	// builds it inactive and wakes it whole, so each MetroListData finds its items when it wakes
+	public static MetroData Build()
+	{
+		GameObject root = new GameObject("MetroData");
+		root.SetActive(false);
+		MetroData data = root.AddComponent<MetroData>();
+
+		Transform guns = List(root, "Guns");
+		Weapon(guns, "Prefab_SOPMOD", 0, Gun.gunType.assault, 60, 0.6f, 1.0f, 0.15f, true);
+		Weapon(guns, "Prefab_MP5", 800, Gun.gunType.assault, 55, 0.4f, 0.8f, 0.1f, true);
+		Weapon(guns, "Prefab_M870", 1200, Gun.gunType.shotgun, 45, 0.9f, 2.5f, 0.9f, false);
+		Weapon(guns, "Prefab_Mk16_Desert_Raider", 2500, Gun.gunType.assault, 70, 0.7f, 1.2f, 0.17f, true).hiddenFromMarketplace = true;
+		Weapon(guns, "Prefab_Mk18_Jungle_Warfare", 2500, Gun.gunType.assault, 68, 0.6f, 1.1f, 0.14f, true).hiddenFromMarketplace = true;
+
+		Transform attachments = List(root, "Attachments");
+		Attachment(attachments, "attSuppressor", 300, MetroListDataAttachment.AttachmentType.Suppressor, "Prefab_Suppressor");
+		Attachment(attachments, "attRedDot", 250, MetroListDataAttachment.AttachmentType.Optic, "Prefab_RedDot");
+		Attachment(attachments, "attForegrip", 150, MetroListDataAttachment.AttachmentType.Grip, "Prefab_Foregrip");
+		Attachment(attachments, "attLaser", 200, MetroListDataAttachment.AttachmentType.IRDevice, "Prefab_Laser");
+
+		Transform consumables = List(root, "Consumables");
+		Item<MetroListDataItem>(consumables, "conGenericFragGrenade", 50, MetroListDataItem.ItemAtlas.consumables);
+		Item<MetroListDataItem>(consumables, "conGenericFlashGrenade", 40, MetroListDataItem.ItemAtlas.consumables);
+		Item<MetroListDataItem>(consumables, "conGenericMedpack", 60, MetroListDataItem.ItemAtlas.consumables);
+
+		Transform uniforms = List(root, "GearUniforms");
+		Gear(uniforms, "Prefab_Uniform_Multicam", 0, MetroListDataGear.GearType.Uniform);
+		Gear(uniforms, "Prefab_Uniform_Desert", 300, MetroListDataGear.GearType.Uniform);
+		Transform vests = List(root, "GearVests");
+		Gear(vests, "None", 0, MetroListDataGear.GearType.Vest);
+		Gear(vests, "Prefab_Vest_Plate", 0, MetroListDataGear.GearType.Vest);
+		Gear(vests, "Prefab_Vest_SAS", 400, MetroListDataGear.GearType.Vest);
+		Transform helmets = List(root, "GearHelmets");
+		Gear(helmets, "None", 0, MetroListDataGear.GearType.Helmet);
+		Gear(helmets, "Prefab_Helmet_Ops", 0, MetroListDataGear.GearType.Helmet);
+		Gear(helmets, "Prefab_Helmet_Boonie", 200, MetroListDataGear.GearType.Helmet);
+		Transform facegear = List(root, "GearFacegear");
+		Gear(facegear, "None", 0, MetroListDataGear.GearType.Facegear);
+		Gear(facegear, "Prefab_Facegear_Goggles", 150, MetroListDataGear.GearType.Facegear);
+
+		Transform patches = List(root, "Patches");
+		Item<MetroListDataItem>(patches, "FlagPatch", 100, MetroListDataItem.ItemAtlas.patches).patchID = 1;
+		MetroListDataItem breacher = Item<MetroListDataItem>(patches, "BreacherPatchIAP", 0, MetroListDataItem.ItemAtlas.patches);
+		breacher.patchID = 2;
+		breacher.iapLock = "Breacher_Patch";	// shown once that purchase is owned
+
+		Transform squads = List(root, "Squads");
+		string[] flags = { "", "usa", "usa", "usa", "canada", "uk", "germany", "russia", "frozenSynapse" };
+		for (int i = 1; i <= 8; i++) {
+			MetroListDataSquad squad = Item<MetroListDataSquad>(squads, "Squad" + i, i <= 4 ? 0 : 1500, MetroListDataItem.ItemAtlas.none);
+			squad.squadIndex = i;
+			squad.multiPurchase = false;
+			squad.icon = "BC_Sprites_flag_" + flags[i];
+			squad.defaultGun = "Prefab_SOPMOD";
+			squad.defaultUniform = "Prefab_Uniform_Multicam";
+			squad.defaultVest = i == 5 ? "Prefab_Vest_SAS" : "Prefab_Vest_Plate";
+			squad.defaultHelmet = "Prefab_Helmet_Ops";
+			squad.isFrozenSynapse = i == 8;
+		}
+
+		List(root, "Premium");
+
+		Transform missions = List(root, missionCategory);
+		MetroListDataMission first = Mission(missions, "OfficeMission1", "SCN_OFF_BLD_01", GameManager.GameMode.TerroristHunt, new int[] { 0, 0, 0, 0, 0 });
+		MetroListDataMission second = Mission(missions, "OfficeMission2", "SCN_OFF_BLD_01", GameManager.GameMode.BombDefusal, new int[] { 1, 2, 4, 6, 8 });
+		first.nextMission = second;
+
+		root.SetActive(true);
+		return data;
+	}
+
+	static Transform List(GameObject root, string category)
+	{
+		GameObject go = new GameObject(category);
+		go.transform.parent = root.transform;
+		MetroListData list = go.AddComponent<MetroListData>();
+		list.compoundDataList = new List<MetroListData>();
+		if (category == missionCategory) {
+			list.dontSort = true;
+		}
+		return go.transform;
+	}
+
+	static T Item<T>(Transform category, string id, int silver, MetroListDataItem.ItemAtlas atlas) where T : MetroListDataItem
+	{
+		GameObject go = new GameObject(id);
+		go.transform.parent = category;
+		T item = go.AddComponent<T>();
+		MetroData.SerializedStrings(item);
+		item.name = id;
+		item.silverCost = silver;
+		item.myAtlas = atlas;
+		item.icon = id;
+		return item;
+	}
+
+	static MetroListDataWeapon Weapon(Transform category, string id, int silver, Gun.gunType type, int accuracy, float noise, float damage, float fireDelay, bool rifleSlots)
+	{
+		MetroListDataWeapon gun = Item<MetroListDataWeapon>(category, id, silver, MetroListDataItem.ItemAtlas.gun);
+		gun.isGun = true;
+		gun.myType = type;
+		gun.accuracy = accuracy;
+		gun.noise = noise;
+		gun.damage = damage;
+		gun.fireDelay = fireDelay;
+		gun.includedParts = new MetroGunSaveInfo();
+		gun.suppressorSlot = gun.opticSlot = gun.gripSlot = gun.irSlot = rifleSlots;
+		return gun;
+	}
+
+	static void Attachment(Transform category, string id, int silver, MetroListDataAttachment.AttachmentType type, string internalId)
+	{
+		MetroListDataAttachment att = Item<MetroListDataAttachment>(category, id, silver, MetroListDataItem.ItemAtlas.gun);
+		att.attachmentType = type;
+		att.internalAttachmentId = internalId;
+	}
+
+	static void Gear(Transform category, string id, int silver, MetroListDataGear.GearType type)
+	{
+		MetroListDataGear gear = Item<MetroListDataGear>(category, id, silver, type == MetroListDataGear.GearType.Facegear ? MetroListDataItem.ItemAtlas.gear2 : MetroListDataItem.ItemAtlas.gear);
+		gear.gearType = type;
+		gear.variantData = new MetroListDataGear.VariantData[0];
+	}
+
+	static MetroListDataMission Mission(Transform category, string id, string level, GameManager.GameMode mode, int[] unlocks)
+	{
+		MetroListDataMission mission = Item<MetroListDataMission>(category, id, 0, MetroListDataItem.ItemAtlas.none);
+		mission.levelID = level;
+		mission.missionType = mode;
+		mission.difficultyUnlocks = unlocks;
+		mission.localizedMissionString = id;
+		mission.localizedLocationString = missionCategory;
+		mission.opTitle = id;
+		mission.flagSpriteName = "BC_Sprites_flag_usa";
+		return mission;
+	}
+}
