@@ -51,7 +51,8 @@ public static class Catalogue
 		Item<MetroListDataItem>(patches, "FlagPatch", 100, MetroListDataItem.ItemAtlas.patches).patchID = 1;
 		MetroListDataItem breacher = Item<MetroListDataItem>(patches, "BreacherPatchIAP", 0, MetroListDataItem.ItemAtlas.patches);
 		breacher.patchID = 2;
-		breacher.iapLock = "Breacher_Patch";	// shown once that purchase is owned
+		breacher.iapId = "Breacher_Patch";	// bought in the store
+		breacher.multiPurchase = false;
 
 		Transform squads = List(root, "Squads");
 		string[] flags = { "", "usa", "usa", "usa", "canada", "uk", "germany", "russia", "frozenSynapse" };

@@ -184,6 +184,30 @@ public class ProfileTests : GameTest
 	}
 
 	[Fact]
+	public void StorePurchasesStayUnpaidUntilTheStoreConfirmsOne()
+	{
+		Catalogue.Build();
+		IapManager iap = new GameObject("IapManager").AddComponent<IapManager>();
+		MetroListDataItem patch = MetroData.Instance.Get("Patches", "BreacherPatchIAP");
+		MetroSaveDataInventory inv = MetroData.Instance.CreateInventoryObject();
+
+		iap.BuyTheThing(patch, null);
+		Engine.Run(0.1f);
+		Assert.Empty(IapManager.iapProducts);
+		Assert.Equal(0, PizzaPrefs.GetInt("Breacher_Patch", 0));
+		Assert.Equal(0, inv.HasItem("BreacherPatchIAP"));
+
+		int purchases = PlayerValues.totalRealPurchases;
+		iap.BuyTheThing(patch, null);
+		StoreKitManager.CompletePurchaseForTest("Breacher_Patch");
+		Assert.Equal(1, PizzaPrefs.GetInt("Breacher_Patch", 0));
+		Assert.Equal(1, inv.HasItem("BreacherPatchIAP"));
+		Assert.Equal(purchases + 1, PlayerValues.totalRealPurchases);
+		Restart();
+		Assert.Equal(1, PizzaPrefs.GetInt("Breacher_Patch", 0));
+	}
+
+	[Fact]
 	public void LevelProgressAndClassFollowTheThresholdsAndPatches()
 	{
 		LocStrings.Init();
