@@ -23,9 +23,11 @@ public class MetroData : MonoBehaviour {
 		set { PlayerValues.silver = value; }
 	}
 
+	// the save loads with the first menu that comes up; the Metro menu has no other call to SaveGame.Init
 	void Awake() {
 		Instance = this;
 		saveTransform();
+		SaveGame.Init();
 	}
 
 	// there is no store for downloadable content here: the Frozen Synapse squad comes with the PizzaPrefs flag alone

@@ -1,8 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-// The player's profile. Silver, the active squad and the counters live in PizzaPrefs; the teams and their soldiers are
-// TeamInfo/CharacterInfo built from the squads' saved forms ("Squad{i}", "Squad{i}Soldier{n}": MetroSaveDataSquad and
+// The player's profile. Silver and the active squad live in PizzaPrefs itself; the counters are read and written by
+// loadPlayerInfo/savePlayerInfo; the teams and their soldiers are TeamInfo/CharacterInfo built from the squads' saved forms ("Squad{i}", "Squad{i}Soldier{n}": MetroSaveDataSquad and
 // MetroSaveDataSquaddie) and written back to them.
 public class PlayerValues {
 	// cast from the squad index: 1 SEALs, 2 Special Forces, 3 Rangers, 4 JTF2, 5 SAS, 6 KSK, 7 Spetsnaz, 8 Frozen Synapse
