@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 public static class Catalogue
 {
-	public const string missionCategory = "Office";
+	public const string missionList = "Office";
 
 	// builds it inactive and wakes it whole, so each MetroListData finds its items when it wakes
 	public static MetroData Build()
@@ -70,7 +70,7 @@ public static class Catalogue
 
 		List(root, "Premium");
 
-		Transform missions = List(root, missionCategory);
+		Transform missions = List(root, missionList);
 		MetroListDataMission first = Mission(missions, "OfficeMission1", "SCN_OFF_BLD_01", GameManager.GameMode.TerroristHunt, new int[] { 0, 0, 0, 0, 0 });
 		MetroListDataMission second = Mission(missions, "OfficeMission2", "SCN_OFF_BLD_01", GameManager.GameMode.BombDefusal, new int[] { 1, 2, 4, 6, 8 });
 		first.nextMission = second;
@@ -85,7 +85,7 @@ public static class Catalogue
 		go.transform.parent = root.transform;
 		MetroListData list = go.AddComponent<MetroListData>();
 		list.compoundDataList = new List<MetroListData>();
-		if (category == missionCategory) {
+		if (category == missionList) {
 			list.dontSort = true;
 		}
 		return go.transform;
@@ -139,7 +139,7 @@ public static class Catalogue
 		mission.missionType = mode;
 		mission.difficultyUnlocks = unlocks;
 		mission.localizedMissionString = id;
-		mission.localizedLocationString = missionCategory;
+		mission.localizedLocationString = missionList;
 		mission.opTitle = id;
 		mission.flagSpriteName = "BC_Sprites_flag_usa";
 		return mission;

@@ -37,6 +37,9 @@ public class PlayerValues {
 	// the saved form each team was built from or last written as; a team whose save changed since is built again
 	private static Dictionary<int, string> loadedForms = new Dictionary<int, string>();
 
+	// a team set by hand, played while no created squad is selected (a level started on its own)
+	private static TeamInfo assignedTeam;
+
 	// the selected squad's team, built again from its save when that changed (the menus edit the saves)
 	public static TeamInfo currSquadInfo {
 		get {
@@ -45,7 +48,16 @@ public class PlayerValues {
 			if (team == null || saveChanged(index)) {
 				team = loadTeam(index);
 			}
-			return team;
+			return team != null ? team : assignedTeam;
+		}
+		set {
+			assignedTeam = value;
+			if (value != null && value.squadIndex > 0) {
+				teams.Remove(teamWithIndex(value.squadIndex));
+				teams.Add(value);
+				loadedForms[value.squadIndex] = savedForm(value.squadIndex);
+				listCharacters();
+			}
 		}
 	}
 

@@ -88,8 +88,12 @@ public class ProfileTests : GameTest
 	public void SelectedSquadFollowsTheMenusEditsButKeepsAMissionsChanges()
 	{
 		Catalogue.Build();
+		// no squad yet: a team set by hand is played (a level started on its own makes one)
+		TeamInfo generated = TeamInfo.generateNewTeam();
+		PlayerValues.currSquadInfo = generated;
+		Assert.Same(generated, PlayerValues.currSquadInfo);
+
 		CreateSquad(1, "Alpha Team");
-		SaveGame.Init();
 		Assert.Equal(1, PlayerValues.currSquadInfo.squadIndex);
 
 		// a menu renames a soldier and saves him: the squad the mission gets has the new name
