@@ -23,6 +23,9 @@ public static class MissionLevel
 	// (0 floor, 1 half cover, 2 wall, 3 door, 4 low cover, 5 black wall, 6 open doorway, 7 three-quarter cover).
 	public static GameManager Begin(string[] rows)
 	{
+		if (MetroData.Instance == null) {
+			Catalogue.Build();
+		}
 		GameObject gmObject = new GameObject("GameManager");
 		gameManager = gmObject.AddComponent<GameManager>();
 		gameManager.gameRecording = gmObject.AddComponent<GameRecording>();
@@ -524,7 +527,7 @@ public static class MissionLevel
 			hud.tacticButtons[i] = Button(hud.choicesPanel, "Tactic," + tactics[i], h, tactics[i].ToUpper(), 430, 300 - i * 36, 150, 32);
 		}
 		hud.undoButton = Button(h, "UndoButton", h, "UNDO", 110, -330, 100, 50);
-		Button(h, "ConfirmButton", h, "OK", 220, -330, 100, 50);
+		Button(hud.choicesPanel, "ConfirmButton", h, "OK", 220, -330, 100, 50);
 		hud.breachButton = Button(h, "BreachButton", h, "BREACH", 420, -330, 150, 70);
 		hud.breachButtonText = hud.breachButton.GetComponentInChildren<UILabel>();
 

@@ -232,6 +232,7 @@ public class GameManager : MonoBehaviour {
 			if (pc.myLoadout == null) {
 				pc.myLoadout = new Loadout(true);
 			}
+			pc.visualHealth = pc.health;
 			startingInvSlot0[i] = pc.myLoadout.invSlot0;
 			startingInvSlot1[i] = pc.myLoadout.invSlot1;
 		}

@@ -279,7 +279,7 @@ public class NGUI_TacOverlay : MonoBehaviour {
 		GameManager gm = GameManager.m;
 		bool active = false;
 		if (gm.choosingDoors) {
-			active = doorEntryManager != null && doorEntryManager.doorAssignments != null && !BreachingReorderer.resolving && !doorEntryManager.isActive;
+			active = doorEntryManager != null && doorEntryManager.doorAssignments != null && !BreachingReorderer.resolving;
 			if (active) {
 				foreach (int door in doorEntryManager.doorAssignments) {
 					if (door < 0) {
