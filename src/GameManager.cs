@@ -494,6 +494,18 @@ public class GameManager : MonoBehaviour {
 	void startDoorSelection() {
 		state = GameState.Running;
 		choosingDoors = true;
+		DoorEntryManager doors = NGUI_TacOverlay.tacOverlay.doorEntryManager;
+		if (TutorialManager.i != null && !doingExtraction()) {
+			//the tutorial's squad goes in by its one door
+			doors.gameObject.SetActive(true);
+			doors.AfterUav();
+			for (int i = 0; i < doors.doorAssignments.Length; i++) {
+				doors.doorAssignments[i] = TutorialManager.i.insertionPoint;
+			}
+			doors.AssignSpawnPoints();
+			NGUI_TacOverlay.tacOverlay.endDoorSelection();
+			return;
+		}
 		if (!doingExtraction()) {
 			NGUI_TacOverlay.tacOverlay.doorEntryManager.gameObject.SetActive(true);
 		}
@@ -1040,18 +1052,21 @@ public class GameManager : MonoBehaviour {
 				}
 				gameRecording.AddEvent(new RecEventPlayParticleEffect("breachCharge", door.position));
 				door.breakDoor();
-				propogateSound(door, 20f);
 				useConsumable(inventory, "conBreachCharge");
 				break;
 			case DoorEntryManager.EntryType.Shotgun:
 				door.breakDoor();
-				propogateSound(door, 10f);
 				break;
 			case DoorEntryManager.EntryType.Pick:
 				door.lockPicked = true;
 				door.openDoor(false, 0f, breacher);
 				useConsumable(inventory, "conLockpick");
 				break;
+			}
+			if (door.myDoorState == GridCell.doorState.Broken) {
+				foreach (Room room in door.ConnectedRooms()) {
+					revealRoom(room);
+				}
 			}
 		}
 	}
