@@ -206,6 +206,7 @@ public static class MissionLevel
 	// the cameras, the HUD and the screens' objects; the squad's prefabs on the GameManager
 	public static void Finish()
 	{
+		MissionScreens.Build();
 		GameManager gm = gameManager;
 		BuildCameras(gm);
 		BuildWorldIcons(gm);
