@@ -10,6 +10,15 @@ public static class Scene_AfterActionReportUI
 
 	public static void Setup()
 	{
+		// the missions (stars, the next mission) and the consumables' costs come from the catalogue
+		if (MetroData.Instance == null) {
+			Catalogue.Build();
+		}
+		// opened on its own, with no squad in the save: the report is of a squad made as the menus would
+		SaveGame.Init();
+		if (PlayerValues.currSquadInfo == null) {
+			PlayerValues.currSquadInfo = TeamInfo.generateNewTeam();
+		}
 		GameObject root = new GameObject("UI Root");
 		root.layer = uiLayer;
 		root.AddComponent<UIRoot>();
