@@ -46,6 +46,7 @@ public class Loadout
 			this.gripId = string.Empty;
 			this.invSlot0 = "none";
 			this.invSlot1 = "none";
+			this.uniform = this.vest = this.helmet = string.Empty;
 		}
 	}
 

@@ -52,8 +52,13 @@ public class MainMenu_TeamCreate : MainMenu_Submenu
 		if(bN == "TeamMember4" && curSelectedMan != 3)
 			changeTeamMember(3);
 		if(bN == "TeamMember_Confirm")
-		{	MainMenu_Controller.teamInProgress = null;
-			PlayerValues.CurrentlySelectedSquadIndex = PlayerValues.teams.Count-1;
+		{	TeamInfo team = MainMenu_Controller.teamInProgress;
+			MainMenu_Controller.teamInProgress = null;
+			team.squadIndex = 1;
+			while(new TeamInfo(team.squadIndex).isCreated) team.squadIndex ++;
+			team.isCreated = true;
+			PlayerValues.currSquadInfo = team;
+			PlayerValues.CurrentlySelectedSquadIndex = team.squadIndex;
 			ScDebug.Log("Currently Selected Squad: "+PlayerValues.CurrentlySelectedSquadIndex);
 			SaveGame.SaveToPlayerPrefs();
 			mainScript.TransitionMenu(1);

@@ -64,7 +64,7 @@ public class LegacyTests : GameTest
 	}
 
 	[Fact]
-	public void DeployingSpendsFuelAndLoadsTheLevelThroughLoadingLand()
+	public void DeployingSpendsFuelAndTheSquadPlaysTheRoomsLevel()
 	{
 		StartAtTheMenu();
 		CreateTeam();
@@ -73,9 +73,10 @@ public class LegacyTests : GameTest
 		Assert.Contains("text RewardSilver: 400", screen);
 		Do("click Button_Deploy");
 		Assert.Equal(fuel - 4, CampaignProgression.fuel);
-		Assert.Equal("SCN_OFF_BLD_01", LoadScreen.levelToLoad);
-		Do("wait 2.5");
-		Assert.Equal("LoadingLand", Application.loadedLevelName);
+		Assert.Equal("MainMenuMinotro", Application.loadedLevelName);
+		screen = Do("wait 3", "show");
+		Assert.Equal("SCN_OFF_BLD_01", Application.loadedLevelName);
+		Assert.Contains("button PC1 " + PlayerValues.currSquadInfo.teamMembers[1].FullName, screen);
 	}
 
 	[Fact]
