@@ -47,6 +47,18 @@ public static class MissionLevel
 			}
 		}
 		gridManager.GenerateGridFromTexture2D(colors, width, rows.Length, "Grid");
+		// a door object on every door cell
+		for (int z = 0; z < rows.Length; z++) {
+			for (int x = 0; x < width; x++) {
+				if (rows[z][x] == '3') {
+					GameObject door = new GameObject("Door " + x + "," + z);
+					door.transform.position = new Vector3(x, -0.5f, z);
+					door.AddComponent<MeshFilter>();
+					door.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Diffuse"));
+					door.AddComponent<WorldDoor>();
+				}
+			}
+		}
 
 		levelManager = new GameObject("LevelManager").AddComponent<LevelManager>();
 		levelManager.insertionPoints = new GameManager.InsertionPoint[0];

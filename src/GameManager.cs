@@ -951,8 +951,11 @@ public class GameManager : MonoBehaviour {
 	void tick() {
 		playerSquad.runFrameTick();
 		foreach (EnemyCharacter ec in enemyCharacters) {
-			if (ec.isPooled || ec.isDead()) {
+			if (ec.isPooled) {
 				continue;
+			}
+			if (ec.isDead()) {
+				ec.deathTick();
 			}
 			if (ec.isAlive() || (ec.myAI != null && ec.myAI.actsWhileDead)) {
 				ec.runFrameTick();
