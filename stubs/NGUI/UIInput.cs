@@ -1,6 +1,6 @@
-// Stands in for NGUI (the Tasharen Entertainment UI plug-in): UIInput, a text field. Once selected (clicked) it takes the
-// typed characters (Input.inputString) into its label, shown with a caret; Return (typed, or the submit key) sends
-// functionName(text) to eventReceiver (its own object when none) and ends the selection.
+// Stands in for NGUI (the Tasharen Entertainment UI plug-in): UIInput, a text field. Once selected (clicked) it starts
+// empty and takes the typed characters (Input.inputString) into its label, shown with a caret; Return (typed, or the
+// submit key) sends functionName(text) to eventReceiver (its own object when none) and ends the selection.
 using UnityEngine;
 
 public class UIInput : MonoBehaviour {
@@ -13,6 +13,7 @@ public class UIInput : MonoBehaviour {
 	public string functionName = "OnSubmit";
 
 	string mText = "";
+	string mOldText = "";
 	bool mSelected = false;
 
 	public string text {
@@ -30,12 +31,20 @@ public class UIInput : MonoBehaviour {
 
 	void OnSelect(bool isSelected) {
 		if (label == null || !enabled) return;
+		// the release of the Return that ended the input reaches UICamera as a click: it doesn't start a new one
+		if (isSelected && Input.GetKeyUp(KeyCode.Return)) {
+			selected = false;
+			return;
+		}
 		if (isSelected) {
-			mText = label.text;
+			mOldText = label.text;
+			mText = "";
 			mSelected = true;
 			UpdateLabel();
 		} else if (mSelected) {
+			// left without Return: what was typed stays shown, or the old text when nothing was
 			mSelected = false;
+			if (mText == "") mText = mOldText;
 			UpdateLabel();
 		}
 	}
