@@ -93,7 +93,7 @@ public class MetroPurchaseItemEvent : MonoBehaviour
 						msg = LocStrings.strings["purchase?"];
 					}
 					title = title.Replace("{itemName}", LocStrings.strings[dataItem.gameObject.name]);
-					MetroMessageBox.Show(msg, title, MetroMsg.OKCancel, BuyTheThing, LocStrings.strings["buy"].ToUpper(), null, LocStrings.strings["cancel"].ToUpper(), dataItem);
+					MetroMessageBox.Show(msg, title, MetroMsg.OKCancel, BuyTheThing, LocStrings.strings["buy"].ToUpper(), null, LocStrings.strings["cancel"].ToUpper(), dataItem, 1);
 				}
 				else
 				{
