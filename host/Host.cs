@@ -42,18 +42,25 @@ public static class Host
 		return !Application.quitRequested;
 	}
 
-	// The active object of that name, one that takes the pointer (has an enabled collider) first.
+	// The active object of that name, one that takes the pointer (has an enabled collider) first, on the screen first.
 	public static GameObject Find(string name)
 	{
-		GameObject found = null;
+		GameObject found = null, offScreen = null;
 		foreach (Transform t in UnityEngine.Object.FindObjectsOfType(typeof(Transform))) {
 			if (t.name != name)
 				continue;
-			if (t.collider != null && t.collider.enabled)
-				return t.gameObject;
+			if (t.collider != null && t.collider.enabled) {
+				Vector3 p = ScreenPoint(t.gameObject);
+				if (p.x >= 0 && p.y >= 0 && p.x <= Screen.width && p.y <= Screen.height)
+					return t.gameObject;
+				if (offScreen == null)
+					offScreen = t.gameObject;
+			}
 			if (found == null)
 				found = t.gameObject;
 		}
+		if (offScreen != null)
+			return offScreen;
 		if (found == null)
 			throw new Exception("no active object named " + name);
 		return found;
