@@ -10,6 +10,7 @@ public static class Scene_MetroUI
 	const float mid = 478f;
 
 	static UIAtlas atlas;
+	static MetroData catalogue;
 	static Transform slider;
 	static List<GameObject> tabs;
 	static List<MetroIapCard> iapCards;
@@ -23,12 +24,12 @@ public static class Scene_MetroUI
 
 	public static void Setup()
 	{
+		panelRoots = new List<Transform>();
 		BuildCatalogue();
 		atlas = Atlas();
 		FillResources();
 		tabs = new List<GameObject>();
 		iapCards = new List<MetroIapCard>();
-		panelRoots = new List<Transform>();
 
 		GameObject root = Obj("UI Root", null, 0, 0);
 		root.transform.localScale = new Vector3(2f / 768f, 2f / 768f, 2f / 768f);
@@ -135,9 +136,23 @@ public static class Scene_MetroUI
 		return null;
 	}
 
-	// The MetroData catalogue that the menu scenes hold.
+	// The MetroData catalogue that the menu scenes hold, with the compound list of all gear the marketplace shows, and
+	// the store's manager.
 	static void BuildCatalogue()
 	{
+		MetroData data = Catalogue.Build();
+		catalogue = data;
+		GameObject gear = new GameObject("Gear");
+		gear.transform.parent = data.transform;
+		MetroListData gearList = gear.AddComponent<MetroListData>();
+		gearList.compoundDataList = new List<MetroListData>();
+		string[] parts = { "GearUniforms", "GearVests", "GearHelmets", "GearFacegear" };
+		foreach (string part in parts)
+		{
+			gearList.compoundDataList.Add(data.GetMetroListData(part));
+		}
+		gearList.associatedInventory = string.Empty;
+		new GameObject("IapManager").AddComponent<IapManager>();
 	}
 
 	#region building blocks
@@ -227,13 +242,8 @@ public static class Scene_MetroUI
 	static MetroStatBlocks StatBlocks(string name, Transform parent, float x, float y)
 	{
 		MetroStatBlocks blocks = Obj(name, parent, x, y).AddComponent<MetroStatBlocks>();
-		blocks.blocks = new UISprite[5];
-		blocks.backBlocks = new UISprite[5];
-		for (int i = 0; i < 5; i++)
-		{
-			blocks.backBlocks[i] = Sprite("Back" + i, blocks.transform, i * 30, 0, "White");
-			blocks.blocks[i] = Sprite("Block" + i, blocks.transform, i * 30, 0, "White");
-		}
+		blocks.backBlocks = new UISprite[] { Sprite("Back", blocks.transform, 0, 0, "White") };
+		blocks.blocks = new UISprite[] { Sprite("Bar", blocks.transform, 0, 0, "White") };
 		blocks.icon = Sprite("Icon", blocks.transform, -40, 0, "Blank");
 		return blocks;
 	}
@@ -386,6 +396,8 @@ public static class Scene_MetroUI
 		pc.blackGuyMaterialArms = new Material(Shader.Find("Diffuse"));
 		pc.ikLimb = root.AddComponent<IKLimb>();
 		pc.ikLimb.target = Child(root, "LeftHandTarget");
+		pc.headAccessories = new GameObject[0];
+		pc.bodyRenderers = new Renderer[0];
 		pc.defaultUniform = string.Empty;
 		pc.defaultVest = string.Empty;
 		pc.defaultHelmet = string.Empty;
@@ -744,7 +756,7 @@ public static class Scene_MetroUI
 		dot.bombMissionBox = boxes[1];
 		dot.extractionMissionBox = boxes[2];
 
-		MetroListData missions = MetroData.Instance.GetMetroListData(category);
+		MetroListData missions = catalogue.GetMetroListData(category);
 		missions.CheckData();
 		int panelIndex = 0;
 		for (int i = 0; i < missions.data.Count; i++)
@@ -760,30 +772,18 @@ public static class Scene_MetroUI
 		}
 	}
 
+	// one card a product the store sells, named after its IAP id (as the items' associatedIAPCard name them)
 	static void IapCards(Transform parent)
 	{
-		List<string> names = new List<string>();
-		foreach (MetroListDataItem item in Object.FindObjectsOfType(typeof(MetroListDataItem)))
+		string[] ids = ((IapManager)Object.FindObjectOfType(typeof(IapManager))).productIds;
+		for (int i = 0; i < ids.Length; i++)
 		{
-			if (!string.IsNullOrEmpty(item.associatedIAPCard) && !names.Contains(item.associatedIAPCard))
-			{
-				names.Add(item.associatedIAPCard);
-			}
-		}
-		names.Sort();
-		for (int i = 0; i < names.Count; i++)
-		{
-			GameObject cardObj = Button(names[i], parent, -350 + (i % 4) * 230, 200 - (i / 4) * 150);
+			GameObject cardObj = Button(ids[i], parent, -350 + (i % 4) * 230, 200 - (i / 4) * 150);
 			MetroIapCard card = cardObj.AddComponent<MetroIapCard>();
-			card.iapId = IapIdOf(names[i]);
+			card.iapId = ids[i];
 			card.priceLabel = Label("Price", cardObj.transform, 0, -50, string.Empty);
 			iapCards.Add(card);
 		}
-	}
-
-	static string IapIdOf(string cardName)
-	{
-		return cardName;
 	}
 
 	static void SettingsSlider(string name, Transform parent, float y, bool music)
@@ -802,7 +802,7 @@ public static class Scene_MetroUI
 		GameObject panel = Panel("SquadSelectPanel", tab, "SELECT SQUAD");
 		MetroSquadSelect select = panel.AddComponent<MetroSquadSelect>();
 		List<SquadSelectGuy> guys = new List<SquadSelectGuy>();
-		foreach (MetroListDataItem item in MetroData.Instance.GetCategory("Squads"))
+		foreach (MetroListDataItem item in catalogue.GetCategory("Squads"))
 		{
 			MetroListDataSquad squad = item as MetroListDataSquad;
 			if (squad == null)
@@ -810,7 +810,8 @@ public static class Scene_MetroUI
 				continue;
 			}
 			GameObject guyObj = Button("SquadGuy" + squad.squadIndex, panel.transform, -400 + guys.Count * 110, 280);
-			guyObj.GetComponent<BoxCollider>().size = new Vector3(100, 100, 1);
+			// SquadSelectGuy scales itself to some 370 units: its collider is sized for that
+			guyObj.GetComponent<BoxCollider>().size = new Vector3(0.27f, 0.27f, 1);
 			SquadSelectGuy guy = guyObj.AddComponent<SquadSelectGuy>();
 			guy.squadSelect = select;
 			guy.mySquadID = squad.squadIndex;

@@ -21,6 +21,10 @@ public class PlayerCharacter : Character {
 	public Transform patchParent;
 	public Transform patchParent2;
 
+	void Awake() {
+		mecanimAnimator = GetComponentInChildren<Animator>();
+	}
+
 	public bool isOutOfTheGame() {
 		return false;
 	}
