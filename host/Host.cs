@@ -1,5 +1,6 @@
 // The start's part of Unity: runs frames and turns typed commands into what a player does (see README).
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using UnityEngine;
@@ -44,8 +45,13 @@ public static class Host
 	}
 
 	// The active object of that name, one that takes the pointer (has an enabled collider) first, on the screen first.
+	// NAME#N: the N-th of the on-screen objects of that name that take the pointer, read as a page (top row first).
 	public static GameObject Find(string name)
 	{
+		int hash = name.LastIndexOf('#');
+		int nth;
+		if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth))
+			return FindNth(name.Substring(0, hash), nth);
 		GameObject found = null, offScreen = null;
 		foreach (Transform t in UnityEngine.Object.FindObjectsOfType(typeof(Transform))) {
 			if (t.name != name)
@@ -65,6 +71,26 @@ public static class Host
 		if (found == null)
 			throw new Exception("no active object named " + name);
 		return found;
+	}
+
+	static GameObject FindNth(string name, int nth)
+	{
+		List<GameObject> onScreen = new List<GameObject>();
+		foreach (Transform t in UnityEngine.Object.FindObjectsOfType(typeof(Transform))) {
+			if (t.name != name || t.collider == null || !t.collider.enabled)
+				continue;
+			Vector3 p = ScreenPoint(t.gameObject);
+			if (p.x >= 0 && p.y >= 0 && p.x <= Screen.width && p.y <= Screen.height)
+				onScreen.Add(t.gameObject);
+		}
+		onScreen.Sort(delegate(GameObject a, GameObject b) {
+			Vector3 pa = ScreenPoint(a), pb = ScreenPoint(b);
+			int row = Mathf.RoundToInt(pb.y).CompareTo(Mathf.RoundToInt(pa.y));
+			return row != 0 ? row : pa.x.CompareTo(pb.x);
+		});
+		if (nth < 1 || nth > onScreen.Count)
+			throw new Exception("no " + name + " #" + nth + " on the screen (" + onScreen.Count + " there)");
+		return onScreen[nth - 1];
 	}
 
 	// Where the object stands on the screen, through the camera that draws its layer (an NGUI camera first).

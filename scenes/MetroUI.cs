@@ -64,7 +64,7 @@ public static class Scene_MetroUI
 		// the tabs, in the order the slider stacks them when going deeper
 		string[] tabNames = {
 			"MainTab", "OfficeMissionsTab", "SquadSelectTab", "SquadCreationTab1", "SquadCreationTab2", "SquadCreationTab3",
-			"SquadCreationTab4", "SquadConfirmationTab", "SquadTab", "SoldierTab",
+			"SquadCreationTab4", "SquadConfirmationTab", "SquadTab", "Soldier1Tab", "Soldier2Tab", "Soldier3Tab", "Soldier4Tab",
 			"Guns1Tab", "GearUniforms1Tab", "GearVests1Tab", "GearHelmets1Tab", "Guns2Tab", "GearUniforms2Tab", "GearVests2Tab", "GearHelmets2Tab",
 			"Guns3Tab", "GearUniforms3Tab", "GearVests3Tab", "GearHelmets3Tab", "Guns4Tab", "GearUniforms4Tab", "GearVests4Tab", "GearHelmets4Tab",
 			"PickerTab", "MarketTab", "GunDetailsTab", "AttachmentDetailsTab", "ConsumableDetailsTab", "GearDetailsTab",
@@ -91,7 +91,10 @@ public static class Scene_MetroUI
 		}
 		MetroSquadConfirmationManager confirmation = SquadConfirmationTab(TabOf("SquadConfirmationTab"));
 		SquadTab(TabOf("SquadTab"));
-		SoldierTab(TabOf("SoldierTab"));
+		for (int i = 1; i <= 4; i++)
+		{
+			SoldierTab(TabOf("Soldier" + i + "Tab"), i);
+		}
 		for (int i = 1; i <= 4; i++)
 		{
 			EquipListTab(TabOf("Guns" + i + "Tab"), "Guns", i);
@@ -113,11 +116,12 @@ public static class Scene_MetroUI
 		metroSlider.squadCreationManagers = managers;
 		metroSlider.squadConfirmationManager = confirmation;
 
-		// Tabs wake when the slider first shows them, as the lists in them need the slider's tabs; the equip tab
-		// wakes with the scene, as MetroEquipTab.Instance is read before it is first shown.
+		// Tabs wake when the slider first shows them, as the lists in them need the slider's tabs; the detail tabs
+		// wake with the scene, as the lists jump to the panels they make then (and MetroEquipTab.Instance is read
+		// before the equip tab is first shown).
 		foreach (GameObject tab in tabs)
 		{
-			if (tab != equipTab)
+			if (tab.GetComponent<MetroItemListTab>() == null)
 			{
 				tab.SetActive(false);
 			}
@@ -274,8 +278,13 @@ public static class Scene_MetroUI
 			"USFlagSlim", "CanadianFlagSlim", "UKFlagSlim", "GermanFlagSlim", "RussianFlagSlim", "FrozenSynapseFlagSlim",
 			"BC_Sprites_flag_usa", "BC_Sprites_flag_canada", "BC_Sprites_flag_uk",
 			"CharityPatch1", "CharityPatch2", "BreacherPatch", "DirectActionPatch", "FireteamLeaderPatch", "IntelligencePatch",
-			"MedicPatch", "WeaponsSergeantPatch", "AccuracyPatch", "CriticalPatch", "DamagePatch", "EvasionPatch", "HealthPatch", "SpeedPatch"
+			"MedicPatch", "WeaponsSergeantPatch", "AccuracyPatch", "CriticalPatch", "DamagePatch", "EvasionPatch", "HealthPatch", "SpeedPatch",
+			"BC_Icon_firstShot", "BC_Icons_arrowNext", "BC_Icons_catch", "BC_Icons_doorWedge", "BC_Icons_drawFire", "BC_Icons_flashbang",
+			"BC_Icons_ghost", "BC_Icons_grenade", "BC_Icons_hold", "BC_Icons_large_med", "BC_Icons_moralBoost", "BC_Icons_regeneration",
+			"BC_Icons_sniper", "BC_Icons_sprint", "BC_Icons_stabilize", "BC_Icons_surprise", "BC_Icons_throw", "UI_ICON_cover_full",
+			"UI_ICON_cover_half", "UI_ICON_marksman", "UI_ICON_suppressingFire", "UI_Icon_suppressingFire"
 		};
+
 		foreach (string n in names)
 		{
 			AddSprite(a, n);
@@ -309,6 +318,10 @@ public static class Scene_MetroUI
 			MetroListDataWeapon weapon = item as MetroListDataWeapon;
 			if (weapon != null)
 			{
+				if (string.IsNullOrEmpty(weapon.previewResourceString))
+				{
+					weapon.previewResourceString = "MetroUI/Equipment/Guns/MK_" + weapon.gameObject.name;
+				}
 				GunPrefab(weapon.previewResourceString, weapon);
 				GunPrefab("Equipment/Guns/" + weapon.gameObject.name, weapon);
 				GunPrefab("Equipment/Guns/MK_" + weapon.gameObject.name, weapon);
@@ -589,6 +602,7 @@ public static class Scene_MetroUI
 		detailPanel = Asset("DetailPanel");
 		panelRoots.Add(detailPanel.transform);
 		detailPanel.AddComponent<MetroDetailPanel>();
+		detailPanel.AddComponent<MetroPanelData>().breadcrumbs = "DETAILS";
 		Text("Title", detailPanel.transform, -250, 280, string.Empty);
 		Text("Description", detailPanel.transform, -250, 200, string.Empty);
 		Text("Attachments", detailPanel.transform, -250, 150, string.Empty);
@@ -641,6 +655,7 @@ public static class Scene_MetroUI
 		missionPanel = Asset("MissionPanel");
 		panelRoots.Add(missionPanel.transform);
 		missionPanel.AddComponent<MetroMissionPanel>();
+		missionPanel.AddComponent<MetroPanelData>().breadcrumbs = "CAMPAIGN > MISSION";
 		Text("Title", missionPanel.transform, -250, 280, string.Empty);
 		Text("Location", missionPanel.transform, -250, 240, string.Empty);
 		Text("Description", missionPanel.transform, -250, 200, string.Empty);
@@ -708,7 +723,6 @@ public static class Scene_MetroUI
 			GameObject mode = Button(modeKeys[i] + "Mode", campaign.transform, -350 + i * 230, 250);
 			modes[i] = mode.AddComponent<MetroSelectToggle>();
 			modes[i].colorChange = Sprite("Background", mode.transform, 0, 0, "White");
-			modes[i].labelToRecolor = Text("Label", mode.transform, 0, 0, string.Empty);
 			modes[i].localizedString = modeKeys[i];
 		}
 		modes[0].selectedIfTerroristHunt = true;
@@ -958,20 +972,11 @@ public static class Scene_MetroUI
 		}
 	}
 
-	static void SoldierTab(GameObject tab)
+	static void SoldierTab(GameObject tab, int soldier)
 	{
-		for (int i = 1; i <= 4; i++)
-		{
-			SoldierPanel(tab, i);
-		}
-		for (int i = 1; i <= 4; i++)
-		{
-			StatsPanel(tab, i);
-		}
-		for (int i = 1; i <= 4; i++)
-		{
-			PerksPanel(tab, i);
-		}
+		SoldierPanel(tab, soldier);
+		StatsPanel(tab, soldier);
+		PerksPanel(tab, soldier);
 	}
 
 	// A soldier's panel: the preview with its stats, the weapon, the gear and consumable slots, patches and colours.

@@ -17,6 +17,14 @@ public class MetroDetailPanel : MonoBehaviour
 	private MetroListDataItem data;
 	private GameObject previewObj;
 
+	void OnEnable()
+	{
+		if (data != null)
+		{
+			RefreshPurchaseData();
+		}
+	}
+
 	public void SetData(MetroListDataItem aData)
 	{
 		data = aData;
