@@ -1,8 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-// The player's profile. Silver, the active squad and the counters live in PizzaPrefs; the teams and their soldiers are
-// TeamInfo/CharacterInfo built from the squads' saved forms ("Squad{i}", "Squad{i}Soldier{n}": MetroSaveDataSquad and
+// The player's profile. Silver and the active squad live in PizzaPrefs itself; the counters are read and written by
+// loadPlayerInfo/savePlayerInfo; the teams and their soldiers are TeamInfo/CharacterInfo built from the squads' saved forms ("Squad{i}", "Squad{i}Soldier{n}": MetroSaveDataSquad and
 // MetroSaveDataSquaddie) and written back to them.
 public class PlayerValues {
 	// cast from the squad index: 1 SEALs, 2 Special Forces, 3 Rangers, 4 JTF2, 5 SAS, 6 KSK, 7 Spetsnaz, 8 Frozen Synapse
@@ -37,6 +37,9 @@ public class PlayerValues {
 	// the saved form each team was built from or last written as; a team whose save changed since is built again
 	private static Dictionary<int, string> loadedForms = new Dictionary<int, string>();
 
+	// a team set by hand, played while no created squad is selected (a level started on its own)
+	private static TeamInfo assignedTeam;
+
 	// the selected squad's team, built again from its save when that changed (the menus edit the saves)
 	public static TeamInfo currSquadInfo {
 		get {
@@ -45,7 +48,16 @@ public class PlayerValues {
 			if (team == null || saveChanged(index)) {
 				team = loadTeam(index);
 			}
-			return team;
+			return team != null ? team : assignedTeam;
+		}
+		set {
+			assignedTeam = value;
+			if (value != null && value.squadIndex > 0) {
+				teams.Remove(teamWithIndex(value.squadIndex));
+				teams.Add(value);
+				loadedForms[value.squadIndex] = savedForm(value.squadIndex);
+				listCharacters();
+			}
 		}
 	}
 
