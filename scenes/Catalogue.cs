@@ -31,6 +31,7 @@ public static class Catalogue
 		Item<MetroListDataItem>(consumables, "conGenericFragGrenade", 50, MetroListDataItem.ItemAtlas.consumables);
 		Item<MetroListDataItem>(consumables, "conGenericFlashGrenade", 40, MetroListDataItem.ItemAtlas.consumables);
 		Item<MetroListDataItem>(consumables, "conGenericMedpack", 60, MetroListDataItem.ItemAtlas.consumables);
+		Item<MetroListDataItem>(consumables, "conUAV", 250, MetroListDataItem.ItemAtlas.consumables).globalConsumable = true;	// bought in the marketplace for a mission's UAV
 
 		Transform uniforms = List(root, "GearUniforms");
 		Gear(uniforms, "Prefab_Uniform_Multicam", 0, MetroListDataGear.GearType.Uniform);
@@ -53,6 +54,10 @@ public static class Catalogue
 		breacher.patchID = 2;
 		breacher.iapId = "Breacher_Patch";	// bought in the store
 		breacher.multiPurchase = false;
+		breacher.associatedIAPCard = "Breacher_Patch";	// the store's card offers it until it is bought
+		MetroListDataItem breacherOwned = Item<MetroListDataItem>(patches, "BreacherPatch", 0, MetroListDataItem.ItemAtlas.patches);
+		breacherOwned.patchID = 2;
+		breacherOwned.iapLock = "Breacher_Patch";	// shown once bought
 
 		Transform squads = List(root, "Squads");
 		string[] flags = { "", "usa", "usa", "usa", "canada", "uk", "germany", "russia", "frozenSynapse" };
@@ -66,6 +71,7 @@ public static class Catalogue
 			squad.defaultVest = i == 5 ? "Prefab_Vest_SAS" : "Prefab_Vest_Plate";
 			squad.defaultHelmet = "Prefab_Helmet_Ops";
 			squad.isFrozenSynapse = i == 8;
+			squad.associatedIAPCard = i == 8 ? "Frozen_Synapse_Squad" : string.Empty;	// the store's card sells it
 		}
 
 		List(root, "Premium");
