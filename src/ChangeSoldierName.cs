@@ -110,6 +110,7 @@ Profiler.EndSample();
 			if( firstNameKeyboard == null && lastNameKeyboard == null ){
 				soldier.firstName = firstNameLabel.text;
 				soldier.lastName = lastNameLabel.text;
+				SaveGame.SaveToPlayerPrefs();
 				this.gameObject.SetActiveRecursively( false );
 			}
 		}

@@ -38,7 +38,9 @@ public class LegacyTests : GameTest
 		Assert.Contains("text SquadMember1: " + team.teamMembers[0].firstName + " " + team.teamMembers[0].lastName, screen);
 		Do("click TeamMember_Confirm", "click Squad_Button", "click Button2", "click FirstNameButton", "type Hicks", "click LastNameButton", "type O'Neil 2", "click ConfirmNameChange");
 		Assert.Same(team, PlayerValues.currSquadInfo);
-		Assert.Equal("Hicks O'Neil", team.teamMembers[1].FullName);
+		SaveGame.initialized = false;
+		StartAtTheMenu();
+		Assert.Contains("text SoldierName2: Hicks / O'Neil", Do("click Squad_Button", "show"));
 	}
 
 	[Fact]
