@@ -257,7 +257,9 @@ public class PlayerValues {
 		c.vestColor = sq.vestColor;
 		c.helmetColor = sq.helmetColor;
 		c.hasSecondSlot = sq.hasSecondSlot;
-		c.loadout = new Loadout(sq.gun, sq.invSlot0, sq.invSlot1);
+		c.loadout.gunId = sq.gun;	// on the new soldier's default loadout, whose stock attachments the legacy weapon screens read
+		c.loadout.invSlot0 = sq.invSlot0;
+		c.loadout.invSlot1 = sq.invSlot1;
 		c.loadout.metroGunID = sq.gunId;
 		c.loadout.uniform = sq.uniform;
 		c.loadout.alternateUniform = sq.alternateUniform;
