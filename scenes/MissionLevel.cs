@@ -166,8 +166,11 @@ public static class MissionLevel
 		EnemySpawnPoint sp = new GameObject("EnemySpawn " + x + "," + z).AddComponent<EnemySpawnPoint>();
 		sp.transform.position = new Vector3(x, -0.5f, z);
 		sp.initialOrientation = facing;
+		if (enemy == null) enemy = EnemyPrefab("Enemy");
+		sp.enemyPrefab = enemy;
 		return sp;
 	}
+	static EnemyCharacter enemy;
 
 	// an enemy layout for every difficulty: spawns that many of the points (the guaranteed ones first)
 	public static LevelManager.EnemyLayout AddEnemyLayout(int enemiesToSpawn, EnemySpawnPoint[] guaranteed, EnemySpawnPoint[] others)

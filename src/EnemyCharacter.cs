@@ -220,6 +220,14 @@ public class EnemyCharacter : Character {
 		setMyRenderers();
 	}
 
+	//the simulation moved him onto another cell: the grid knows him there (then a door there opens)
+	public override void onNewCell(GridCell cell) {
+		if (cell != MyGridCell) {
+			setupGridCoordinates();
+		}
+		base.onNewCell(cell);
+	}
+
 	#region Sight
 	public override void recalculateVisibleCells() {
 		if (MyGridCell != cellLastRecalculatedAt || directionOfView != lastDirectionOfView || angleOfView != lastAngleOfView || observedDoorChange) {

@@ -76,6 +76,14 @@ public class PlayerCharacter : Character {
 		return System.Array.IndexOf(blackPortraits, portrait) < 0;
 	}
 
+	//the simulation moved him onto another cell: the grid knows him there (then a door there opens)
+	public override void onNewCell(GridCell cell) {
+		if (cell != MyGridCell) {
+			setupGridCoordinates();
+		}
+		base.onNewCell(cell);
+	}
+
 	#region Sight
 	//the cells he looks at are seen while he looks (the enemies in them shown), and an enemy he sees is shown
 	public override void recalculateVisibleCells() {

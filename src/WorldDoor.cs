@@ -54,15 +54,23 @@ public class WorldDoor : MonoBehaviour {
 		SetStateVisual(myDoorState, secondary);
 	}
 
-	//the simulation's change: the playback shows it when it gets there (before the first turn, at once)
+	//a change while a turn is being recorded is shown when the playback gets there; any other at once
 	public void SetState(GridCell.doorState state, bool isSecondary) {
 		myDoorState = state;
 		secondary = isSecondary;
-		if (GameManager.m != null && GameManager.m.gameRecording != null && GameManager.m.gameRecording.turns != null && GameManager.m.gameRecording.turns.Count > 0) {
+		if (isRecording()) {
 			GameManager.m.gameRecording.AddEvent(new RecEventDoorStateChange(this, state, isSecondary));
 		} else {
 			SetStateVisual(state, isSecondary);
 		}
+	}
+
+	//the turn being recorded has its frames counted once it is done
+	static bool isRecording() {
+		if (GameManager.m == null || GameManager.m.gameRecording == null || GameManager.m.gameRecording.turns == null || GameManager.m.gameRecording.turns.Count == 0) {
+			return false;
+		}
+		return GameManager.m.gameRecording.CurrentTurn.totalFramesRecorded == 0;
 	}
 
 	public void SetStateVisual(GridCell.doorState state, bool isSecondary) {
