@@ -56,8 +56,12 @@ public static class Catalogue
 
 		Transform squads = List(root, "Squads");
 		string[] flags = { "", "usa", "usa", "usa", "canada", "uk", "germany", "russia", "frozenSynapse" };
+		string[] factions = { "", "Navy SEALs", "Army Special Forces", "Army Rangers", "JTF2", "SAS", "KSK", "Spetsnaz", "Petrov's Shard" };
 		for (int i = 1; i <= 8; i++) {
 			MetroListDataSquad squad = Item<MetroListDataSquad>(squads, "Squad" + i, i <= 4 ? 0 : 1500, MetroListDataItem.ItemAtlas.none);
+			// a squad's name is the faction it shows (MetroListData sorts squads by their objects' names instead)
+			squad.name = factions[i];
+			squad.description = factions[i] + ": four operators, ready to breach.";
 			squad.squadIndex = i;
 			squad.multiPurchase = false;
 			squad.icon = "BC_Sprites_flag_" + flags[i];

@@ -2,6 +2,7 @@ using UnityEngine;
 
 // The soldier: names, looks, level and experience, stats and class. Its saved form is MetroSaveDataSquaddie (mSoldier.cs);
 // PlayerValues builds it from that and writes it back.
+[System.Serializable]
 public class CharacterInfo {
 	// 0..5 in the order SquadCreationPage.soldierString numbers the classes; Generic, Leader, Field and Leadership are the
 	// names older screens test for the leader's class
