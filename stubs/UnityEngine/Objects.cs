@@ -31,7 +31,7 @@ namespace UnityEngine
 		internal int m_InstanceID;
 		internal bool m_Destroyed;
 		internal string m_Name = "";
-		public HideFlags hideFlags;
+		public HideFlags hideFlags { get; set; }
 
 		public Object() { m_InstanceID = ++s_NextID; }
 
@@ -337,7 +337,7 @@ namespace UnityEngine
 		internal bool m_Awoken;
 		internal bool m_On;
 		internal bool m_Started;
-		public bool useGUILayout = true;
+		public bool useGUILayout { get; set; } = true;
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
