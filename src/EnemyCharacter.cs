@@ -90,8 +90,9 @@ public class EnemyCharacter : Character {
 			public float inCoverFromSounds360Weight;
 			public float hiddenFromPlayersWeight;
 			public float inCoverFromPlayersWeight;
-			public float fullCoverWeight;
-			public float halfCoverWeight;
+			//a spot next to cover is better
+			public float fullCoverWeight = 2f;
+			public float halfCoverWeight = 1f;
 		}
 
 		[System.Serializable]
@@ -107,7 +108,8 @@ public class EnemyCharacter : Character {
 		[System.Serializable]
 		public class DistanceWeights {
 			public float distanceFromCurrentSpotWeight;
-			public float distanceFromPlayersWeight;
+			//a spot nearer the soldiers he knows of is better
+			public float distanceFromPlayersWeight = -1f;
 			public float distanceFromOtherEnemiesWeight;
 		}
 

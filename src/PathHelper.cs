@@ -5,7 +5,7 @@ using System.Collections.Generic;
 //a new search takes new values, so the marks left by an earlier one count as untouched
 public class PathHelper {
 	public static int closedStatus = 1;
-	public static int openStatus = 0;
+	static int openStatus = 0;
 
 	public static void newClosedOpenValues() {
 		closedStatus += 2;
@@ -16,7 +16,7 @@ public class PathHelper {
 		cell.pathfindingStatus = closedStatus;
 	}
 
-	public static void open(GridCell cell) {
+	static void open(GridCell cell) {
 		cell.pathfindingStatus = openStatus;
 	}
 

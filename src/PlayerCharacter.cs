@@ -57,6 +57,7 @@ public class PlayerCharacter : Character {
 				LoadGun(defaultGun == null ? string.Empty : defaultGun);
 			}
 		}
+		myName.name = name + " NameTag";
 		if (myInfo != null) {
 			myName.GetComponent<UILabel>().text = myInfo.lastName;
 		}

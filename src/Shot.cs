@@ -3,11 +3,11 @@ using UnityEngine;
 //one bullet from a shooter's cell to a target's cell: whether it misses, grazes, hits or kills outright (a crit),
 //the damage, and what the target makes of being shot at
 public class Shot {
-	public int accuracy;
-	public GridCell fromCell;
-	public GridCell toCell;
-	public Character shooter;
-	public Character target;
+	int accuracy;
+	GridCell fromCell;
+	GridCell toCell;
+	Character shooter;
+	Character target;
 
 	//damage a crit does: it kills what it hits
 	public const int critMinDamage = 100;

@@ -15,7 +15,7 @@ public class WorldDoor : MonoBehaviour {
 	public Transform hinge;
 	public float openAngle = 90f;
 
-	[System.NonSerialized] public GridCell myCell;
+	GridCell myCell;
 
 	void Awake() {
 		if (worldDoors == null) {

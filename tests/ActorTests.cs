@@ -124,7 +124,7 @@ public class ActorTests : GameTest
 	}
 
 	[Fact]
-	public void EnemyAI_Unalerted_HoldsHisCell_AlertedUnderFire_TakesCoverFromTheSoldier()
+	public void EnemyAI_Unalerted_HoldsHisCell_UnderFire_TakesCover_ToldOfASoldier_AnAggressiveOneGoesAfterHim()
 	{
 		BootToFirstPlan();
 		EnemyCharacter lobby = EnemyAt(4, 9);
@@ -140,6 +140,14 @@ public class ActorTests : GameTest
 		GridCell end = lobby.myAI.endPlace.cell;
 		Assert.NotEqual(lobby.MyGridCell, end);
 		Assert.True(end.hasHalfCoverFromCell(pc.MyGridCell));
+
+		// told where a soldier is but not fighting him, an aggressive one goes after him
+		EnemyCharacter office = EnemyAt(10, 8);
+		office.alertedBehavior = EnemySpawnPoint.behaviorType.Aggressive;
+		office.knowledge.seeSoldier(pc, false);
+		office.becomeAlerted();
+		office.chooseAIForRound();
+		Assert.True(GridCell.LinearDistanceBetweenCells(office.myAI.endPlace.cell, pc.MyGridCell) < office.distanceFromCharacter(pc) - 1f);
 	}
 
 	[Fact]
