@@ -3,6 +3,24 @@
 using UnityEngine;
 using Xunit;
 
+// the small level with a zombie in its enemy layout, at the back of the lobby
+public static class Scene_SCN_OFF_BLD_01_Zombie
+{
+	public static void Setup()
+	{
+		Scene_SCN_OFF_BLD_01.Setup();
+		GameObject asset = Engine.NewAsset("Zombie");
+		Zombie zombie = asset.AddComponent<Zombie>();
+		zombie.memoryPrefs = new Zombie.MemoryPreferences();
+		zombie.maxHealth = 100;
+		EnemySpawnPoint sp = MissionLevel.AddEnemy(2, 10, 180f);
+		sp.enemyPrefab = zombie;
+		LevelManager.EnemyLayout layout = MissionLevel.levelManager.enemyLayouts[0];
+		layout.guaranteedSpawnPoints.Add(sp);
+		layout.enemiesToSpawn++;
+	}
+}
+
 public class ActorTests : GameTest
 {
 	GameManager gm { get { return GameManager.m; } }
@@ -47,6 +65,22 @@ public class ActorTests : GameTest
 		Assert.True(pc.health < pc.maxHealth);
 		Assert.True(lobby.health < lobby.maxHealth);
 		Assert.Contains("label Phase: PLAN TURN 2", Do("show"));
+	}
+
+	[Fact]
+	public void Zombie_InALayout_ComesAfterTheSquadThatBreaches()
+	{
+		GameManager.currGameMode = GameManager.GameMode.TerroristHunt;
+		GameManager.useUav = false;
+		Random.seed = 7;
+		Boot("SCN_OFF_BLD_01_Zombie");
+		Do("key Space", "click DoorButton,0", "click SoldierSlot,0", "click SoldierSlot,1", "click SoldierSlot,2", "click SoldierSlot,3", "click BreachButton");
+		Zombie zombie = gm.enemyCharacters[2] as Zombie;
+		PlayerCharacter pc = gm.playerCharacters[0];
+		float before = zombie.distanceFromCharacter(pc);
+		Do("click PortraitHolder,0", "cell 4 5", "click ConfirmButton", "click BreachButton", "wait 8");
+		Assert.True(zombie.isAlerted);
+		Assert.True(zombie.distanceFromCharacter(pc) < before - 3f);
 	}
 
 	[Fact]
