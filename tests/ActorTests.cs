@@ -33,6 +33,7 @@ public class ActorTests : GameTest
 		GameManager.dbnoMode = false;
 		GameManager.difficulty = 3;
 		Random.seed = 7;
+		PlayerValues.currSquadInfo = null;
 		Boot("SCN_OFF_BLD_01");
 		Do("key Space", "click DoorButton,0", "click SoldierSlot,0", "click SoldierSlot,1", "click SoldierSlot,2", "click SoldierSlot,3", "click BreachButton");
 	}
@@ -53,17 +54,24 @@ public class ActorTests : GameTest
 	}
 
 	[Fact]
-	public void Turn_TheLobbyEnemyHearsTheBreach_SeesTheSoldierComingIn_AndTheyTradeShots()
+	public void Turn_AnEnemySeesTheSoldierComingIn_AndShootsHim_TheOtherHearsTheFight()
 	{
 		BootToFirstPlan();
 		EnemyCharacter lobby = EnemyAt(4, 9);
+		EnemyCharacter office = EnemyAt(10, 8);
 		PlayerCharacter pc = gm.playerCharacters[0];
-		Assert.False(lobby.isAlerted);
+		Assert.False(lobby.isAlerted || office.isAlerted);
+		// a tough one, so that the fight lasts
+		lobby.immuneToCrits = true;
+		lobby.maxHealth = lobby.health = 60;
 		Do("click PortraitHolder,0", "cell 4 6", "click ConfirmButton", "click BreachButton", "wait 8");
 		Assert.True(lobby.isAlerted);
 		Assert.Equal(pc, lobby.knowledge.knownPlayerSoldiers[0].soldier);
 		Assert.True(pc.health < pc.maxHealth);
 		Assert.True(lobby.health < lobby.maxHealth);
+		Assert.True(office.isAlerted);
+		Assert.Empty(office.knowledge.knownPlayerSoldiers);
+		Assert.NotEmpty(office.knowledge.soundsHeard);
 		Assert.Contains("label Phase: PLAN TURN 2", Do("show"));
 	}
 
@@ -73,6 +81,7 @@ public class ActorTests : GameTest
 		GameManager.currGameMode = GameManager.GameMode.TerroristHunt;
 		GameManager.useUav = false;
 		Random.seed = 7;
+		PlayerValues.currSquadInfo = null;
 		Boot("SCN_OFF_BLD_01_Zombie");
 		Do("key Space", "click DoorButton,0", "click SoldierSlot,0", "click SoldierSlot,1", "click SoldierSlot,2", "click SoldierSlot,3", "click BreachButton");
 		Zombie zombie = gm.enemyCharacters[2] as Zombie;
@@ -188,7 +197,8 @@ public class ActorTests : GameTest
 	public void Shots_PointBlankAlwaysKill_AndOneInCoverIsNeverHitSquare()
 	{
 		BootToFirstPlan();
-		PlayerCharacter pc = gm.playerCharacters[0];
+		// a soldier whose class adds nothing to the damage
+		PlayerCharacter pc = gm.playerCharacters[0].isWeaponsSergeant() ? gm.playerCharacters[1] : gm.playerCharacters[0];
 		EnemyCharacter enemy = EnemyAt(4, 9);
 		pc.myGun.power = 10;
 		pc.placeOnCell(Cell(4, 8));
