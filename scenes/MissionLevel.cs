@@ -18,14 +18,13 @@ public static class MissionLevel
 	public static LevelManager levelManager;
 
 	static UIAtlas atlas;
+	static MetroData catalogue;
 
 	// The GameManager and the grid. rows[z] holds one character a cell along x: GridManager's cell types
 	// (0 floor, 1 half cover, 2 wall, 3 door, 4 low cover, 5 black wall, 6 open doorway, 7 three-quarter cover).
 	public static GameManager Begin(string[] rows)
 	{
-		if (MetroData.Instance == null) {
-			Catalogue.Build();
-		}
+		catalogue = MetroData.Instance != null ? MetroData.Instance : Catalogue.Build();
 		GameObject gmObject = new GameObject("GameManager");
 		gameManager = gmObject.AddComponent<GameManager>();
 		gameManager.gameRecording = gmObject.AddComponent<GameRecording>();
@@ -219,6 +218,7 @@ public static class MissionLevel
 	public static void Finish()
 	{
 		MissionScreens.Build();
+		Equipment();
 		GameManager gm = gameManager;
 		BuildCameras(gm);
 		BuildWorldIcons(gm);
@@ -370,9 +370,20 @@ public static class MissionLevel
 		asset.layer = 10;
 		CharacterParts(asset);
 		PlayerCharacter pc = asset.AddComponent<PlayerCharacter>();
+		Serialized(pc);
 		pc.myAlignment = Character.alignment.player;
 		pc.voiceType = "Seal";
 		Fill(pc);
+		GameObject head = Child(asset, "HeadModel");
+		pc.faceRenderer = Child(head, "Face").AddComponent<MeshRenderer>();
+		pc.armRenderer = Child(asset, "Arms").AddComponent<SkinnedMeshRenderer>();
+		pc.whiteGuyMaterialArms = new Material(Shader.Find("Diffuse"));
+		pc.blackGuyMaterialArms = new Material(Shader.Find("Diffuse"));
+		pc.patchParent = Child(asset, "Patch").transform;
+		pc.patchParent2 = Child(asset, "Patch2").transform;
+		pc.defaultUniform = "Prefab_Uniform_Multicam";
+		pc.defaultVest = "Prefab_Vest_Plate";
+		pc.defaultHelmet = "Prefab_Helmet_Ops";
 		return pc;
 	}
 
@@ -383,6 +394,7 @@ public static class MissionLevel
 		asset.layer = 11;
 		CharacterParts(asset);
 		EnemyCharacter ec = asset.AddComponent<EnemyCharacter>();
+		Serialized(ec);
 		ec.myAlignment = Character.alignment.enemy;
 		ec.voiceType = "Enemy";
 		Fill(ec);
@@ -422,6 +434,47 @@ public static class MissionLevel
 		c.defaultHelmet = string.Empty;
 	}
 	#endregion
+
+	// the prefabs the soldiers' gear and guns load from Resources, filled in for the catalogue's items
+	static void Equipment()
+	{
+		MetroData data = catalogue;
+		foreach (Transform item in data.transform.Find("Guns")) {
+			foreach (string path in new string[] {"Equipment/Guns/MK_" + item.name, "Equipment/Guns/" + item.name}) {
+				Gun gun = (Gun)Resources.Load(path, typeof(Gun));
+				Serialized(gun);
+				gun.myType = item.GetComponent<MetroListDataWeapon>().myType;
+			}
+		}
+		foreach (string list in new string[] {"GearUniforms", "GearVests", "GearHelmets", "GearFacegear"}) {
+			foreach (Transform item in data.transform.Find(list)) {
+				string path = "Equipment/Gear/" + item.name;
+				Serialized(list == "GearUniforms" || list == "GearVests" ? Resources.Load(path, typeof(TorsoWear)) as Component : Resources.Load(path, typeof(Helmet)) as Component);
+			}
+		}
+		foreach (string head in ManFace.headPrefabs) {
+			Serialized((ManFace)Resources.Load("Heads/" + head, typeof(ManFace)));
+		}
+	}
+
+	// a component as Unity's serializer leaves one saved in a prefab: strings empty, arrays and lists empty, not null
+	static void Serialized(Component c)
+	{
+		for (System.Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType) {
+			foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly)) {
+				if (f.GetValue(c) != null || f.IsInitOnly) {
+					continue;
+				}
+				if (f.FieldType == typeof(string)) {
+					f.SetValue(c, string.Empty);
+				} else if (f.FieldType.IsArray && !typeof(Object).IsAssignableFrom(f.FieldType)) {
+					f.SetValue(c, System.Array.CreateInstance(f.FieldType.GetElementType(), 0));
+				} else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) {
+					f.SetValue(c, System.Activator.CreateInstance(f.FieldType));
+				}
+			}
+		}
+	}
 
 	#region Hud
 	static void BuildAtlas()

@@ -232,6 +232,16 @@ public class GameManager : MonoBehaviour {
 			if (pc.myLoadout == null) {
 				pc.myLoadout = new Loadout(true);
 			}
+			//what the save leaves out the soldier wears from his prefab
+			if (string.IsNullOrEmpty(pc.myLoadout.uniform)) {
+				pc.myLoadout.uniform = pc.defaultUniform;
+			}
+			if (string.IsNullOrEmpty(pc.myLoadout.vest)) {
+				pc.myLoadout.vest = pc.defaultVest;
+			}
+			if (string.IsNullOrEmpty(pc.myLoadout.helmet)) {
+				pc.myLoadout.helmet = pc.defaultHelmet;
+			}
 			pc.visualHealth = pc.health;
 			startingInvSlot0[i] = pc.myLoadout.invSlot0;
 			startingInvSlot1[i] = pc.myLoadout.invSlot1;
@@ -557,7 +567,7 @@ public class GameManager : MonoBehaviour {
 			return;
 		}
 		if (currentTactic != null && currentlyFocusedOnSoldier != pc) {
-			confirmCurrentTactic(false);
+			keepCurrentTactic(false);
 		}
 		currentlyFocusedOnSoldier = pc;
 		NGUI_TacOverlay.tacOverlay.currentMan = index;
@@ -578,6 +588,22 @@ public class GameManager : MonoBehaviour {
 		gameCamera.CenterOverGuy(pc.MyGridCell);
 		NGUI_TacOverlay.tacOverlay.ToggleActiveTacticVariation(index);
 		NGUI_TacOverlay.tacOverlay.updateCommandPanelText();
+	}
+
+	//the move he was given on being picked, left as it came, is no tactic; anything else is kept
+	void keepCurrentTactic(bool confirmAudio) {
+		if (untouchedMove(currentTactic)) {
+			dropCurrentTactic();
+			currentlyFocusedOnSoldier.tacticVariation = Character.TacticVariation.Unassigned;
+			NGUI_TacOverlay.tacOverlay.UpdateManBarTactics();
+		} else {
+			confirmCurrentTactic(confirmAudio);
+		}
+	}
+
+	static bool untouchedMove(Tactic tactic) {
+		MoveIndividual move = tactic as MoveIndividual;
+		return move != null && !move.cwp.holdPositionMode && move.cwp.undoManager.actions.Count == 0;
 	}
 
 	ChooseTutorialPath.TutorialPathSettings tutorialSettings(int soldier) {
@@ -867,7 +893,7 @@ public class GameManager : MonoBehaviour {
 			return;
 		}
 		if (currentTactic != null) {
-			confirmCurrentTactic(true);
+			keepCurrentTactic(true);
 		}
 		foreach (PlayerCharacter pc in playerCharacters) {
 			if (pc.personalTactic != null && !pc.personalTactic.alreadyExecuted) {
@@ -1312,7 +1338,7 @@ public class GameManager : MonoBehaviour {
 		if (doingBombDefusal()) {
 			success = bombs.Count > 0;
 			foreach (Bomb bomb in bombs) {
-				if (bomb.isntDefused()) {
+				if (bomb.myState != Bomb.BombState.defused) {
 					success = false;
 				}
 			}
