@@ -112,7 +112,7 @@ public static class MissionLevel
 		return zone;
 	}
 
-	// a room over the cells from (x1,z1) to (x2,z2), with the door cells on its walls
+	// a room over the cells from (x1,z1) to (x2,z2), its walls and the door cells on them included
 	public static Room AddRoom(string name, int x1, int z1, int x2, int z2, params Vector2[] doors)
 	{
 		Room room = new GameObject(name).AddComponent<Room>();
@@ -157,6 +157,26 @@ public static class MissionLevel
 		all.Add(ip);
 		levelManager.insertionPoints = all.ToArray();
 		return ip;
+	}
+
+	// the extraction: the zone the squad must reach, and where it starts (for every difficulty)
+	public static void AddExtraction(Zone zone, float facing, params Vector2[] spawns)
+	{
+		LevelManager.ExtractionZone extraction = new LevelManager.ExtractionZone();
+		extraction.zone = zone;
+		levelManager.extractionZones.Add(extraction);
+		List<PlayerSpawnPoint> points = new List<PlayerSpawnPoint>();
+		foreach (Vector2 at in spawns) {
+			PlayerSpawnPoint sp = new GameObject("ExtractionSpawn " + at.x + "," + at.y).AddComponent<PlayerSpawnPoint>();
+			sp.transform.position = new Vector3(at.x, -0.5f, at.y);
+			sp.initialOrientation = facing;
+			points.Add(sp);
+		}
+		levelManager.extractionVESpawns = points;
+		levelManager.extractionESpawns = points;
+		levelManager.extractionMSpawns = points;
+		levelManager.extractionHSpawns = points;
+		levelManager.extractionVHSpawns = points;
 	}
 
 	// an enemy's spawn point on that cell, facing that way

@@ -1,5 +1,5 @@
 // The small mission level (an office building): a street, a front door into two rooms joined by an inner door, cover,
-// two enemies and a bomb (for bomb defusal).
+// two enemies, a bomb (for bomb defusal) and the street to get out to (for extraction).
 using UnityEngine;
 
 public static class Scene_SCN_OFF_BLD_01
@@ -20,8 +20,8 @@ public static class Scene_SCN_OFF_BLD_01
 			"20000002000002",
 			"22222222222222",
 		});
-		MissionLevel.AddRoom("Lobby", 1, 4, 6, 10, new Vector2(6, 3), new Vector2(7, 7));
-		MissionLevel.AddRoom("Office", 8, 4, 12, 10, new Vector2(7, 7));
+		MissionLevel.AddRoom("Lobby", 0, 3, 7, 11, new Vector2(6, 3), new Vector2(7, 7));
+		MissionLevel.AddRoom("Office", 7, 3, 13, 11, new Vector2(7, 7));
 		GameManager.InsertionPoint front = MissionLevel.AddDoor(6, 3, 0f, new Vector2(5, 2), new Vector2(4, 2), new Vector2(7, 2), new Vector2(8, 2), new Vector2(6, 1));
 		front.allowExplosiveBreach = true;
 		front.allowLockpickBreach = true;
@@ -31,6 +31,7 @@ public static class Scene_SCN_OFF_BLD_01
 		MissionLevel.AddEnemyLayout(2, new EnemySpawnPoint[] {lobby, office}, new EnemySpawnPoint[0]);
 		MissionLevel.AddBombLayout(1, MissionLevel.AddBomb(10, 9, 12, 11, 10f));
 		MissionLevel.levelManager.bombSpawnEnemyTypes.Add(MissionLevel.AddEnemy(12, 4, 270f));
+		MissionLevel.AddExtraction(MissionLevel.AddZone("Street", 0, 0, 13, 2), 180f, new Vector2(3, 4), new Vector2(4, 4), new Vector2(5, 4), new Vector2(6, 4));
 		MissionLevel.Finish();
 	}
 }

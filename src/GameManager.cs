@@ -1187,6 +1187,12 @@ public class GameManager : MonoBehaviour {
 	}
 
 	void endPlayback() {
+		foreach (PlayerCharacter pc in playerCharacters) {
+			if (pc.isExtracted && !pc.isHidden) {
+				pc.hideMe();
+			}
+		}
+		NGUI_TacOverlay.tacOverlay.UpdateSoldierHealthOverlays();
 		if (missionOver) {
 			if (state != GameState.GameOver && gameCamera.actionCam.actionCamMode == ActionCamera.ActionCamMode.Idle && !gameCamera.actionCam.tweening) {
 				//nothing to watch (no kill cam): the end comes now
@@ -1195,11 +1201,6 @@ public class GameManager : MonoBehaviour {
 				gameCamera.actionCam.StartCoroutine(gameCamera.actionCam.endMissionCoroutine());
 			}
 			return;
-		}
-		foreach (PlayerCharacter pc in playerCharacters) {
-			if (pc.isExtracted && !pc.isHidden) {
-				pc.hideMe();
-			}
 		}
 		isFirstTurn = false;
 		state = TutorialManager.i != null ? GameState.WaitForTutAction : GameState.Running;

@@ -89,6 +89,10 @@ public class NGUI_TacOverlay : MonoBehaviour {
 		if (!gm.isPlanningPhase()) {
 			choicesPanel.SetActive(false);
 			undoButton.SetActive(false);
+			commandPanelText.text = string.Empty;
+			if (!gm.choosingDoors) {
+				breachButton.SetActive(false);
+			}
 		}
 		if (bombTimeText != null && gm.doingBombDefusal()) {
 			bombTimeText.text = Mathf.CeilToInt(gm.timeForBombsToGoOff).ToString();
