@@ -576,6 +576,12 @@ public class GameManager : MonoBehaviour {
 			if (pc.personalTactic != null) {
 				resumeTactic(pc);
 			} else if (TutorialManager.i != null && tutorialSettings(index) != null) {
+				//the finger points the player at the goal
+				if (NGUI_TacOverlay.tacOverlay.verticalFinger == null) {
+					NGUI_TacOverlay.tacOverlay.verticalFinger = PoolManager.p.SpawnPooledObject("VerticalFinger").GetComponent<OverlayElement>();
+				}
+				NGUI_TacOverlay.tacOverlay.verticalFinger.movementType = OverlayElement.OverlayMovement.Hover;
+				NGUI_TacOverlay.tacOverlay.verticalFinger.worldPosition = new Vector3(tutorialSettings(index).goalCell.x, 0, tutorialSettings(index).goalCell.y);
 				if (isFirstTurn) {
 					beginTactic(new TutorialPath(pc, tutorialSettings(index), secondCellFor(pc), pc.directionOfView), Character.TacticVariation.Move);
 				} else {
