@@ -448,7 +448,11 @@ public static class MissionLevel
 		c.headCenter.localPosition = new Vector3(0, 1.7f, 0);
 		c.torsoCenter = Child(c, "Torso").transform;
 		c.torsoCenter.localPosition = new Vector3(0, 1.2f, 0);
-		c.confusedParticle = Child(c, "Confused").AddComponent<ParticleSystem>();
+		GameObject confused = Child(c, "Confused");
+		c.confusedParticle = confused.AddComponent<ParticleSystem>();
+		confused.AddComponent<MeshRenderer>();
+		c.myHealthBlocks = Child(c, "HealthBlocks").AddComponent<HealthBlocks>();
+		Serialized(c.myHealthBlocks);
 		c.bodyRenderers = c.GetComponentsInChildren<Renderer>();
 		c.headAccessories = new GameObject[0];
 		c.goodFrozenMat = new Material[0];

@@ -958,6 +958,7 @@ public class GameManager : MonoBehaviour {
 			currRoundTime += GameRecording.recordingDeltaTime;
 		}
 		recordStates();
+		currRoundTime = turnLength;
 		gameRecording.CurrentTurn.totalFramesRecorded = currentRecordingFrame + 1;
 		endOfTurn();
 		gameRecording.FinishedRecordingTurn();

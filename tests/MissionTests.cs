@@ -1,0 +1,253 @@
+// The mission on the small level (SCN_OFF_BLD_01): set-up, door choice and breach, planning through the HUD, the turn
+// simulated and played back, the end; then the rules they rest on.
+using UnityEngine;
+using Xunit;
+
+public class MissionTests : GameTest
+{
+	GameManager gm { get { return GameManager.m; } }
+
+	void BootMission(GameManager.GameMode mode)
+	{
+		GameManager.currGameMode = mode;
+		GameManager.useUav = false;
+		GameManager.dbnoMode = false;
+		GameManager.difficulty = 3;
+		PlayerValues.currSquadInfo = null;
+		Random.seed = 7;
+		Boot("SCN_OFF_BLD_01");
+	}
+
+	// skips the fly-by and sends the four soldiers in by the front door
+	void ToFirstPlan()
+	{
+		Do("key Space");
+		if (gm.doingBombDefusal()) {
+			Do("click PopupOkButton");
+		}
+		Do("click DoorButton,0", "click SoldierSlot,0", "click SoldierSlot,1", "click SoldierSlot,2", "click SoldierSlot,3", "click BreachButton");
+	}
+
+	static GridCell Cell(int x, int z)
+	{
+		return GridManager.gridManager.getCell(x, z);
+	}
+
+	[Fact]
+	public void SetUp_SpawnsBothSides_AndTheSkippedFlybyLeadsToTheDoorChoice()
+	{
+		BootMission(GameManager.GameMode.TerroristHunt);
+		Assert.Equal(4, gm.playerCharacters.Length);
+		Assert.Equal(2, gm.enemyCharacters.Length);
+		Assert.True(gm.flyingBy);
+		string screen = Do("key Space", "show");
+		Assert.False(gm.flyingBy);
+		Assert.Contains("label Phase: CHOOSE DOORS", screen);
+		Assert.Contains("button DoorButton,0", screen);
+		Assert.DoesNotContain("button BreachButton", screen);
+	}
+
+	[Fact]
+	public void Breach_StacksTheSquadAtItsDoor_AndOpensThePlanOfTheFirstTurn()
+	{
+		BootMission(GameManager.GameMode.TerroristHunt);
+		ToFirstPlan();
+		Assert.True(gm.isPlanningPhase());
+		Assert.True(gm.isFirstTurn);
+		foreach (PlayerCharacter pc in gm.playerCharacters) {
+			Assert.Equal(Cell(6, 3), pc.entryDoor);
+			Assert.Equal(2, pc.gridZ);
+		}
+		string screen = Do("show");
+		Assert.Contains("label Phase: PLAN TURN 1", screen);
+		Assert.Contains("label Label: BREACH", screen);
+	}
+
+	[Fact]
+	public void Planning_PortraitPathUndoAndConfirm_GiveTheSoldierHisTactic()
+	{
+		BootMission(GameManager.GameMode.TerroristHunt);
+		ToFirstPlan();
+		PlayerCharacter pc = gm.playerCharacters[3];
+		Do("click PortraitHolder,3", "wait 1", "cell 6 6");
+		Assert.Equal(pc, gm.currentlyFocusedOnSoldier);
+		MoveIndividual move = gm.currentTactic as MoveIndividual;
+		Assert.Equal(Cell(6, 6), move.cwp.waypointPath.lastCell());
+		Do("click UndoButton");
+		Assert.Equal(Cell(6, 3), move.cwp.waypointPath.lastCell());
+		string screen = Do("cell 5 6", "click ConfirmButton", "show");
+		Assert.Null(gm.currentTactic);
+		Assert.Same(move, pc.personalTactic);
+		Assert.IsType<MoveAlongCurvedPathAI>(pc.myAI);
+		Assert.Contains("label Tactic: MOVE", screen);
+	}
+
+	[Fact]
+	public void Turn_IsSimulatedRecordedAndPlayedBack_ThenTheNextPlanBegins()
+	{
+		BootMission(GameManager.GameMode.TerroristHunt);
+		ToFirstPlan();
+		PlayerCharacter pc = gm.playerCharacters[3];
+		Do("click PortraitHolder,3", "wait 1", "cell 6 6", "click BreachButton");
+		Assert.Equal(GameManager.GameState.BreachingCutscene, gm.state);
+		Do("wait 1.2");
+		Assert.Equal(GameManager.GameState.TurnPlayback, gm.state);
+		RecTurn turn = gm.gameRecording.turns[0];
+		Assert.Equal(151, turn.totalFramesRecorded);
+		Assert.Equal(Cell(6, 6), turn.playerPaths[3].waypoints[150].gridCell);
+		Assert.Equal(Cell(6, 6), pc.MyGridCell);
+		Assert.True(pc.transform.position.z < 5f);
+		string screen = Do("wait 6", "show");
+		Assert.True(gm.isPlanningPhase());
+		Assert.False(gm.isFirstTurn);
+		Assert.Equal(6f, pc.transform.position.z, 1);
+		Assert.Contains("label Phase: PLAN TURN 2", screen);
+		Assert.Contains("label Label: GO", screen);
+	}
+
+	[Fact]
+	public void Extraction_TheWholeSquadOutInTheStreet_IsAWin()
+	{
+		BootMission(GameManager.GameMode.Extraction);
+		Do("key Space");
+		for (int i = 0; i < 4; i++) {
+			Do("click PortraitHolder," + i, "wait 1", "cell " + (3 + i) + " 1");
+		}
+		string screen = Do("click BreachButton", "wait 12", "show");
+		Assert.Equal(GameManager.GameState.GameOver, gm.state);
+		Assert.True(gm.playerCharacters[2].isExtracted);
+		Assert.True(AfterActionReport.eMissionSuccess);
+		Assert.Equal(AfterActionReport.eTotalDamageTaken == 0 ? 4 : 3, AfterActionReport.eStarsRecieved);
+		Assert.Equal(gm.levelManager.mediumXP, AfterActionReport.eXpGained[3]);
+		Assert.Equal(gm.levelManager.mediumSilver, AfterActionReport.eSilverGained);
+		Assert.Contains("label Phase: SUCCESS", screen);
+		PlayerCharacter last = gm.playerCharacters[3];
+		Assert.Contains("label Name: " + last.myInfo.lastName.ToUpper() + " " + last.maxHealth + "/" + last.maxHealth + " EXTRACTED", screen);
+		Assert.Contains("sprite Star" + (AfterActionReport.eStarsRecieved - 1) + ": star", screen);
+		Do("click ViewAARButton", "wait 2");
+		Assert.Equal("AfterActionReportUI", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void TerroristHunt_BothEnemiesDown_IsAWin_AfterTheKillCam()
+	{
+		BootMission(GameManager.GameMode.TerroristHunt);
+		ToFirstPlan();
+		Do("click PortraitHolder,0", "wait 1", "cell 5 6", "click PortraitHolder,1", "wait 1", "cell 3 5",
+			"click PortraitHolder,2", "wait 1", "cell 6 7", "click PortraitHolder,3", "wait 1", "cell 2 7", "click BreachButton", "wait 8");
+		Assert.True(gm.enemyCharacters[0].isDead());
+		Assert.False(gm.missionOver);
+		Do("click PortraitHolder,2", "wait 1", "cell 9 7", "click PortraitHolder,0", "wait 1", "cell 8 6", "click BreachButton", "wait 12");
+		Assert.True(gm.enemyCharacters[1].isDead());
+		Assert.Equal(GameManager.GameState.GameOver, gm.state);
+		Assert.True(AfterActionReport.eMissionSuccess);
+		int kills = 0;
+		foreach (int k in AfterActionReport.eEnemiesKilled) {
+			kills += k;
+		}
+		Assert.Equal(2, kills);
+		Assert.Equal(10f, AfterActionReport.eTimeTaken);
+	}
+
+	[Fact]
+	public void BombTimer_RunningOut_IsALoss_AndTheReplayPlaysItAgain()
+	{
+		BootMission(GameManager.GameMode.BombDefusal);
+		ToFirstPlan();
+		gm.timeForBombsToGoOff = 2f;
+		Do("click BreachButton", "wait 8");
+		Assert.Equal(GameManager.GameState.GameOver, gm.state);
+		Assert.False(AfterActionReport.eMissionSuccess);
+		Assert.Equal(0, AfterActionReport.eStarsRecieved);
+		Assert.Equal(gm.levelManager.mediumXP / 4, AfterActionReport.eXpGained[0]);
+		string screen = Do("click ReplayButton", "show");
+		Assert.True(gm.doingInstantReplay);
+		Assert.Contains("label Phase: REPLAY", screen);
+		screen = Do("wait 7", "show");
+		Assert.False(gm.doingInstantReplay);
+		Assert.Contains("label Phase: FAILURE", screen);
+		Assert.Contains("button ViewAARButton", screen);
+	}
+
+	// ---- the rules ----
+
+	[Fact]
+	public void OpeningTheFrontDoor_ShowsTheLobbysEnemy_NotTheOneBehindTheClosedInnerDoor()
+	{
+		BootMission(GameManager.GameMode.TerroristHunt);
+		ToFirstPlan();
+		EnemyCharacter lobby = gm.enemyCharacters[0];
+		EnemyCharacter office = gm.enemyCharacters[1];
+		Assert.True(lobby.isHidden);
+		Do("click PortraitHolder,3", "wait 1", "cell 6 5", "click BreachButton", "wait 8");
+		Assert.False(lobby.isHidden);
+		Assert.True(office.isHidden);
+		Assert.Equal(1, gm.revealedRooms.Count);
+		Assert.Equal(GridCell.doorState.Open, Cell(6, 3).myDoorState);
+	}
+
+	[Fact]
+	public void ChargeBreach_BreaksTheDoorAtTheStart_AndUsesUpABreachCharge()
+	{
+		BootMission(GameManager.GameMode.TerroristHunt);
+		MetroData.Instance.CreateInventoryObject().AddItem("conBreachCharge", "Consumables", 0);
+		Do("key Space", "click DoorButton,0", "click BreachOpenButton");
+		Assert.Equal(DoorEntryManager.EntryType.Charge, gm.levelManager.insertionPoints[0].breachCutscene.entryType);
+		Do("click SoldierSlot,0", "click SoldierSlot,1", "click SoldierSlot,2", "click SoldierSlot,3", "click BreachButton", "click BreachButton", "wait 2");
+		Assert.Equal(GridCell.doorState.Broken, Cell(6, 3).myDoorState);
+		Assert.False(gm.enemyCharacters[0].isHidden);
+		Assert.Equal(0, MetroData.Instance.CreateInventoryObject().HasItem("conBreachCharge"));
+	}
+
+	[Fact]
+	public void Downed_InPermadeathMode_ASoldierGoesDownFirst_ThenDiesForGood()
+	{
+		BootMission(GameManager.GameMode.TerroristHunt);
+		GameManager.dbnoMode = true;
+		ToFirstPlan();
+		PlayerCharacter pc = gm.playerCharacters[1];
+		EnemyCharacter shooter = gm.enemyCharacters[0];
+		pc.takeDamage(pc.health, Character.damageType.bullet, Vector3.zero, shooter);
+		Assert.True(pc.isDbno());
+		Assert.True(pc.isOutOfTheGame());
+		pc.takeDamage(1, Character.damageType.bullet, Vector3.zero, shooter);
+		Assert.True(pc.isPermadead());
+		Assert.True(gm.permadeathLastTurn);
+		gm.evaluateWinLose();
+		Assert.Equal(1, AfterActionReport.eSoldiersDead);
+		Assert.Equal(0, AfterActionReport.eXpGained[1]);
+		Assert.True(PlayerValues.currSquadInfo.teamMembers[1].isDead);
+	}
+
+	[Fact]
+	public void Downed_WithoutPermadeath_ASoldierIsOutOfTheMissionOnly()
+	{
+		BootMission(GameManager.GameMode.TerroristHunt);
+		ToFirstPlan();
+		PlayerCharacter pc = gm.playerCharacters[1];
+		pc.takeDamage(pc.health, Character.damageType.bullet, Vector3.zero, gm.enemyCharacters[0]);
+		Assert.True(pc.isDead());
+		Assert.False(pc.isDbno());
+		gm.evaluateWinLose();
+		Assert.Equal(1, AfterActionReport.eSoldiersCritical);
+		Assert.Equal(0, AfterActionReport.eSoldiersDead);
+		Assert.False(PlayerValues.currSquadInfo.teamMembers[1].isDead);
+	}
+
+	[Fact]
+	public void Experience_FillsLevelBars_GivesSkillPointsPerLevel_AndStopsAt30()
+	{
+		CharacterInfo info = new CharacterInfo("Pete", "Stone");
+		info.level = 1;
+		info.experience = 100;
+		Assert.True(GameManager.gainExperience(info, 100));
+		Assert.Equal(2, info.level);
+		Assert.Equal(200 - Statistics.levelThreshold[1], info.experience);
+		Assert.Equal(GameManager.skillPointsPerLevel, info.skillPoints);
+		Assert.False(GameManager.gainExperience(info, 1));
+		info.level = 30;
+		info.experience = 0;
+		Assert.False(GameManager.gainExperience(info, 99999));
+		Assert.Equal(30, info.level);
+	}
+}
