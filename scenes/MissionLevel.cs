@@ -479,6 +479,19 @@ public static class MissionLevel
 				Serialized(list == "GearUniforms" || list == "GearVests" ? Resources.Load(path, typeof(TorsoWear)) as Component : Resources.Load(path, typeof(Helmet)) as Component);
 			}
 		}
+		foreach (Transform item in data.transform.Find("Consumables")) {
+			string path = "Equipment/Consumables/" + item.name;
+			if (item.name.Contains("Grenade")) {
+				Grenade grenade = (Grenade)Resources.Load(path, typeof(Grenade));
+				Serialized(grenade);
+				grenade.consumableType = EquipmentPiece.ConsumableType.Grenade;
+				grenade.behavior = item.name.Contains("Flash") ? Grenade.GrenadeBehavior.Flashbang : Grenade.GrenadeBehavior.Frag;
+			} else if (item.name.Contains("Medpack")) {
+				EquipmentPiece medpack = (EquipmentPiece)Resources.Load(path, typeof(EquipmentPiece));
+				Serialized(medpack);
+				medpack.consumableType = EquipmentPiece.ConsumableType.Medpack;
+			}
+		}
 		foreach (string head in ManFace.headPrefabs) {
 			Serialized((ManFace)Resources.Load("Heads/" + head, typeof(ManFace)));
 		}

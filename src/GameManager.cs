@@ -245,7 +245,23 @@ public class GameManager : MonoBehaviour {
 			pc.visualHealth = pc.health;
 			startingInvSlot0[i] = pc.myLoadout.invSlot0;
 			startingInvSlot1[i] = pc.myLoadout.invSlot1;
+			pc.itemOne = loadItem(pc, pc.myLoadout.invSlot0);
+			pc.itemTwo = loadItem(pc, pc.myLoadout.invSlot1);
+			pc.currItemSlot = 1;
 		}
+	}
+
+	//the consumable in an inventory slot, carried (out of sight) by the soldier
+	EquipmentPiece loadItem(PlayerCharacter pc, string itemId) {
+		if (string.IsNullOrEmpty(itemId) || itemId == "none") {
+			return null;
+		}
+		EquipmentPiece item = Instantiate(Resources.Load("Equipment/Consumables/" + itemId, typeof(EquipmentPiece))) as EquipmentPiece;
+		item.equipmentId = itemId;
+		item.holder = pc;
+		item.transform.parent = pc.transform;
+		item.gameObject.SetActive(false);
+		return item;
 	}
 
 	List<LevelManager.EnemyLayout> enemyLayoutsForDifficulty() {
@@ -712,6 +728,11 @@ public class GameManager : MonoBehaviour {
 		bool firstTurnPath = isFirstTurn && pc.entryDoor != null;
 		GridCell second = secondCellFor(pc);
 		float rot = pc.directionOfView;
+		if (tactic == "Grenade" || tactic == "ThrowAndGo" || tactic == "Catch") {
+			selectItem(pc, true);
+		} else if (tactic == "Consumable") {
+			selectItem(pc, false);
+		}
 		bool flash = hasGrenade(pc) && ((Grenade)pc.SelectedItem).behavior == Grenade.GrenadeBehavior.Flashbang;
 		switch (tactic) {
 		case "Move":
@@ -819,6 +840,19 @@ public class GameManager : MonoBehaviour {
 
 	bool hasGrenade(PlayerCharacter pc) {
 		return pc.SelectedItem is Grenade;
+	}
+
+	//the soldier takes up the first item of that kind he carries; false when he carries none
+	bool selectItem(PlayerCharacter pc, bool grenade) {
+		EquipmentPiece[] items = {pc.itemOne, pc.itemTwo};
+		for (int slot = 0; slot < 2; slot++) {
+			if (items[slot] != null && (items[slot] is Grenade) == grenade) {
+				pc.currItemSlot = slot + 1;
+				NGUI_TacOverlay.tacOverlay.soldierCurrInv[pc.indexInSquad] = slot;
+				return true;
+			}
+		}
+		return false;
 	}
 
 	//the focused soldier's choice is kept as his tactic (one that can't stand is dropped)
@@ -1408,8 +1442,8 @@ public class GameManager : MonoBehaviour {
 			} else if (pc.health < pc.maxHealth) {
 				AfterActionReport.eSoldiersWounded++;
 			}
-			AfterActionReport.eConsumablesUsedSlot1[i] = consumableUsed(startingInvSlot0[i], pc.myLoadout.invSlot0);
-			AfterActionReport.eConsumablesUsedSlot2[i] = consumableUsed(startingInvSlot1[i], pc.myLoadout.invSlot1);
+			AfterActionReport.eConsumablesUsedSlot1[i] = consumableUsed(startingInvSlot0[i], pc.itemOne);
+			AfterActionReport.eConsumablesUsedSlot2[i] = consumableUsed(startingInvSlot1[i], pc.itemTwo);
 			if (AfterActionReport.eConsumablesUsedSlot1[i] != string.Empty) {
 				AfterActionReport.eConsumablesUsed++;
 			}
@@ -1458,8 +1492,9 @@ public class GameManager : MonoBehaviour {
 		LoadScreen.levelComingFrom = Application.loadedLevelName;
 	}
 
-	static string consumableUsed(string before, string after) {
-		if (before != null && before != "none" && before != string.Empty && before != after) {
+	//the item the soldier set out with and no longer has
+	static string consumableUsed(string before, EquipmentPiece now) {
+		if (!string.IsNullOrEmpty(before) && before != "none" && now == null) {
 			return before;
 		}
 		return string.Empty;

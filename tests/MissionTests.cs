@@ -7,13 +7,13 @@ public class MissionTests : GameTest
 {
 	GameManager gm { get { return GameManager.m; } }
 
-	void BootMission(GameManager.GameMode mode)
+	void BootMission(GameManager.GameMode mode, TeamInfo team = null)
 	{
 		GameManager.currGameMode = mode;
 		GameManager.useUav = false;
 		GameManager.dbnoMode = false;
 		GameManager.difficulty = 3;
-		PlayerValues.currSquadInfo = null;
+		PlayerValues.currSquadInfo = team;
 		Random.seed = 7;
 		Boot("SCN_OFF_BLD_01");
 	}
@@ -126,6 +126,24 @@ public class MissionTests : GameTest
 		Assert.Contains("sprite Star" + (AfterActionReport.eStarsRecieved - 1) + ": star", screen);
 		Do("click ViewAARButton", "wait 2");
 		Assert.Equal("AfterActionReportUI", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void GrenadeTactic_TheSoldierThrowsHisGrenadeWhereChosen_AndItIsUsedUp()
+	{
+		SaveGame.Init();
+		TeamInfo team = TeamInfo.generateNewTeam();
+		team.teamMembers[3].loadout.invSlot0 = "conGenericFragGrenade";
+		BootMission(GameManager.GameMode.TerroristHunt, team);
+		ToFirstPlan();
+		PlayerCharacter pc = gm.playerCharacters[3];
+		Assert.IsType<Grenade>(pc.itemOne);
+		Do("click PortraitHolder,3", "wait 1", "click Tactic,Grenade", "cell 5 8", "click ConfirmButton");
+		Assert.IsType<ThrowGrenadeAI>(pc.myAI);
+		Do("click BreachButton", "wait 8");
+		Assert.IsType<RecEventThrowGrenade>(gm.gameRecording.turns[0].timerEvents[0]);
+		Assert.Null(pc.itemOne);
+		Assert.True(gm.enemyCharacters[0].health < gm.enemyCharacters[0].maxHealth);
 	}
 
 	[Fact]
