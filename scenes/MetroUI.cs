@@ -5,7 +5,8 @@ using System.Collections.Generic;
 
 public static class Scene_MetroUI
 {
-	const int uiLayer = 5;
+	// the menus draw on the default layer, as the colour picker's swatches and the previews the game makes there sit on it
+	const int uiLayer = 0;
 	const float panelStep = 957f;
 	const float mid = 478f;
 
@@ -487,9 +488,9 @@ public static class Scene_MetroUI
 		Blocker(picker.transform);
 		GameObject sliderBox = Obj("SliderBox", picker.transform, 0, 0);
 		Sprite("Background", sliderBox.transform, 0, 0, "White").transform.localScale = new Vector3(512, 250, 1);
-		ScrollBar("SliderHue", sliderBox.transform);
-		ScrollBar("SliderSaturation", sliderBox.transform);
-		ScrollBar("SliderBrightness", sliderBox.transform);
+		ScrollBar("SliderHue", "HueBar", sliderBox.transform);
+		ScrollBar("SliderSaturation", "SaturationBar", sliderBox.transform);
+		ScrollBar("SliderBrightness", "BrightnessBar", sliderBox.transform);
 		GameObject star = Obj("PreviewStar", sliderBox.transform, 0, 0);
 		star.AddComponent<UISprite>().atlas = atlas;
 		star.GetComponent<UISprite>().spriteName = "IconStar";
@@ -507,11 +508,11 @@ public static class Scene_MetroUI
 		Button("ConfirmButton", swatchBox.transform, 0, 0).AddComponent<MetroColorpickerConfirmEvent>();
 	}
 
-	static void ScrollBar(string name, Transform parent)
+	static void ScrollBar(string name, string barName, Transform parent)
 	{
 		GameObject bar = Obj(name, parent, 0, 0);
 		UIScrollBar scrollBar = bar.AddComponent<UIScrollBar>();
-		scrollBar.background = Sprite("Background", bar.transform, 0, 0, "White");
+		scrollBar.background = Sprite(barName, bar.transform, 0, 0, "White");
 		scrollBar.background.transform.localPosition = new Vector3(180, 0, 0);
 		scrollBar.background.transform.localScale = new Vector3(360, 30, 1);
 		scrollBar.background.gameObject.AddComponent<BoxCollider>();
