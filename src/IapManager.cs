@@ -141,6 +141,10 @@ public class IapManager : MonoBehaviour {
 	}
 
 	public void RestorePurchases() {
+		// the box waits for the store, and holds no earlier purchase's OK for PurchaseRestored to run
+		if (MetroMessageBox.instance != null) {
+			MetroMessageBox.Show(string.Empty, LocStrings.strings["pleaseWait"], MetroMsg.OKOnly);
+		}
 		if (samsung()) {
 			restoring = true;
 			SamsungIAP.Instance().RestorePurchases();
