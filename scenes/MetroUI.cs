@@ -807,7 +807,9 @@ public static class Scene_MetroUI
 		go.AddComponent<BoxCollider>().size = new Vector3(400, 60, 1);
 		go.GetComponent<BoxCollider>().center = new Vector3(200, 0, 0);
 		UISlider uiSlider = go.AddComponent<UISlider>();
-		uiSlider.foreground = Sprite("Foreground", go.transform, 0, 0, "White").transform;
+		UISprite bar = Sprite("Foreground", go.transform, 0, 0, "White");
+		bar.pivot = UIWidget.Pivot.Left;
+		uiSlider.foreground = bar.transform;
 		uiSlider.foreground.localScale = new Vector3(400, 20, 1);
 		go.AddComponent<MetroSliderSave>().music = music;
 	}

@@ -413,6 +413,7 @@ public class MetroSquadCreationData {
 	public static void saveReplacement () {
 		MetroSaveDataSquaddie sq = (MetroSaveDataSquaddie) MetroData.Instance.GetSave("Sq"+squadIndex+"Squaddie"+(replacementIndex+1));
 		sq.isDead = false;
+		sq.specID = soldiers[currentMan].specialization;
 		sq.name = sq.firstName+" "+sq.lastName;
 		sq.Save();
 		sq.RefreshLinks();
