@@ -64,7 +64,7 @@ public static class Scene_MetroUI
 
 		// the tabs, in the order the slider stacks them when going deeper
 		string[] tabNames = {
-			"MainTab", "OfficeMissionsTab", "SquadSelectTab", "SquadCreationTab1", "SquadCreationTab2", "SquadCreationTab3",
+			"MainTab", Catalogue.missionList + "MissionsTab", "SquadSelectTab", "SquadCreationTab1", "SquadCreationTab2", "SquadCreationTab3",
 			"SquadCreationTab4", "SquadConfirmationTab", "SquadTab", "Soldier1Tab", "Soldier2Tab", "Soldier3Tab", "Soldier4Tab",
 			"Guns1Tab", "GearUniforms1Tab", "GearVests1Tab", "GearHelmets1Tab", "Guns2Tab", "GearUniforms2Tab", "GearVests2Tab", "GearHelmets2Tab",
 			"Guns3Tab", "GearUniforms3Tab", "GearVests3Tab", "GearHelmets3Tab", "Guns4Tab", "GearUniforms4Tab", "GearVests4Tab", "GearHelmets4Tab",
@@ -81,7 +81,7 @@ public static class Scene_MetroUI
 		DetailTab(TabOf("AttachmentDetailsTab"), "Attachments", detailPanel);
 		DetailTab(TabOf("ConsumableDetailsTab"), "Consumables", detailPanel);
 		DetailTab(TabOf("GearDetailsTab"), "Gear", detailPanel);
-		DetailTab(TabOf("OfficeMissionsTab"), "Office", missionPanel);
+		DetailTab(TabOf(Catalogue.missionList + "MissionsTab"), Catalogue.missionList, missionPanel);
 		PickerTab(TabOf("PickerTab"));
 		MainTab(TabOf("MainTab"));
 		SquadSelectTab(TabOf("SquadSelectTab"));
@@ -735,7 +735,7 @@ public static class Scene_MetroUI
 			group.RemoveAt(i);
 			modes[i].toggleGroup = group.ToArray();
 		}
-		MapDot(campaign.transform, "Office", 0, 0);
+		MapDot(campaign.transform, Catalogue.missionList, 0, 0);
 
 		GameObject store = Panel("IapScreen1", tab, "STORE");
 		IapCards(store.transform);

@@ -231,6 +231,8 @@ public class MetroTests : GameTest
 		Assert.Equal("OfficeMission1", PlayerValues.currentMissionName);
 		Assert.Equal(2, MetroData.Instance.CreateMissionObject().activeMissionDifficulty);
 		Assert.Equal("OfficeMissionsTabPanel0", MetroTab.lastPanel);
+		Do("wait 3");
+		Assert.Equal("SCN_OFF_BLD_01", Application.loadedLevelName);
 	}
 
 	[Fact]
