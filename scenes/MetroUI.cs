@@ -147,6 +147,8 @@ public static class Scene_MetroUI
 	{
 		MetroData data = Catalogue.Build();
 		catalogue = data;
+		// the gun database the scene held: it loads the saved guns (MetroSaveDataGuns.GunSave) as the scene wakes
+		data.GetSave("GunDatabase");
 		GameObject gear = new GameObject("Gear");
 		gear.transform.parent = data.transform;
 		MetroListData gearList = gear.AddComponent<MetroListData>();

@@ -8,7 +8,6 @@ public class MetroTests : GameTest
 	public MetroTests()
 	{
 		// what the game keeps in statics from one scene to the next, as a new run of the program starts it
-		MetroSaveDataGuns.GunSave.Clear();
 		MetroTab.lastPanel = string.Empty;
 		PlayerValues.tutorialMode = false;
 		GameManager.useUav = false;
@@ -304,6 +303,18 @@ public class MetroTests : GameTest
 		CreateSquad(1, "Bravo Six");
 		Do("click HomeButton", "wait 3");
 		Assert.Contains("Breadcrumbs: HOME", Do("show"));
+	}
+
+	[Fact]
+	public void ANewRunShowsTheSavedSquadAndItsGuns()
+	{
+		BootWithSquad();
+		MetroData.Instance.SaveAll();
+		MetroSaveDataGuns.GunSave.Clear();
+		Boot("MetroUI");
+		Assert.Contains("Breadcrumbs: HOME", Do("show"));
+		Open("SquadButton", "Member1");
+		Assert.Contains("WeaponNameLabel: SOPMOD M4 Carbine", Do("show"));
 	}
 
 	[Fact]
