@@ -60,6 +60,9 @@ public class PCMarketplacePage : PCMenu {
 		base.activateMenu(num);
 		instance = this;
 		
+		//the owned guns' save, there before they are read or changed, so SaveAll writes them
+		MetroData.Instance.GetSave("GunDatabase");
+		
 		if (!isMarketplace) {
 			soldier = num;
 			squaddie = MetroData.Instance.GetSquaddie(PCSquadPage.squadViewingIndex, soldier);

@@ -119,6 +119,7 @@ public class PCMissionPage : PCMenu {
 		PizzaPrefs.SaveToDisk();
 		AudioController.Play("UI_Click");
 		
+		LoadScreen.missionLocation = missionLabel.text;
 		LoadScreen.levelToLoad = mission.levelID;
 		Application.LoadLevel("LoadingLand");
 	}
