@@ -789,6 +789,7 @@ public static class Scene_PCMenu
 		PlayerCharacter man = go.AddComponent<PlayerCharacter>();
 		Serialized(man);
 		man.myAlignment = Character.alignment.player;
+		man.myInfo = new CharacterInfo(string.Empty, string.Empty);
 		man.gunHandle = gunHandle;
 		man.headCenter = headCenter;
 		man.ikLimb = ikTarget.parent.gameObject.AddComponent<IKLimb>();
