@@ -232,8 +232,7 @@ public static class Scene_PCMenu
 		GameObject toggle = Button(s, "AttachmentsToggle", 150f, 0f, null, null);
 		toggle.AddComponent<UIButtonMessage>().functionName = "ButtonPressed";
 		toggle.AddComponent<NGUI_GenericButton>().sendMessageTo = go;
-		popup.sellAttachmentsToggle = toggle.AddComponent<UISprite>();
-		popup.sellAttachmentsToggle.atlas = menuAtlas;
+		popup.sellAttachmentsToggle = Sprite(toggle.transform, "AttachmentsTick", "UI_ICON_checkbox_unchecked", -120f, 0f);
 		Button(s, "SellGun", -120f, -100f, go, "SellGun");
 		Button(s, "CancelSell", 120f, -100f, go, "CancelPurchase");
 
@@ -625,9 +624,9 @@ public static class Scene_PCMenu
 	{
 		GameObject go = Node(t, "ColorPicker", 0f, 0f);
 		PCColorPicker picker = go.AddComponent<PCColorPicker>();
-		picker.hSlider = ScrollBar(go.transform, "Hue", 330f, -200f);
-		picker.sSlider = ScrollBar(go.transform, "Saturation", 400f, -200f);
-		picker.bSlider = ScrollBar(go.transform, "Brightness", 470f, -200f);
+		picker.hSlider = Slider(go.transform, "Hue", -220f);
+		picker.sSlider = Slider(go.transform, "Saturation", -270f);
+		picker.bSlider = Slider(go.transform, "Brightness", -320f);
 		picker.pvLabel = Text(go.transform, "ColorValue", string.Empty, 400f, -420f);
 		Color[] colors = {new Color(0.31f, 0.4f, 0.29f), new Color(0.75f, 0.71f, 0.52f), new Color(0.72f, 0.31f, 0.31f),
 			new Color(0.52f, 0.67f, 0.75f), new Color(0.2f, 0.2f, 0.2f), new Color(0.45f, 0.35f, 0.2f), new Color(0.1f, 0.15f, 0.3f),
@@ -649,6 +648,14 @@ public static class Scene_PCMenu
 		Button(go.transform, "DefaultColor", 190f, -330f, go, "useDefaultColor");
 		picker.selectionIcon = Sprite(go.transform, "ColorSelection", "Blank", 0f, 0f);
 		return picker;
+	}
+
+	// a horizontal slider of the colour picker, its handle moving along its bar on the right panel
+	static PCScrollBar Slider(Transform picker, string name, float y)
+	{
+		PCScrollBar bar = ScrollBar(Node(picker, name + "Bar", 450f, y).transform, name, 0f, 0f);
+		bar.usesXAxis = true;
+		return bar;
 	}
 
 	// ---- the mission and tutorial pages ----

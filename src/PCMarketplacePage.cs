@@ -436,6 +436,7 @@ public class PCMarketplacePage : PCMenu {
 	#region the loadout's gun and colours
 	public void renameCurrentGun(string gunName) {
 		MetroSaveDataGuns.GunSave[squaddie.gunId].customName = gunName;
+		gunNameButton.setName(gunName);
 		
 		if (gunName == "I Love Pluto Nash" && PlayerPrefs.GetInt("MuricaCheat", 0) != 1) {
 			PlayerPrefs.SetInt("MuricaCheat", 1);
