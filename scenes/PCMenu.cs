@@ -148,8 +148,9 @@ public static class Scene_PCMenu
 		PCBackgroundyLabel label = go.AddComponent<PCBackgroundyLabel>();
 		label.myLabel = text;
 		label.backgroundButton = Sprite(go.transform, "Background", "Blank", 0f, 0f);
+		label.backgroundButton.enabled = false;
 		label.starIcon = Sprite(go.transform, "Star", "Blank", 150f, 0f);
-		label.starCountLabel = Text(go.transform, "StarCount", string.Empty, 170f, 0f);
+		label.starCountLabel = Text(label.starIcon.transform, "StarCount", string.Empty, 20f, 0f);
 		return label;
 	}
 
@@ -928,7 +929,7 @@ public static class Scene_PCMenu
 
 	static GameObject Button(Transform parent, string name, float x, float y, GameObject target, string function, float width, float height)
 	{
-		UILabel label = Text(parent, name, name.ToUpper(), x, y);
+		UILabel label = Text(parent, name, System.Text.RegularExpressions.Regex.Replace(name, "([a-z])([A-Z0-9])", "$1 $2").ToUpper(), x, y);
 		Hitbox(label.gameObject, width, height);
 		if (target != null) {
 			UIButtonMessage message = label.gameObject.AddComponent<UIButtonMessage>();
