@@ -38,7 +38,9 @@ public class LegacyTests : GameTest
 		Assert.Contains("text SquadMember1: " + team.teamMembers[0].firstName + " " + team.teamMembers[0].lastName, screen);
 		Do("click TeamMember_Confirm", "click Squad_Button", "click Button2", "click FirstNameButton", "type Hicks", "click LastNameButton", "type O'Neil 2", "click ConfirmNameChange");
 		Assert.Same(team, PlayerValues.currSquadInfo);
-		Assert.Equal("Hicks O'Neil", team.teamMembers[1].FullName);
+		SaveGame.initialized = false;
+		StartAtTheMenu();
+		Assert.Contains("text SoldierName2: Hicks / O'Neil", Do("click Squad_Button", "show"));
 	}
 
 	[Fact]
@@ -64,7 +66,7 @@ public class LegacyTests : GameTest
 	}
 
 	[Fact]
-	public void DeployingSpendsFuelAndLoadsTheLevelThroughLoadingLand()
+	public void DeployingSpendsFuelAndTheSquadPlaysTheRoomsLevel()
 	{
 		StartAtTheMenu();
 		CreateTeam();
@@ -73,9 +75,10 @@ public class LegacyTests : GameTest
 		Assert.Contains("text RewardSilver: 400", screen);
 		Do("click Button_Deploy");
 		Assert.Equal(fuel - 4, CampaignProgression.fuel);
-		Assert.Equal("SCN_OFF_BLD_01", LoadScreen.levelToLoad);
-		Do("wait 2.5");
-		Assert.Equal("LoadingLand", Application.loadedLevelName);
+		Assert.Equal("MainMenuMinotro", Application.loadedLevelName);
+		screen = Do("wait 3", "show");
+		Assert.Equal("SCN_OFF_BLD_01", Application.loadedLevelName);
+		Assert.Contains("button PC1 " + PlayerValues.currSquadInfo.teamMembers[1].FullName, screen);
 	}
 
 	[Fact]
