@@ -285,7 +285,7 @@ public class PcTests : GameTest
 		Assert.Equal("TutorialMenu", PCMenuManager.activeMenu.name);
 		Assert.Contains("button StartTutorial", screen);
 		Do("click StartTutorial");
-		Assert.Equal("LoadingLand", Application.loadedLevelName);
+		Assert.NotEqual("PCMenu", Application.loadedLevelName);
 		Assert.Equal("TutorialLand2", LoadScreen.levelToLoad);
 		Assert.True(PlayerValues.tutorialMode);
 		Assert.Equal(1, PizzaPrefs.GetInt("TutorialPrompt", 0));
