@@ -275,6 +275,8 @@ public class PcTests : GameTest
 		Do("wait 3");
 		Assert.Equal("SCN_OFF_BLD_01", Application.loadedLevelName);
 		Assert.Equal(Soldier(1).name, PlayerValues.currSquadInfo.teamMembers[0].FullName);
+		GameManager.useUav = false;
+		GameManager.difficulty = 1;
 	}
 
 	[Fact]
