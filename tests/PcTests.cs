@@ -291,6 +291,7 @@ public class PcTests : GameTest
 		Assert.Equal("TutorialLand2", LoadScreen.levelToLoad);
 		Assert.True(PlayerValues.tutorialMode);
 		Assert.Equal(1, PizzaPrefs.GetInt("TutorialPrompt", 0));
+		PlayerValues.tutorialMode = false;
 	}
 
 	[Fact]
