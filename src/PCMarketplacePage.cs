@@ -60,6 +60,9 @@ public class PCMarketplacePage : PCMenu {
 		base.activateMenu(num);
 		instance = this;
 		
+		//the owned guns' save, there before they are read or changed, so SaveAll writes them
+		MetroData.Instance.GetSave("GunDatabase");
+		
 		if (!isMarketplace) {
 			soldier = num;
 			squaddie = MetroData.Instance.GetSquaddie(PCSquadPage.squadViewingIndex, soldier);
@@ -433,6 +436,7 @@ public class PCMarketplacePage : PCMenu {
 	#region the loadout's gun and colours
 	public void renameCurrentGun(string gunName) {
 		MetroSaveDataGuns.GunSave[squaddie.gunId].customName = gunName;
+		gunNameButton.setName(gunName);
 		
 		if (gunName == "I Love Pluto Nash" && PlayerPrefs.GetInt("MuricaCheat", 0) != 1) {
 			PlayerPrefs.SetInt("MuricaCheat", 1);
