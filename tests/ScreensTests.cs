@@ -56,4 +56,80 @@ public class ScreensTests : GameTest
 		Assert.Equal("LoadingLand", Application.loadedLevelName);
 		Assert.Equal(LoadScreen.menuLevel, LoadScreen.levelToLoad);
 	}
+
+	// the mission the menus started (the catalogue's first, its next one needs a star on the lowest difficulty)
+	void ActiveMission(int starsEarned)
+	{
+		MetroSaveDataMissions save = Catalogue.Build().CreateMissionObject();
+		save.activeMissionCategory = Catalogue.missionList;
+		save.activeMissionName = "OfficeMission1";
+		save.activeMissionDifficulty = 0;
+		save.SetRating(Catalogue.missionList, "OfficeMission1", 0, starsEarned, 42f, 0f);
+		save.Save();
+		LoadScreen.levelComingFrom = "SCN_OFF_BLD_01";
+	}
+
+	[Fact]
+	public void AfterActionReport_Buttons_LeadOnAfterAWin_BackToTheMenuAfterALoss_ReplayAndQuit()
+	{
+		FinishMission(true, 1, new int[] {10, 10, 10, 10});
+		ActiveMission(1);
+		Boot("AfterActionReportUI");
+		Assert.Contains("text ContinueText: NEXT MISSION", Do("wait 12", "show"));
+		Do("click ContinueButton");
+		Assert.Equal("SCN_OFF_BLD_01", LoadScreen.levelToLoad);
+		Assert.Equal("OfficeMission2", PlayerValues.currentMissionName);
+
+		FinishMission(false, 0, new int[] {10, 10, 10, 10});
+		ActiveMission(0);
+		Boot("AfterActionReportUI");
+		Assert.Contains("text ContinueText: CONTINUE", Do("wait 12", "show"));
+		Do("click ContinueButton");
+		Assert.Equal(LoadScreen.menuLevel, LoadScreen.levelToLoad);
+
+		Boot("AfterActionReportUI");
+		Do("wait 12", "click ReplayButton");
+		Assert.Equal("SCN_OFF_BLD_01", LoadScreen.levelToLoad);
+		Boot("AfterActionReportUI");
+		Do("wait 12", "click ExitToDesktopButton");
+		Assert.True(Application.quitRequested);
+	}
+
+	[Fact]
+	public void AfterActionReport_StatPoints_StopAt100_MinusGivesOnlyWhatWasAdded_AndSaveAndQuitKeepsThem()
+	{
+		FinishMission(true, 1, new int[] {200, 0, 0, 0});
+		CharacterInfo leveled = team.teamMembers[0];
+		leveled.reaction.rating = 98;
+		int speed = leveled.speed.rating;
+		Boot("AfterActionReportUI");
+		string stats = Do("wait 12", "click ContinueButton", "click Plus,0", "click Plus,0", "click Plus,0", "click Minus,2", "show");
+		Assert.Contains("text SkillAmount0: " + GarnotixExtensions.colLime + "100/</color><color=gray>100</color>", stats);
+		Assert.Contains("text SkillPointsRemaining: +1", stats);
+		Do("click SaveQuitButton");
+		Assert.Equal(100, leveled.reaction.rating);
+		Assert.Equal(speed, leveled.speed.rating);
+		Assert.Equal(1, leveled.skillPoints);
+		Assert.Equal(LoadScreen.menuLevel, LoadScreen.levelToLoad);
+	}
+
+	[Fact]
+	public void AfterActionReport_ALevelWithAPerk_ShowsThePerkOfTheSoldiersClass_AfterHisStatPoints()
+	{
+		FinishMission(true, 1, new int[] {0, 0, 0, 0});
+		CharacterInfo breacher = team.teamMembers[2];
+		breacher.setSpecialization(CharacterInfo.EnumeratedSpec.Breacher);
+		breacher.level = 4;
+		breacher.experience = 0;
+		AfterActionReport.eXpGained[2] = Statistics.levelThreshold[4];
+		AfterActionReport.eLeveledUp[2] = GameManager.gainExperience(breacher, Statistics.levelThreshold[4]);
+		Boot("AfterActionReportUI");
+		Do("wait 12", "click ContinueButton");
+		string perks = Do("click ContinueButton", "show");
+		Assert.Contains("text PerkName: FRAG PRO", perks);
+		Assert.Contains("text PerkLevel: 5", perks);
+		Assert.Contains("sprite PerkIcon: BC_Icons_grenade", perks);
+		Do("click ContinueButton");
+		Assert.Equal("LoadingLand", Application.loadedLevelName);
+	}
 }
