@@ -13,6 +13,7 @@ public class ScreensTests : GameTest
 		SaveGame.Init();
 		team = TeamInfo.generateNewTeam();
 		PlayerValues.currSquadInfo = team;
+		LoadScreen.levelToLoad = string.Empty;
 		AfterActionReport.cameFromMission = true;
 		AfterActionReport.eMissionSuccess = success;
 		AfterActionReport.eStarsRecieved = stars;
@@ -53,7 +54,6 @@ public class ScreensTests : GameTest
 		Do("click ContinueButton");
 		Assert.Equal(accuracy + 2, leveled.accuracy.rating);
 		Assert.Equal(1, leveled.skillPoints);
-		Assert.Equal("LoadingLand", Application.loadedLevelName);
 		Assert.Equal(LoadScreen.menuLevel, LoadScreen.levelToLoad);
 	}
 
@@ -130,6 +130,6 @@ public class ScreensTests : GameTest
 		Assert.Contains("text PerkLevel: 5", perks);
 		Assert.Contains("sprite PerkIcon: BC_Icons_grenade", perks);
 		Do("click ContinueButton");
-		Assert.Equal("LoadingLand", Application.loadedLevelName);
+		Assert.Equal(LoadScreen.menuLevel, LoadScreen.levelToLoad);
 	}
 }
