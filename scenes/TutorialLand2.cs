@@ -31,7 +31,7 @@ public static class Scene_TutorialLand2
 		MissionLevel.AddRoom("Entry", 1, 4, 12, 8, new Vector2(6, 3), new Vector2(6, 9));
 		MissionLevel.AddRoom("Back", 1, 10, 12, 12, new Vector2(6, 9));
 		MissionLevel.AddDoor(6, 3, 0f, new Vector2(5, 2), new Vector2(4, 2), new Vector2(7, 2), new Vector2(8, 2), new Vector2(6, 1));
-		EnemySpawnPoint guard = MissionLevel.AddEnemy(9, 12, 90f);
+		EnemySpawnPoint guard = MissionLevel.AddEnemy(11, 12, 90f);
 		MissionLevel.AddEnemyLayout(1, new EnemySpawnPoint[] {guard}, new EnemySpawnPoint[0]);
 
 		// each turn, soldiers 0 to 3 (the tutorial takes them from 3 down): where the tutorial wants them, and facing where
