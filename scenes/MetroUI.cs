@@ -5,7 +5,8 @@ using System.Collections.Generic;
 
 public static class Scene_MetroUI
 {
-	const int uiLayer = 5;
+	// the menus draw on the default layer, as the colour picker's swatches and the previews the game makes there sit on it
+	const int uiLayer = 0;
 	const float panelStep = 957f;
 	const float mid = 478f;
 
@@ -63,7 +64,7 @@ public static class Scene_MetroUI
 
 		// the tabs, in the order the slider stacks them when going deeper
 		string[] tabNames = {
-			"MainTab", "OfficeMissionsTab", "SquadSelectTab", "SquadCreationTab1", "SquadCreationTab2", "SquadCreationTab3",
+			"MainTab", Catalogue.missionList + "MissionsTab", "SquadSelectTab", "SquadCreationTab1", "SquadCreationTab2", "SquadCreationTab3",
 			"SquadCreationTab4", "SquadConfirmationTab", "SquadTab", "Soldier1Tab", "Soldier2Tab", "Soldier3Tab", "Soldier4Tab",
 			"Guns1Tab", "GearUniforms1Tab", "GearVests1Tab", "GearHelmets1Tab", "Guns2Tab", "GearUniforms2Tab", "GearVests2Tab", "GearHelmets2Tab",
 			"Guns3Tab", "GearUniforms3Tab", "GearVests3Tab", "GearHelmets3Tab", "Guns4Tab", "GearUniforms4Tab", "GearVests4Tab", "GearHelmets4Tab",
@@ -80,7 +81,7 @@ public static class Scene_MetroUI
 		DetailTab(TabOf("AttachmentDetailsTab"), "Attachments", detailPanel);
 		DetailTab(TabOf("ConsumableDetailsTab"), "Consumables", detailPanel);
 		DetailTab(TabOf("GearDetailsTab"), "Gear", detailPanel);
-		DetailTab(TabOf("OfficeMissionsTab"), "Office", missionPanel);
+		DetailTab(TabOf(Catalogue.missionList + "MissionsTab"), Catalogue.missionList, missionPanel);
 		PickerTab(TabOf("PickerTab"));
 		MainTab(TabOf("MainTab"));
 		SquadSelectTab(TabOf("SquadSelectTab"));
@@ -146,6 +147,8 @@ public static class Scene_MetroUI
 	{
 		MetroData data = Catalogue.Build();
 		catalogue = data;
+		// the gun database the scene held: it loads the saved guns (MetroSaveDataGuns.GunSave) as the scene wakes
+		data.GetSave("GunDatabase");
 		GameObject gear = new GameObject("Gear");
 		gear.transform.parent = data.transform;
 		MetroListData gearList = gear.AddComponent<MetroListData>();
@@ -487,9 +490,9 @@ public static class Scene_MetroUI
 		Blocker(picker.transform);
 		GameObject sliderBox = Obj("SliderBox", picker.transform, 0, 0);
 		Sprite("Background", sliderBox.transform, 0, 0, "White").transform.localScale = new Vector3(512, 250, 1);
-		ScrollBar("SliderHue", sliderBox.transform);
-		ScrollBar("SliderSaturation", sliderBox.transform);
-		ScrollBar("SliderBrightness", sliderBox.transform);
+		ScrollBar("SliderHue", "HueBar", sliderBox.transform);
+		ScrollBar("SliderSaturation", "SaturationBar", sliderBox.transform);
+		ScrollBar("SliderBrightness", "BrightnessBar", sliderBox.transform);
 		GameObject star = Obj("PreviewStar", sliderBox.transform, 0, 0);
 		star.AddComponent<UISprite>().atlas = atlas;
 		star.GetComponent<UISprite>().spriteName = "IconStar";
@@ -507,11 +510,11 @@ public static class Scene_MetroUI
 		Button("ConfirmButton", swatchBox.transform, 0, 0).AddComponent<MetroColorpickerConfirmEvent>();
 	}
 
-	static void ScrollBar(string name, Transform parent)
+	static void ScrollBar(string name, string barName, Transform parent)
 	{
 		GameObject bar = Obj(name, parent, 0, 0);
 		UIScrollBar scrollBar = bar.AddComponent<UIScrollBar>();
-		scrollBar.background = Sprite("Background", bar.transform, 0, 0, "White");
+		scrollBar.background = Sprite(barName, bar.transform, 0, 0, "White");
 		scrollBar.background.transform.localPosition = new Vector3(180, 0, 0);
 		scrollBar.background.transform.localScale = new Vector3(360, 30, 1);
 		scrollBar.background.gameObject.AddComponent<BoxCollider>();
@@ -734,7 +737,7 @@ public static class Scene_MetroUI
 			group.RemoveAt(i);
 			modes[i].toggleGroup = group.ToArray();
 		}
-		MapDot(campaign.transform, "Office", 0, 0);
+		MapDot(campaign.transform, Catalogue.missionList, 0, 0);
 
 		GameObject store = Panel("IapScreen1", tab, "STORE");
 		IapCards(store.transform);
@@ -806,7 +809,9 @@ public static class Scene_MetroUI
 		go.AddComponent<BoxCollider>().size = new Vector3(400, 60, 1);
 		go.GetComponent<BoxCollider>().center = new Vector3(200, 0, 0);
 		UISlider uiSlider = go.AddComponent<UISlider>();
-		uiSlider.foreground = Sprite("Foreground", go.transform, 0, 0, "White").transform;
+		UISprite bar = Sprite("Foreground", go.transform, 0, 0, "White");
+		bar.pivot = UIWidget.Pivot.Left;
+		uiSlider.foreground = bar.transform;
 		uiSlider.foreground.localScale = new Vector3(400, 20, 1);
 		go.AddComponent<MetroSliderSave>().music = music;
 	}
