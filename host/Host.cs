@@ -30,6 +30,7 @@ public static class Host
 			case "click": Click(Find(arg)); break;
 			case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
 			case "type": Type(arg); break;
+			case "scroll": Scroll(float.Parse(arg, CultureInfo.InvariantCulture)); break;
 			case "cell": PointerPath(Numbers(arg, 2)); break;
 			case "drag": PointerPath(Numbers(arg, 4)); break;
 			case "wait": Engine.Run(float.Parse(arg, CultureInfo.InvariantCulture)); break;
@@ -145,6 +146,15 @@ public static class Host
 		Input.SetInputString(text);
 		Engine.Frame();
 		Input.SetInputString("");
+		Engine.Run(settle);
+	}
+
+	// the mouse wheel turned by that much (Unity's "Mouse ScrollWheel" axis) for one frame
+	public static void Scroll(float amount)
+	{
+		Input.SetAxis("Mouse ScrollWheel", amount);
+		Engine.Frame();
+		Input.SetAxis("Mouse ScrollWheel", 0f);
 		Engine.Run(settle);
 	}
 

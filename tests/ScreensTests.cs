@@ -132,4 +132,59 @@ public class ScreensTests : GameTest
 		Do("click ContinueButton");
 		Assert.Equal(LoadScreen.menuLevel, LoadScreen.levelToLoad);
 	}
+
+	// ---- the tutorial ----
+
+	static readonly string[][] tutorialMoves = {
+		// turn 1 (soldiers 3 to 0): a click on the goal; turn 2 the same; turn 3 the goal, then a drag to face the door;
+		// turn 4 the goal and its facing, then the stop in the inner door and its facing
+		new string[] {"cell 4 5", "cell 8 5", "cell 5 6", "cell 7 6"},
+		new string[] {"cell 4 8", "cell 10 6", "cell 8 8", "cell 3 6"},
+		new string[] {"cell 5 8,drag 5 8 8 11", "cell 9 8,drag 9 8 6 11", "cell 7 8,drag 7 8 4 11", "cell 4 7,drag 4 7 7 10"},
+		new string[] {"cell 4 10,drag 4 10 1 10,cell 6 9,drag 6 9 6 12", "cell 8 10,drag 8 10 11 13,cell 6 9,drag 6 9 6 12",
+			"cell 5 11,drag 5 11 2 11,cell 6 9,drag 6 9 6 12", "cell 7 11,drag 7 11 10 11,cell 6 9,drag 6 9 6 12"},
+	};
+
+	// the first step: the camera moved, turned and zoomed
+	void TutorialCamera()
+	{
+		Boot("TutorialLand2");
+		Do("key Space", "key W", "key W", "key W", "key Q", "key Q", "key Q", "key Q", "key Q", "scroll 1");
+	}
+
+	// each soldier's portrait, then his moves
+	string TutorialTurn(int turn)
+	{
+		for (int i = 0; i < 4; i++) {
+			Do("click PortraitHolder," + (3 - i));
+			Do(tutorialMoves[turn - 1][i].Split(','));
+		}
+		return Do("show");
+	}
+
+	[Fact]
+	public void Tutorial_TalksTheSquadThroughItsFourTurns_ToTheEndOfTheMission_ThenTheMenu()
+	{
+		Boot("TutorialLand2");
+		Assert.Equal(TutorialManager.TutorialState.MovingCamera, TutorialManager.i.state);
+		TutorialCamera();
+		Assert.Contains("text TutorialMessage: " + LocStrings.strings["tSquadStacked"], Do("show"));
+		Assert.Contains("text TutorialMessage: " + LocStrings.strings["tBreach"], TutorialTurn(1));
+		Assert.Equal(TutorialManager.TutorialState.WaitingToBreach, TutorialManager.i.state);
+		Assert.Contains("text TutorialMessage: " + LocStrings.strings["tCoverIntro"], Do("click BreachButton", "wait 8", "show"));
+		TutorialTurn(2);
+		Assert.Contains("text TutorialMessage: " + LocStrings.strings["tDirection"], Do("click BreachButton", "wait 8", "show"));
+		TutorialTurn(3);
+		Assert.Contains("text TutorialMessage: " + LocStrings.strings["tAdditionalWaypoints"], Do("click BreachButton", "wait 8", "show"));
+		Assert.Contains("text TutorialMessage: " + LocStrings.strings["tBreach2"], TutorialTurn(4));
+		PlayerCharacter pc = GameManager.m.playerCharacters[3];
+		string end = Do("click BreachButton", "wait 12", "show");
+		Assert.Equal(GridManager.gridManager.getCell(4, 10), pc.MyGridCell);
+		Assert.True(GameManager.m.missionSuccess);
+		Assert.Contains("text AViewAARText: " + LocStrings.strings["tComplete"].Replace("\n", " / "), end);
+		Assert.DoesNotContain("button ReplayButton", end);
+		Do("click ViewAARButton");
+		Assert.Equal(LoadScreen.menuLevel, LoadScreen.levelToLoad);
+		Assert.False(PlayerValues.tutorialMode);
+	}
 }
