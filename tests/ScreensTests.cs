@@ -187,4 +187,20 @@ public class ScreensTests : GameTest
 		Assert.Equal(LoadScreen.menuLevel, LoadScreen.levelToLoad);
 		Assert.False(PlayerValues.tutorialMode);
 	}
+
+	[Fact]
+	public void Tutorial_AWrongFacing_IsTold_AndUndoneAndTriedAgain_BeforeTheNextSoldier()
+	{
+		TutorialCamera();
+		TutorialTurn(1);
+		Do("click BreachButton", "wait 8");
+		TutorialTurn(2);
+		Do("click BreachButton", "wait 8");
+		string wrong = Do("click PortraitHolder,3", "cell 5 8", "drag 5 8 2 8", "show");
+		Assert.Contains("text TutorialMessage: " + LocStrings.strings["tMessedUpRotation"], wrong);
+		Assert.Equal(3, TutorialManager.i.currentSoldierMan);
+		Do("click UndoButton", "cell 5 8", "drag 5 8 8 11");
+		Assert.Equal(2, TutorialManager.i.currentSoldierMan);
+		Assert.Equal(45f, ((TutorialPath)GameManager.m.playerCharacters[3].personalTactic).ctp.waypointPath.lastWaypoint().placement.rot);
+	}
 }
