@@ -3,6 +3,7 @@
 // played as a mission. LevelEditorUI.blankLevel / playLevel choose. The prefabs CustomLevelManager loads from
 // Resources/CustomLevelStuff are filled in here. No art: blank materials, box colliders and labels.
 using UnityEngine;
+using System.Collections.Generic;
 
 public static class Scene_CustomLevel
 {
@@ -20,6 +21,8 @@ public static class Scene_CustomLevel
 			CustomLevelManager.customLevelName = shippedLevel;
 
 		Placeholders();
+		if (LevelEditorUI.playLevel)
+			MissionLevel.Begin(new string[] {"0"});	// the GameManager and the GridManager, on which CustomLevelManager generates the level's grid
 
 		GameObject managerObject = new GameObject("CustomLevelManager");
 		CustomLevelManager clm = managerObject.AddComponent<CustomLevelManager>();
@@ -29,7 +32,15 @@ public static class Scene_CustomLevel
 		clm.width = 10;
 		clm.height = 10;
 
-		Editor();
+		if (LevelEditorUI.playLevel) {
+			// awoken in this order: the level loads, CustomLevelMission hands its pieces to the mission, then the room and the rest wake
+			new GameObject("CustomLevelMission").AddComponent<CustomLevelMission>();
+			MissionLevel.AddRoom("Level", 0, 0, 0, 0);
+			MissionLevel.Finish();
+		}
+		else {
+			Editor();
+		}
 	}
 
 	// what CustomLevelManager instantiates: a deco mesh that covers one cell, a door, the enemy types, the spawn markers
@@ -45,9 +56,9 @@ public static class Scene_CustomLevel
 		Resources.Load("CustomLevelStuff/InsertionPoint", typeof(CustomInsertionPoint));
 	}
 
-	static System.Collections.Generic.List<CustomDecoMesh.RowOfBools> Rows(params int[][] rows)
+	static List<CustomDecoMesh.RowOfBools> Rows(params int[][] rows)
 	{
-		System.Collections.Generic.List<CustomDecoMesh.RowOfBools> list = new System.Collections.Generic.List<CustomDecoMesh.RowOfBools>();
+		List<CustomDecoMesh.RowOfBools> list = new List<CustomDecoMesh.RowOfBools>();
 		foreach (int[] cells in rows) {
 			CustomDecoMesh.RowOfBools row = new CustomDecoMesh.RowOfBools();
 			row.cellTypes = cells;
@@ -157,5 +168,66 @@ public static class Scene_CustomLevel
 		UIButtonMessage message = label.gameObject.AddComponent<UIButtonMessage>();
 		message.target = panel;
 		message.functionName = function;
+	}
+}
+
+// Scene_CustomLevel's part that wakes after CustomLevelManager has loaded the level and before the mission does: the
+// level's size, doors, insertion points and hunt enemies become the mission's (MissionLevel's grid and room were placeholders).
+public class CustomLevelMission : MonoBehaviour
+{
+	void Awake()
+	{
+		CustomLevelManager clm = CustomLevelManager.clm;
+		LevelManager level = MissionLevel.levelManager;
+		Destroy(MissionLevel.gridManager.transform.Find("Grid").gameObject);
+		level.initialCameraPosition = new Vector3((clm.width - 1) * 0.5f, 0f, (clm.height - 1) * 0.5f);
+		level.wholeZone.upperRightCellVec = new Vector2[] {new Vector2(clm.width - 1, clm.height - 1)};
+
+		List<Vector2> doors = new List<Vector2>();
+		for (int i = 0; i < clm.levelCells.Length; i++) {
+			if (clm.levelCells[i] == '3') {
+				GameObject door = new GameObject("Door " + (i % clm.width) + "," + (i / clm.width));
+				door.transform.position = new Vector3(i % clm.width, -0.5f, i / clm.width);
+				door.AddComponent<MeshFilter>();
+				door.AddComponent<MeshRenderer>();
+				door.AddComponent<WorldDoor>();
+				doors.Add(new Vector2(i % clm.width, i / clm.width));
+			}
+		}
+		level.room.upperRightCellVec = level.wholeZone.upperRightCellVec;
+		level.room.doorVecs = doors.ToArray();
+		level.room.roomIntelIconLocation.position = new Vector3(level.initialCameraPosition.x, 2f, level.initialCameraPosition.z);
+
+		foreach (CustomInsertionPoint ip in clm.insertionPoints) {
+			Vector2[] stack = new Vector2[ip.spawnPoints.Length];
+			for (int i = 0; i < stack.Length; i++)
+				stack[i] = new Vector2(ip.spawnPoints[i].x, ip.spawnPoints[i].y);
+			float facing = Mathf.Atan2(ip.doorCell.x - stack[0].x, ip.doorCell.y - stack[0].y) * Mathf.Rad2Deg;
+			GameManager.InsertionPoint point = MissionLevel.AddDoor(ip.doorCell.x, ip.doorCell.y, facing, stack);
+			point.allowNormalBreach = ip.allowedEntryTypes[0];
+			point.allowExplosiveBreach = ip.allowedEntryTypes[1];
+			point.allowShotgunBreach = ip.allowedEntryTypes[2];
+			point.allowLockpickBreach = ip.allowedEntryTypes[3];
+		}
+
+		// the hunt's enemies; a layout a difficulty (very easy to very hard) of those placed on it, the always-spawning ones guaranteed
+		EnemySpawnPoint[] points = new EnemySpawnPoint[clm.enemySpawnsHunt.Count];
+		for (int i = 0; i < points.Length; i++) {
+			CustomEnemySpawn spawn = clm.enemySpawnsHunt[i];
+			points[i] = MissionLevel.AddEnemy(spawn.mPosition.x, spawn.mPosition.y, spawn.mRotation);
+		}
+		List<LevelManager.EnemyLayout>[] layouts = {level.enemyLayoutsVeryEasy, level.enemyLayoutsEasy, level.enemyLayouts, level.enemyLayoutsHard, level.enemyLayoutsVeryHard};
+		for (int d = 0; d < layouts.Length; d++) {
+			LevelManager.EnemyLayout layout = new LevelManager.EnemyLayout();
+			layout.guaranteedSpawnPoints = new List<EnemySpawnPoint>();
+			layout.spawnPoints = new List<EnemySpawnPoint>();
+			for (int i = 0; i < points.Length; i++) {
+				if (clm.enemySpawnsHunt[i].difficulties[d]) {
+					(clm.enemySpawnsHunt[i].alwaysSpawn ? layout.guaranteedSpawnPoints : layout.spawnPoints).Add(points[i]);
+					layout.enemiesToSpawn++;
+				}
+			}
+			layouts[d].Add(layout);
+		}
 	}
 }
