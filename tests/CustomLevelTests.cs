@@ -23,6 +23,30 @@ public class CustomLevelTests : GameTest
 
 	static GridManagerEditMode Grid { get { return CustomLevelManager.clm.gridManagerEm; } }
 
+	// a level in the format as SaveLevel writes it: walls round a room, a door, cover, an open doorway and low cover
+	const string rulesLevel = "{\"levelName\":\"Rules\",\"creatorName\":\"Tester\",\"width\":6,\"height\":5,"
+		+ "\"tiles\":\"000000222322200102200462222222\","
+		+ "\"decoMeshes\":[{\"meshId\":\"Crate\",\"position\":\"3,2\",\"rotation\":90}],"
+		+ "\"doors\":[{\"doorId\":\"Door\",\"position\":\"3,1\",\"rotation\":90}],"
+		+ "\"enemySpawnsHunt\":[{\"enemyType\":\"Insurgent\",\"position\":\"1,2\",\"rotation\":90,\"combatBehavior\":2,\"alertedBehavior\":3,\"alwaysSpawn\":1,\"difficulties\":\"10101\"},"
+		+ "{\"enemyType\":\"Insurgent\",\"position\":\"2,3\",\"rotation\":270,\"combatBehavior\":0,\"alertedBehavior\":1,\"alwaysSpawn\":0,\"difficulties\":\"01111\"}],"
+		+ "\"enemySpawnsBomb\":[{\"enemyType\":\"Insurgent\",\"position\":\"2,2\",\"rotation\":0,\"combatBehavior\":4,\"alertedBehavior\":4,\"alwaysSpawn\":0,\"difficulties\":\"00001\"}],"
+		+ "\"enemySpawnsEscape\":[],"
+		+ "\"playerSpawnsEscape\":[{\"position\":\"0,0\",\"rotation\":180}],"
+		+ "\"insertionPoints\":[{\"doorCell\":\"3,1\",\"allowedEntryTypes\":\"1010\",\"spawnPoint1\":\"3,0\",\"spawnPoint2\":\"2,0\",\"spawnPoint3\":\"4,0\",\"spawnPoint4\":\"1,0\",\"spawnPoint5\":\"5,0\"}]}";
+
+	void OpenRulesLevel(bool play)
+	{
+		File.WriteAllText(Path.Combine(saveFolder, "rules.bncmap"), rulesLevel);
+		CustomLevelManager.customLevelName = "rules.bncmap";
+		Open(false, play);
+	}
+
+	static string Saved(string folder)
+	{
+		return EveryplayMiniJSON.Json.Serialize(EveryplayMiniJSON.Json.Deserialize(File.ReadAllText(Path.Combine(folder, "craptest.bncmap"))));
+	}
+
 	[Fact]
 	public void EditorChangesABlankLevelSavesItAndLoadsItBack()
 	{
@@ -45,5 +69,66 @@ public class CustomLevelTests : GameTest
 		Assert.Equal(new Coordinates(5, 0), clm.insertionPoints[0].spawnPoints[4]);
 		Assert.Equal(new Coordinates(6, 6), clm.enemySpawnsHunt[0].mPosition);
 		Assert.Equal("Insurgent", clm.enemySpawnsHunt[0].enemyType);
+	}
+
+	[Fact]
+	public void SavingALoadedLevelWritesBackEveryPieceAsLoaded()
+	{
+		OpenRulesLevel(false);
+		CustomLevelManager clm = CustomLevelManager.clm;
+		Assert.Equal("000000222322200102200462222222", Grid.GetLevelString());
+		Assert.Equal(new bool[] {true, false, true, false, true}, clm.enemySpawnsHunt[0].difficulties);
+		Assert.Equal(EnemySpawnPoint.behaviorType.Defensive, clm.enemySpawnsHunt[0].combatBehavior);
+		Assert.Equal(new bool[] {true, false, true, false}, clm.insertionPoints[0].allowedEntryTypes);
+		Assert.Equal(270f, clm.decoMeshes[0].transform.eulerAngles.y, 3);
+		Assert.Equal(90f, clm.doors[0].transform.eulerAngles.y, 3);
+		Do("click Save");
+		Assert.Equal(EveryplayMiniJSON.Json.Serialize(EveryplayMiniJSON.Json.Deserialize(rulesLevel)), Saved(saveFolder));
+	}
+
+	[Fact]
+	public void TileButtonsWriteTheFormatsDigitsAndAnInsertionPointNeedsSixCells()
+	{
+		Open(true, false);
+		string[] tiles = {"HalfCover", "Wall", "Door", "Grass", "OpenDoor", "Floor"};
+		for (int i = 0; i < tiles.Length; i++)
+			Do("click Block (" + i + ",0)", "click " + tiles[i]);
+		Assert.Equal("1234600000", Grid.GetLevelString().Substring(0, 10));
+
+		Assert.Contains("selected 5: select the door cell, then five spawn cells",
+			Do("click Block (0,5)", "click Block (1,5)", "click Block (2,5)", "click Block (3,5)", "click Block (4,5)", "click InsertionPoint", "show"));
+		Assert.Empty(CustomLevelManager.clm.insertionPoints);
+		Do("click Block (4,5)");
+		Assert.Equal(new Coordinates(3, 5), Grid.currentlySelectedCells[3]);
+		Assert.Equal(4, Grid.currentlySelectedCells.Count);
+	}
+
+	[Fact]
+	public void APlayedLevelsTilesInsertionPointsAndEnemiesBecomeTheMissions()
+	{
+		OpenRulesLevel(true);
+		GridManager grid = GridManager.gridManager;
+		Assert.True(grid.getCell(3, 1).isDoor);
+		Assert.False(grid.getCell(0, 1).passable);
+		Assert.Equal(1f, grid.getCell(3, 2).height);
+		Assert.Equal(0.5f, grid.getCell(3, 3).height);
+		Assert.Equal(GridCell.doorState.Open, grid.getCell(4, 3).myDoorState);
+		Assert.True(grid.getCell(2, 2).passable);
+
+		LevelManager level = GameManager.m.levelManager;
+		GameManager.InsertionPoint door = level.insertionPoints[0];
+		Assert.Equal(new Vector2(3, 1), door.doorCell);
+		Assert.True(door.allowNormalBreach && door.allowShotgunBreach);
+		Assert.False(door.allowExplosiveBreach || door.allowLockpickBreach);
+		Assert.Equal(new Vector3(5, -0.5f, 0), door.spawnPoints[4].transform.position);
+		Assert.Equal(0f, door.spawnPoints[0].initialOrientation);
+
+		// very easy, medium and very hard have the first enemy (guaranteed); easy to very hard the second
+		Assert.Single(level.enemyLayoutsVeryEasy[0].guaranteedSpawnPoints);
+		Assert.Empty(level.enemyLayoutsVeryEasy[0].spawnPoints);
+		Assert.Empty(level.enemyLayoutsEasy[0].guaranteedSpawnPoints);
+		Assert.Equal(2, level.enemyLayouts[0].enemiesToSpawn);
+		Assert.Equal(new Vector3(2, -0.5f, 3), level.enemyLayoutsVeryHard[0].spawnPoints[0].transform.position);
+		Assert.Equal(270f, level.enemyLayoutsVeryHard[0].spawnPoints[0].initialOrientation);
 	}
 }
