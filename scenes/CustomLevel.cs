@@ -1,7 +1,7 @@
 // The custom level scene: CustomLevelManager over the level named by CustomLevelManager.customLevelName (the shipped
 // one until the editor saves its own), in the editor (GridManagerEditMode and LevelEditorUI), on a blank level, or
 // played as a mission. LevelEditorUI.blankLevel / playLevel choose. The prefabs CustomLevelManager loads from
-// Resources/CustomLevelStuff are filled in here. No art: blank materials, box colliders and labels.
+// Resources/CustomLevelStuff are blank placeholders. No art: blank materials, box colliders and labels.
 using UnityEngine;
 using System.Collections.Generic;
 
@@ -20,7 +20,6 @@ public static class Scene_CustomLevel
 		if (CustomLevelManager.customLevelName == null)
 			CustomLevelManager.customLevelName = shippedLevel;
 
-		Placeholders();
 		if (LevelEditorUI.playLevel)
 			MissionLevel.Begin(new string[] {"0"});	// the GameManager and the GridManager, on which CustomLevelManager generates the level's grid
 
@@ -41,30 +40,6 @@ public static class Scene_CustomLevel
 		else {
 			Editor();
 		}
-	}
-
-	// what CustomLevelManager instantiates: a deco mesh that covers one cell, a door, the enemy types, the spawn markers
-	static void Placeholders()
-	{
-		CustomDecoMesh crate = (CustomDecoMesh)Resources.Load("CustomLevelStuff/DecoMeshes/Crate", typeof(CustomDecoMesh));
-		crate.rows = Rows(new int[] {1});
-		CustomDecoMesh door = (CustomDecoMesh)Resources.Load("CustomLevelStuff/DecoMeshes/Door", typeof(CustomDecoMesh));
-		door.rows = Rows(new int[] {3});
-		foreach (string type in enemyTypes)
-			Resources.Load("CustomLevelStuff/EnemyTypes/" + type, typeof(CustomEnemySpawn));
-		Resources.Load("CustomLevelStuff/PlayerSpawnEscape", typeof(CustomPlayerSpawnEscape));
-		Resources.Load("CustomLevelStuff/InsertionPoint", typeof(CustomInsertionPoint));
-	}
-
-	static List<CustomDecoMesh.RowOfBools> Rows(params int[][] rows)
-	{
-		List<CustomDecoMesh.RowOfBools> list = new List<CustomDecoMesh.RowOfBools>();
-		foreach (int[] cells in rows) {
-			CustomDecoMesh.RowOfBools row = new CustomDecoMesh.RowOfBools();
-			row.cellTypes = cells;
-			list.Add(row);
-		}
-		return list;
 	}
 
 	// the grid of blocks seen from above, and the editor's panel on the left

@@ -1,13 +1,14 @@
+// The level editor's panel: picks grid cells, paints tiles on them, places enemies and insertion points,
+// saves the level through CustomLevelManager and opens the scene again on a blank level, the saved level or its mission.
 using UnityEngine;
 using System.Collections.Generic;
 
-// The level editor's panel: picks grid cells, paints tiles on them, places enemies and insertion points,
-// saves the level through CustomLevelManager and opens the scene again on a blank level, the saved level or its mission.
 public class LevelEditorUI : MonoBehaviour {
 	// what the next load of the custom level scene opens
 	public static bool blankLevel;
 	public static bool playLevel;
 
+	// where CustomLevelManager.SaveLevel writes the level
 	public const string savedLevelName = "craptest.bncmap";
 
 	public UILabel infoLabel;
