@@ -232,10 +232,36 @@ public class GameManager : MonoBehaviour {
 			if (pc.myLoadout == null) {
 				pc.myLoadout = new Loadout(true);
 			}
+			//what the save leaves out the soldier wears from his prefab
+			if (string.IsNullOrEmpty(pc.myLoadout.uniform)) {
+				pc.myLoadout.uniform = pc.defaultUniform;
+			}
+			if (string.IsNullOrEmpty(pc.myLoadout.vest)) {
+				pc.myLoadout.vest = pc.defaultVest;
+			}
+			if (string.IsNullOrEmpty(pc.myLoadout.helmet)) {
+				pc.myLoadout.helmet = pc.defaultHelmet;
+			}
 			pc.visualHealth = pc.health;
 			startingInvSlot0[i] = pc.myLoadout.invSlot0;
 			startingInvSlot1[i] = pc.myLoadout.invSlot1;
+			pc.itemOne = loadItem(pc, pc.myLoadout.invSlot0);
+			pc.itemTwo = loadItem(pc, pc.myLoadout.invSlot1);
+			pc.currItemSlot = 1;
 		}
+	}
+
+	//the consumable in an inventory slot, carried (out of sight) by the soldier
+	EquipmentPiece loadItem(PlayerCharacter pc, string itemId) {
+		if (string.IsNullOrEmpty(itemId) || itemId == "none") {
+			return null;
+		}
+		EquipmentPiece item = Instantiate(Resources.Load("Equipment/Consumables/" + itemId, typeof(EquipmentPiece))) as EquipmentPiece;
+		item.equipmentId = itemId;
+		item.holder = pc;
+		item.transform.parent = pc.transform;
+		item.gameObject.SetActive(false);
+		return item;
 	}
 
 	List<LevelManager.EnemyLayout> enemyLayoutsForDifficulty() {
@@ -557,7 +583,7 @@ public class GameManager : MonoBehaviour {
 			return;
 		}
 		if (currentTactic != null && currentlyFocusedOnSoldier != pc) {
-			confirmCurrentTactic(false);
+			keepCurrentTactic(false);
 		}
 		currentlyFocusedOnSoldier = pc;
 		NGUI_TacOverlay.tacOverlay.currentMan = index;
@@ -566,11 +592,23 @@ public class GameManager : MonoBehaviour {
 			if (pc.personalTactic != null) {
 				resumeTactic(pc);
 			} else if (TutorialManager.i != null && tutorialSettings(index) != null) {
+				//the finger points the player at the goal
+				if (NGUI_TacOverlay.tacOverlay.verticalFinger == null) {
+					NGUI_TacOverlay.tacOverlay.verticalFinger = PoolManager.p.SpawnPooledObject("VerticalFinger").GetComponent<OverlayElement>();
+				}
+				NGUI_TacOverlay.tacOverlay.verticalFinger.movementType = OverlayElement.OverlayMovement.Hover;
+				NGUI_TacOverlay.tacOverlay.verticalFinger.worldPosition = new Vector3(tutorialSettings(index).goalCell.x, 0, tutorialSettings(index).goalCell.y);
 				if (isFirstTurn) {
 					beginTactic(new TutorialPath(pc, tutorialSettings(index), secondCellFor(pc), pc.directionOfView), Character.TacticVariation.Move);
 				} else {
 					beginTactic(new TutorialPath(pc, tutorialSettings(index)), Character.TacticVariation.Move);
 				}
+				//the tutorial's finger hovers over where he is to go
+				if (NGUI_TacOverlay.tacOverlay.verticalFinger == null) {
+					NGUI_TacOverlay.tacOverlay.verticalFinger = PoolManager.p.SpawnPooledObject("VerticalFinger").GetComponent<OverlayElement>();
+				}
+				NGUI_TacOverlay.tacOverlay.verticalFinger.movementType = OverlayElement.OverlayMovement.Hover;
+				NGUI_TacOverlay.tacOverlay.verticalFinger.worldPosition = new Vector3(tutorialSettings(index).goalCell.x, 0, tutorialSettings(index).goalCell.y);
 			} else {
 				startChoosingForMoveIndividual();
 			}
@@ -578,6 +616,22 @@ public class GameManager : MonoBehaviour {
 		gameCamera.CenterOverGuy(pc.MyGridCell);
 		NGUI_TacOverlay.tacOverlay.ToggleActiveTacticVariation(index);
 		NGUI_TacOverlay.tacOverlay.updateCommandPanelText();
+	}
+
+	//the move he was given on being picked, left as it came, is no tactic; anything else is kept
+	void keepCurrentTactic(bool confirmAudio) {
+		if (untouchedMove(currentTactic)) {
+			dropCurrentTactic();
+			currentlyFocusedOnSoldier.tacticVariation = Character.TacticVariation.Unassigned;
+			NGUI_TacOverlay.tacOverlay.UpdateManBarTactics();
+		} else {
+			confirmCurrentTactic(confirmAudio);
+		}
+	}
+
+	static bool untouchedMove(Tactic tactic) {
+		MoveIndividual move = tactic as MoveIndividual;
+		return move != null && !move.cwp.holdPositionMode && move.cwp.undoManager.actions.Count == 0;
 	}
 
 	ChooseTutorialPath.TutorialPathSettings tutorialSettings(int soldier) {
@@ -680,6 +734,11 @@ public class GameManager : MonoBehaviour {
 		bool firstTurnPath = isFirstTurn && pc.entryDoor != null;
 		GridCell second = secondCellFor(pc);
 		float rot = pc.directionOfView;
+		if (tactic == "Grenade" || tactic == "ThrowAndGo" || tactic == "Catch") {
+			selectItem(pc, true);
+		} else if (tactic == "Consumable") {
+			selectItem(pc, false);
+		}
 		bool flash = hasGrenade(pc) && ((Grenade)pc.SelectedItem).behavior == Grenade.GrenadeBehavior.Flashbang;
 		switch (tactic) {
 		case "Move":
@@ -789,6 +848,19 @@ public class GameManager : MonoBehaviour {
 		return pc.SelectedItem is Grenade;
 	}
 
+	//the soldier takes up the first item of that kind he carries; false when he carries none
+	bool selectItem(PlayerCharacter pc, bool grenade) {
+		EquipmentPiece[] items = {pc.itemOne, pc.itemTwo};
+		for (int slot = 0; slot < 2; slot++) {
+			if (items[slot] != null && (items[slot] is Grenade) == grenade) {
+				pc.currItemSlot = slot + 1;
+				NGUI_TacOverlay.tacOverlay.soldierCurrInv[pc.indexInSquad] = slot;
+				return true;
+			}
+		}
+		return false;
+	}
+
 	//the focused soldier's choice is kept as his tactic (one that can't stand is dropped)
 	public void confirmCurrentTactic(bool confirmAudio) {
 		if (currentTactic == null) {
@@ -867,7 +939,7 @@ public class GameManager : MonoBehaviour {
 			return;
 		}
 		if (currentTactic != null) {
-			confirmCurrentTactic(true);
+			keepCurrentTactic(true);
 		}
 		foreach (PlayerCharacter pc in playerCharacters) {
 			if (pc.personalTactic != null && !pc.personalTactic.alreadyExecuted) {
@@ -926,6 +998,7 @@ public class GameManager : MonoBehaviour {
 			currRoundTime += GameRecording.recordingDeltaTime;
 		}
 		recordStates();
+		currRoundTime = turnLength;
 		gameRecording.CurrentTurn.totalFramesRecorded = currentRecordingFrame + 1;
 		endOfTurn();
 		gameRecording.FinishedRecordingTurn();
@@ -1161,6 +1234,12 @@ public class GameManager : MonoBehaviour {
 	}
 
 	void endPlayback() {
+		foreach (PlayerCharacter pc in playerCharacters) {
+			if (pc.isExtracted && !pc.isHidden) {
+				pc.hideMe();
+			}
+		}
+		NGUI_TacOverlay.tacOverlay.UpdateSoldierHealthOverlays();
 		if (missionOver) {
 			if (state != GameState.GameOver && gameCamera.actionCam.actionCamMode == ActionCamera.ActionCamMode.Idle && !gameCamera.actionCam.tweening) {
 				//nothing to watch (no kill cam): the end comes now
@@ -1169,11 +1248,6 @@ public class GameManager : MonoBehaviour {
 				gameCamera.actionCam.StartCoroutine(gameCamera.actionCam.endMissionCoroutine());
 			}
 			return;
-		}
-		foreach (PlayerCharacter pc in playerCharacters) {
-			if (pc.isExtracted && !pc.isHidden) {
-				pc.hideMe();
-			}
 		}
 		isFirstTurn = false;
 		state = TutorialManager.i != null ? GameState.WaitForTutAction : GameState.Running;
@@ -1312,7 +1386,7 @@ public class GameManager : MonoBehaviour {
 		if (doingBombDefusal()) {
 			success = bombs.Count > 0;
 			foreach (Bomb bomb in bombs) {
-				if (bomb.isntDefused()) {
+				if (bomb.myState != Bomb.BombState.defused) {
 					success = false;
 				}
 			}
@@ -1374,8 +1448,8 @@ public class GameManager : MonoBehaviour {
 			} else if (pc.health < pc.maxHealth) {
 				AfterActionReport.eSoldiersWounded++;
 			}
-			AfterActionReport.eConsumablesUsedSlot1[i] = consumableUsed(startingInvSlot0[i], pc.myLoadout.invSlot0);
-			AfterActionReport.eConsumablesUsedSlot2[i] = consumableUsed(startingInvSlot1[i], pc.myLoadout.invSlot1);
+			AfterActionReport.eConsumablesUsedSlot1[i] = consumableUsed(startingInvSlot0[i], pc.itemOne);
+			AfterActionReport.eConsumablesUsedSlot2[i] = consumableUsed(startingInvSlot1[i], pc.itemTwo);
 			if (AfterActionReport.eConsumablesUsedSlot1[i] != string.Empty) {
 				AfterActionReport.eConsumablesUsed++;
 			}
@@ -1424,8 +1498,9 @@ public class GameManager : MonoBehaviour {
 		LoadScreen.levelComingFrom = Application.loadedLevelName;
 	}
 
-	static string consumableUsed(string before, string after) {
-		if (before != null && before != "none" && before != string.Empty && before != after) {
+	//the item the soldier set out with and no longer has
+	static string consumableUsed(string before, EquipmentPiece now) {
+		if (!string.IsNullOrEmpty(before) && before != "none" && now == null) {
 			return before;
 		}
 		return string.Empty;
