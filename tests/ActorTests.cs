@@ -33,7 +33,6 @@ public class ActorTests : GameTest
 		GameManager.dbnoMode = false;
 		GameManager.difficulty = 3;
 		Random.seed = 7;
-		PlayerValues.currSquadInfo = null;
 		Boot("SCN_OFF_BLD_01");
 		Do("key Space", "click DoorButton,0", "click SoldierSlot,0", "click SoldierSlot,1", "click SoldierSlot,2", "click SoldierSlot,3", "click BreachButton");
 	}
@@ -81,7 +80,6 @@ public class ActorTests : GameTest
 		GameManager.currGameMode = GameManager.GameMode.TerroristHunt;
 		GameManager.useUav = false;
 		Random.seed = 7;
-		PlayerValues.currSquadInfo = null;
 		Boot("SCN_OFF_BLD_01_Zombie");
 		Do("key Space", "click DoorButton,0", "click SoldierSlot,0", "click SoldierSlot,1", "click SoldierSlot,2", "click SoldierSlot,3", "click BreachButton");
 		Zombie zombie = gm.enemyCharacters[2] as Zombie;
