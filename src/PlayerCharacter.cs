@@ -44,9 +44,14 @@ public class PlayerCharacter : Character {
 		if (internalCameraPivot != null) {
 			internalCameraLocPos = internalCameraPivot.localPosition;
 		}
-		GameObject nameTag = new GameObject(name + " Name");
-		nameTag.AddComponent<UILabel>();
-		myName = nameTag.AddComponent<OverlayElement>();
+		//in a mission, his name hangs over him
+		if (GameManager.m != null) {
+			GameObject nameTag = new GameObject(name + " NameTag");
+			nameTag.AddComponent<UILabel>();
+			myName = nameTag.AddComponent<OverlayElement>();
+			myName.target = transform;
+			myName.height = 2.2f;
+		}
 	}
 
 	void Start() {
@@ -57,8 +62,8 @@ public class PlayerCharacter : Character {
 				LoadGun(defaultGun == null ? string.Empty : defaultGun);
 			}
 		}
-		myName.name = name + " NameTag";
-		if (myInfo != null) {
+		if (myName != null) {
+			myName.name = name + " NameTag";
 			myName.GetComponent<UILabel>().text = myInfo.lastName;
 		}
 		setMyRenderers();
