@@ -203,4 +203,39 @@ public class ScreensTests : GameTest
 		Assert.Equal(2, TutorialManager.i.currentSoldierMan);
 		Assert.Equal(45f, ((TutorialPath)GameManager.m.playerCharacters[3].personalTactic).ctp.waypointPath.lastWaypoint().placement.rot);
 	}
+
+	// ---- the instant replay ----
+
+	[Fact]
+	public void InstantReplay_PlaysTheRecordedMissionAgainFromItsStart_WithItsHits_ThenOffersItAgain()
+	{
+		GameManager.currGameMode = GameManager.GameMode.BombDefusal;
+		GameManager.useUav = false;
+		GameManager.dbnoMode = false;
+		GameManager.difficulty = 3;
+		Random.seed = 7;
+		Boot("SCN_OFF_BLD_01");
+		Do("key Space", "click PopupOkButton", "click DoorButton,0", "click SoldierSlot,0", "click SoldierSlot,1", "click SoldierSlot,2", "click SoldierSlot,3", "click BreachButton");
+		GameManager gm = GameManager.m;
+		gm.timeForBombsToGoOff = 2f;
+		PlayerCharacter pc = gm.playerCharacters[3];
+		Do("click PortraitHolder,3", "wait 1", "cell 6 6", "click BreachButton", "wait 8");
+		Assert.Equal(GameManager.GameState.GameOver, gm.state);
+		Vector3 end = pc.transform.position;
+
+		string replay = Do("click ReplayButton", "show");
+		Assert.True(gm.doingInstantReplay);
+		Assert.Contains("label Phase: REPLAY", replay);
+		Assert.DoesNotContain("button ReplayButton", replay);
+		Assert.True(pc.transform.position.z < 3f);
+		bool hitShown = false;
+		for (int i = 0; i < 12 && gm.doingInstantReplay; i++) {
+			replay = Do("wait 0.5", "show");
+			hitShown |= replay.Contains("Ticker: ");
+		}
+		Assert.True(hitShown);
+		Assert.False(gm.doingInstantReplay);
+		Assert.Equal(end, pc.transform.position);
+		Assert.Contains("button ReplayButton", Do("show"));
+	}
 }
