@@ -238,4 +238,33 @@ public class ScreensTests : GameTest
 		Assert.Equal(end, pc.transform.position);
 		Assert.Contains("button ReplayButton", Do("show"));
 	}
+
+	// ---- the overlays and the pool ----
+
+	[Fact]
+	public void Overlay_AnElementLetGo_GoesBackToThePoolForTheNextOne_TwiceLetGoIsStillOne_ASceneIconOnlyHides()
+	{
+		Boot("SCN_OFF_BLD_01");
+		Transform grenade = GameManager.m.playerCharacters[0].transform;
+		OverlayElement timer = OverlayManager.m.SpawnGrenadeTimer(2, grenade);
+		Assert.Contains("label GrenadeTimer: 2", Do("show"));
+		timer.isActive = false;
+		Assert.DoesNotContain("GrenadeTimer", Do("wait 0.1", "show"));
+		Assert.Same(timer, OverlayManager.m.SpawnGrenadeTimer(3, grenade));
+		Assert.Contains("label GrenadeTimer: 3", Do("show"));
+
+		// the tutorial lets its finger go both ways at once
+		OverlayElement finger = PoolManager.p.SpawnPooledObject("VerticalFinger").GetComponent<OverlayElement>();
+		finger.isActive = false;
+		finger.GetComponent<PooledObject>().ReturnToPool();
+		Do("wait 0.1");
+		Assert.NotSame(PoolManager.p.SpawnPooledObject("VerticalFinger"), PoolManager.p.SpawnPooledObject("VerticalFinger"));
+
+		OverlayElement cover = GameManager.m.fullCoverIcon;
+		cover.GetComponent<UISprite>().enabled = true;
+		cover.isActive = false;
+		Assert.DoesNotContain("sprite FullCoverIcon", Do("wait 0.1", "show"));
+		cover.isActive = true;
+		Assert.Contains("sprite FullCoverIcon", Do("wait 0.1", "show"));
+	}
 }
