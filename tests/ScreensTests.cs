@@ -202,6 +202,7 @@ public class ScreensTests : GameTest
 		Do("click UndoButton", "cell 5 8", "drag 5 8 8 11");
 		Assert.Equal(2, TutorialManager.i.currentSoldierMan);
 		Assert.Equal(45f, ((TutorialPath)GameManager.m.playerCharacters[3].personalTactic).ctp.waypointPath.lastWaypoint().placement.rot);
+		PlayerValues.tutorialMode = false;
 	}
 
 	// ---- the instant replay ----
@@ -237,6 +238,7 @@ public class ScreensTests : GameTest
 		Assert.False(gm.doingInstantReplay);
 		Assert.Equal(end, pc.transform.position);
 		Assert.Contains("button ReplayButton", Do("show"));
+		GameManager.currGameMode = GameManager.GameMode.TerroristHunt;
 	}
 
 	// ---- the overlays and the pool ----
