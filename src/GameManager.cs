@@ -109,6 +109,7 @@ public class GameManager : MonoBehaviour {
 	[System.NonSerialized] public bool missionSuccess;
 	bool doorsChosen;
 	bool evaluated;
+	bool abandoned;
 	float phaseTimer;
 	List<EnemyCharacter> deadEnemies = new List<EnemyCharacter>();
 	List<EnemyCharacter> pooledEnemies = new List<EnemyCharacter>();
@@ -1394,7 +1395,7 @@ public class GameManager : MonoBehaviour {
 				}
 			}
 		}
-		if (!playerSquad.hasActiveCharacters() && !squadExtracted()) {
+		if (abandoned || (!playerSquad.hasActiveCharacters() && !squadExtracted())) {
 			success = false;
 		}
 		missionSuccess = success;
@@ -1403,7 +1404,7 @@ public class GameManager : MonoBehaviour {
 		AfterActionReport.eMissionSuccess = success;
 		AfterActionReport.consecutiveWins = success ? AfterActionReport.consecutiveWins + 1 : 0;
 		AfterActionReport.eFactionType = PlayerValues.CurrentlySelectedSquadIndex;
-		AfterActionReport.eTimeTaken = gameRecording.VirtualTotalTime;
+		AfterActionReport.eTimeTaken = gameRecording.turns.Count > 0 ? gameRecording.VirtualTotalTime : 0f;
 		AfterActionReport.eSoldiersWounded = 0;
 		AfterActionReport.eSoldiersCritical = 0;
 		AfterActionReport.eSoldiersDead = 0;
@@ -1511,6 +1512,18 @@ public class GameManager : MonoBehaviour {
 			leveled = true;
 		}
 		return leveled;
+	}
+
+	//the player quits while planning: the mission ends there, a failure
+	public void abandonMission() {
+		if (!isPlanningPhase()) {
+			return;
+		}
+		dropCurrentTactic();
+		missionOver = true;
+		abandoned = true;
+		gameCamera.actionCam.tweening = true;
+		gameCamera.actionCam.StartCoroutine(gameCamera.actionCam.endMissionCoroutine());
 	}
 
 	//after the mission: the report (or the menu after the tutorial), through the loading screen

@@ -180,6 +180,8 @@ public class NGUI_TacOverlay : MonoBehaviour {
 				gm.overlayCam.enabled = true;
 				cameraButton.SetActive(true);
 				quitButtonText.text = "QUIT";
+			} else {
+				gm.abandonMission();
 			}
 			break;
 		case "CameraButton":

@@ -187,6 +187,18 @@ public class MissionTests : GameTest
 		Assert.Contains("button ViewAARButton", screen);
 	}
 
+	[Fact]
+	public void Quitting_WhilePlanning_EndsTheMissionAsAFailure()
+	{
+		BootMission(GameManager.GameMode.TerroristHunt);
+		ToFirstPlan();
+		string screen = Do("click QuitButton", "wait 3", "show");
+		Assert.Equal(GameManager.GameState.GameOver, gm.state);
+		Assert.False(AfterActionReport.eMissionSuccess);
+		Assert.Equal(0, AfterActionReport.eSilverGained);
+		Assert.Contains("label Phase: FAILURE", screen);
+	}
+
 	// ---- the rules ----
 
 	[Fact]
