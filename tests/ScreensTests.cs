@@ -1,0 +1,206 @@
+// The screens: the after-action report (its XP bars, level-ups, stat points and perks, and where its buttons lead),
+// the tutorial, the instant replay; then the rules they rest on.
+using UnityEngine;
+using Xunit;
+
+public class ScreensTests : GameTest
+{
+	TeamInfo team;
+
+	// a squad back from a mission, its results as the GameManager leaves them for the report
+	void FinishMission(bool success, int stars, int[] xp)
+	{
+		SaveGame.Init();
+		team = TeamInfo.generateNewTeam();
+		PlayerValues.currSquadInfo = team;
+		LoadScreen.levelToLoad = string.Empty;
+		AfterActionReport.cameFromMission = true;
+		AfterActionReport.eMissionSuccess = success;
+		AfterActionReport.eStarsRecieved = stars;
+		AfterActionReport.eSilverGained = 300;
+		AfterActionReport.eTimeTaken = 42f;
+		AfterActionReport.eSoldiersDead = 0;
+		for (int i = 0; i < 4; i++) {
+			AfterActionReport.eXpGained[i] = xp[i];
+			AfterActionReport.eLeveledUp[i] = GameManager.gainExperience(team.teamMembers[i], xp[i]);
+			AfterActionReport.eConsumablesUsedSlot1[i] = string.Empty;
+			AfterActionReport.eConsumablesUsedSlot2[i] = string.Empty;
+		}
+	}
+
+	[Fact]
+	public void AfterActionReport_CountsTheMissionUp_LevelsUp_AndSpendsTheNewStatPoints()
+	{
+		FinishMission(true, 2, new int[] {200, 50, 50, 50});
+		CharacterInfo leveled = team.teamMembers[0];
+		int accuracy = leveled.accuracy.rating;
+		Boot("AfterActionReportUI");
+		string report = Do("wait 12", "show");
+		Assert.Contains("text SuccessFail: SUCCESS", report);
+		Assert.Contains("text XpGained: +350", report);
+		Assert.Contains("text SilverEarned: +300", report);
+		Assert.Contains("text TimeTaken: 42.0 sec", report);
+		Assert.Contains("text LevelUp0: LEVEL UP!", report);
+		Assert.Contains("text CurrLevel0: LVL 2", report);
+		Assert.Contains("text CurrLevel1: LVL 1", report);
+
+		string stats = Do("click ContinueButton", "show");
+		Assert.Contains("text Name: " + leveled.FullName.ToUpper(), stats);
+		Assert.Contains("text SkillPointsRemaining: +3", stats);
+		stats = Do("click Plus,1", "click Plus,1", "click Plus,4", "click Minus,4", "show");
+		Assert.Contains("text SkillPointsRemaining: +1", stats);
+		Assert.Contains("text SkillAmount1: " + GarnotixExtensions.colLime + (accuracy + 2) + "/</color><color=gray>100</color>", stats);
+
+		Do("click ContinueButton");
+		Assert.Equal(accuracy + 2, leveled.accuracy.rating);
+		Assert.Equal(1, leveled.skillPoints);
+		Assert.Equal(LoadScreen.menuLevel, LoadScreen.levelToLoad);
+	}
+
+	// the mission the menus started (the catalogue's first, its next one needs a star on the lowest difficulty)
+	void ActiveMission(int starsEarned)
+	{
+		MetroSaveDataMissions save = Catalogue.Build().CreateMissionObject();
+		save.activeMissionCategory = Catalogue.missionList;
+		save.activeMissionName = "OfficeMission1";
+		save.activeMissionDifficulty = 0;
+		save.SetRating(Catalogue.missionList, "OfficeMission1", 0, starsEarned, 42f, 0f);
+		save.Save();
+		LoadScreen.levelComingFrom = "SCN_OFF_BLD_01";
+	}
+
+	[Fact]
+	public void AfterActionReport_Buttons_LeadOnAfterAWin_BackToTheMenuAfterALoss_ReplayAndQuit()
+	{
+		FinishMission(true, 1, new int[] {10, 10, 10, 10});
+		ActiveMission(1);
+		Boot("AfterActionReportUI");
+		Assert.Contains("text ContinueText: NEXT MISSION", Do("wait 12", "show"));
+		Do("click ContinueButton");
+		Assert.Equal("SCN_OFF_BLD_01", LoadScreen.levelToLoad);
+		Assert.Equal("OfficeMission2", PlayerValues.currentMissionName);
+
+		FinishMission(false, 0, new int[] {10, 10, 10, 10});
+		ActiveMission(0);
+		Boot("AfterActionReportUI");
+		Assert.Contains("text ContinueText: CONTINUE", Do("wait 12", "show"));
+		Do("click ContinueButton");
+		Assert.Equal(LoadScreen.menuLevel, LoadScreen.levelToLoad);
+
+		Boot("AfterActionReportUI");
+		Do("wait 12", "click ReplayButton");
+		Assert.Equal("SCN_OFF_BLD_01", LoadScreen.levelToLoad);
+		Boot("AfterActionReportUI");
+		Do("wait 12", "click ExitToDesktopButton");
+		Assert.True(Application.quitRequested);
+	}
+
+	[Fact]
+	public void AfterActionReport_StatPoints_StopAt100_MinusGivesOnlyWhatWasAdded_AndSaveAndQuitKeepsThem()
+	{
+		FinishMission(true, 1, new int[] {200, 0, 0, 0});
+		CharacterInfo leveled = team.teamMembers[0];
+		leveled.reaction.rating = 98;
+		int speed = leveled.speed.rating;
+		Boot("AfterActionReportUI");
+		string stats = Do("wait 12", "click ContinueButton", "click Plus,0", "click Plus,0", "click Plus,0", "click Minus,2", "show");
+		Assert.Contains("text SkillAmount0: " + GarnotixExtensions.colLime + "100/</color><color=gray>100</color>", stats);
+		Assert.Contains("text SkillPointsRemaining: +1", stats);
+		Do("click SaveQuitButton");
+		Assert.Equal(100, leveled.reaction.rating);
+		Assert.Equal(speed, leveled.speed.rating);
+		Assert.Equal(1, leveled.skillPoints);
+		Assert.Equal(LoadScreen.menuLevel, LoadScreen.levelToLoad);
+	}
+
+	[Fact]
+	public void AfterActionReport_ALevelWithAPerk_ShowsThePerkOfTheSoldiersClass_AfterHisStatPoints()
+	{
+		FinishMission(true, 1, new int[] {0, 0, 0, 0});
+		CharacterInfo breacher = team.teamMembers[2];
+		breacher.setSpecialization(CharacterInfo.EnumeratedSpec.Breacher);
+		breacher.level = 4;
+		breacher.experience = 0;
+		AfterActionReport.eXpGained[2] = Statistics.levelThreshold[4];
+		AfterActionReport.eLeveledUp[2] = GameManager.gainExperience(breacher, Statistics.levelThreshold[4]);
+		Boot("AfterActionReportUI");
+		Do("wait 12", "click ContinueButton");
+		string perks = Do("click ContinueButton", "show");
+		Assert.Contains("text PerkName: FRAG PRO", perks);
+		Assert.Contains("text PerkLevel: 5", perks);
+		Assert.Contains("sprite PerkIcon: BC_Icons_grenade", perks);
+		Do("click ContinueButton");
+		Assert.Equal(LoadScreen.menuLevel, LoadScreen.levelToLoad);
+	}
+
+	// ---- the tutorial ----
+
+	static readonly string[][] tutorialMoves = {
+		// turn 1 (soldiers 3 to 0): a click on the goal; turn 2 the same; turn 3 the goal, then a drag to face the door;
+		// turn 4 the goal and its facing, then the stop in the inner door and its facing
+		new string[] {"cell 4 5", "cell 8 5", "cell 5 6", "cell 7 6"},
+		new string[] {"cell 4 8", "cell 10 6", "cell 8 8", "cell 3 6"},
+		new string[] {"cell 5 8,drag 5 8 8 11", "cell 9 8,drag 9 8 6 11", "cell 7 8,drag 7 8 4 11", "cell 4 7,drag 4 7 7 10"},
+		new string[] {"cell 4 10,drag 4 10 1 10,cell 6 9,drag 6 9 6 12", "cell 8 10,drag 8 10 11 13,cell 6 9,drag 6 9 6 12",
+			"cell 5 11,drag 5 11 2 11,cell 6 9,drag 6 9 6 12", "cell 7 11,drag 7 11 10 11,cell 6 9,drag 6 9 6 12"},
+	};
+
+	// the first step: the camera moved, turned and zoomed
+	void TutorialCamera()
+	{
+		Boot("TutorialLand2");
+		Do("key Space", "key W", "key W", "key W", "key Q", "key Q", "key Q", "key Q", "key Q", "scroll 1");
+	}
+
+	// each soldier's portrait, then his moves
+	string TutorialTurn(int turn)
+	{
+		for (int i = 0; i < 4; i++) {
+			Do("click PortraitHolder," + (3 - i));
+			Do(tutorialMoves[turn - 1][i].Split(','));
+		}
+		return Do("show");
+	}
+
+	[Fact]
+	public void Tutorial_TalksTheSquadThroughItsFourTurns_ToTheEndOfTheMission_ThenTheMenu()
+	{
+		Boot("TutorialLand2");
+		Assert.Equal(TutorialManager.TutorialState.MovingCamera, TutorialManager.i.state);
+		TutorialCamera();
+		Assert.Contains("text TutorialMessage: " + LocStrings.strings["tSquadStacked"], Do("show"));
+		Assert.Contains("text TutorialMessage: " + LocStrings.strings["tBreach"], TutorialTurn(1));
+		Assert.Equal(TutorialManager.TutorialState.WaitingToBreach, TutorialManager.i.state);
+		Assert.Contains("text TutorialMessage: " + LocStrings.strings["tCoverIntro"], Do("click BreachButton", "wait 8", "show"));
+		TutorialTurn(2);
+		Assert.Contains("text TutorialMessage: " + LocStrings.strings["tDirection"], Do("click BreachButton", "wait 8", "show"));
+		TutorialTurn(3);
+		Assert.Contains("text TutorialMessage: " + LocStrings.strings["tAdditionalWaypoints"], Do("click BreachButton", "wait 8", "show"));
+		Assert.Contains("text TutorialMessage: " + LocStrings.strings["tBreach2"], TutorialTurn(4));
+		PlayerCharacter pc = GameManager.m.playerCharacters[3];
+		string end = Do("click BreachButton", "wait 12", "show");
+		Assert.Equal(GridManager.gridManager.getCell(4, 10), pc.MyGridCell);
+		Assert.True(GameManager.m.missionSuccess);
+		Assert.Contains("text AViewAARText: " + LocStrings.strings["tComplete"].Replace("\n", " / "), end);
+		Assert.DoesNotContain("button ReplayButton", end);
+		Do("click ViewAARButton");
+		Assert.Equal(LoadScreen.menuLevel, LoadScreen.levelToLoad);
+		Assert.False(PlayerValues.tutorialMode);
+	}
+
+	[Fact]
+	public void Tutorial_AWrongFacing_IsTold_AndUndoneAndTriedAgain_BeforeTheNextSoldier()
+	{
+		TutorialCamera();
+		TutorialTurn(1);
+		Do("click BreachButton", "wait 8");
+		TutorialTurn(2);
+		Do("click BreachButton", "wait 8");
+		string wrong = Do("click PortraitHolder,3", "cell 5 8", "drag 5 8 2 8", "show");
+		Assert.Contains("text TutorialMessage: " + LocStrings.strings["tMessedUpRotation"], wrong);
+		Assert.Equal(3, TutorialManager.i.currentSoldierMan);
+		Do("click UndoButton", "cell 5 8", "drag 5 8 8 11");
+		Assert.Equal(2, TutorialManager.i.currentSoldierMan);
+		Assert.Equal(45f, ((TutorialPath)GameManager.m.playerCharacters[3].personalTactic).ctp.waypointPath.lastWaypoint().placement.rot);
+	}
+}
