@@ -604,12 +604,6 @@ public class GameManager : MonoBehaviour {
 				} else {
 					beginTactic(new TutorialPath(pc, tutorialSettings(index)), Character.TacticVariation.Move);
 				}
-				//the tutorial's finger hovers over where he is to go
-				if (NGUI_TacOverlay.tacOverlay.verticalFinger == null) {
-					NGUI_TacOverlay.tacOverlay.verticalFinger = PoolManager.p.SpawnPooledObject("VerticalFinger").GetComponent<OverlayElement>();
-				}
-				NGUI_TacOverlay.tacOverlay.verticalFinger.movementType = OverlayElement.OverlayMovement.Hover;
-				NGUI_TacOverlay.tacOverlay.verticalFinger.worldPosition = new Vector3(tutorialSettings(index).goalCell.x, 0, tutorialSettings(index).goalCell.y);
 			} else {
 				startChoosingForMoveIndividual();
 			}
