@@ -175,6 +175,8 @@ public static class Host
 		GridCell from = Cell(cells[0], cells[1]);
 		GridCell to = cells.Length > 2 ? Cell(cells[2], cells[3]) : from;
 		Press(Camera.main.WorldToScreenPoint(from.position));
+		if (cells.Length > 2)
+			Engine.Run(0.2f); // held, as a finger rests before it drags (GarnotixInput waits 0.15 s)
 		int steps = Mathf.Max(Mathf.Abs(to.xCoordinate - from.xCoordinate), Mathf.Abs(to.zCoordinate - from.zCoordinate));
 		for (int i = 1; i <= steps; i++) {
 			Vector3 at = Vector3.Lerp(from.position, to.position, (float)i / steps);
