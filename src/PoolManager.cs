@@ -24,24 +24,17 @@ public class PoolManager : MonoBehaviour {
 	}
 
 	public PooledObject SpawnPooledObject(string objectName) {
-		PooledObject po = TakeFromPool(objectName);
-		if (po == null) {
-			return null;
-		}
-		po.isActive = true;
-		po.gameObject.SetActive(true);
-		po.WakeUp();
-		po.Initialize();
-		return po;
+		return Activate(TakeFromPool(objectName));
 	}
 
 	public PooledObject SpawnPooledObject(string objectName, Vector3 position, Quaternion rotation) {
 		PooledObject po = TakeFromPool(objectName);
-		if (po == null) {
-			return null;
-		}
 		po.transform.position = position;
 		po.transform.rotation = rotation;
+		return Activate(po);
+	}
+
+	private PooledObject Activate(PooledObject po) {
 		po.isActive = true;
 		po.gameObject.SetActive(true);
 		po.WakeUp();
