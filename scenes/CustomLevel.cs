@@ -1,7 +1,8 @@
 // The custom level scene: CustomLevelManager over the level named by CustomLevelManager.customLevelName (the shipped
 // one until the editor saves its own), in the editor (GridManagerEditMode and LevelEditorUI), on a blank level, or
 // played as a mission. LevelEditorUI.blankLevel / playLevel choose. The prefabs CustomLevelManager loads from
-// Resources/CustomLevelStuff are blank placeholders. No art: blank materials, box colliders and labels.
+// Resources/CustomLevelStuff are blank placeholders; to play, an enemy type's holds its enemy prefab. No art: blank
+// materials, box colliders and labels.
 using UnityEngine;
 using System.Collections.Generic;
 
@@ -20,8 +21,11 @@ public static class Scene_CustomLevel
 		if (CustomLevelManager.customLevelName == null)
 			CustomLevelManager.customLevelName = shippedLevel;
 
-		if (LevelEditorUI.playLevel)
+		if (LevelEditorUI.playLevel) {
 			MissionLevel.Begin(new string[] {"0"});	// the GameManager and the GridManager, on which CustomLevelManager generates the level's grid
+			foreach (string type in enemyTypes)
+				((CustomEnemySpawn)Resources.Load("CustomLevelStuff/EnemyTypes/" + type, typeof(CustomEnemySpawn))).myVisual = MissionLevel.EnemyPrefab(type);
+		}
 
 		GameObject managerObject = new GameObject("CustomLevelManager");
 		CustomLevelManager clm = managerObject.AddComponent<CustomLevelManager>();
@@ -190,6 +194,9 @@ public class CustomLevelMission : MonoBehaviour
 		for (int i = 0; i < points.Length; i++) {
 			CustomEnemySpawn spawn = clm.enemySpawnsHunt[i];
 			points[i] = MissionLevel.AddEnemy(spawn.mPosition.x, spawn.mPosition.y, spawn.mRotation);
+			points[i].enemyPrefab = spawn.myVisual;
+			points[i].combatBehavior = spawn.combatBehavior;
+			points[i].alertedBehavior = spawn.alertedBehavior;
 		}
 		List<LevelManager.EnemyLayout>[] layouts = {level.enemyLayoutsVeryEasy, level.enemyLayoutsEasy, level.enemyLayouts, level.enemyLayoutsHard, level.enemyLayoutsVeryHard};
 		for (int d = 0; d < layouts.Length; d++) {

@@ -16,6 +16,12 @@ public class CustomLevelTests : GameTest
 
 	void Open(bool blank, bool play)
 	{
+		GameManager.currGameMode = GameManager.GameMode.TerroristHunt;
+		GameManager.useUav = false;
+		GameManager.dbnoMode = false;
+		GameManager.difficulty = 3;
+		PlayerValues.currSquadInfo = null;
+		Random.seed = 7;
 		LevelEditorUI.blankLevel = blank;
 		LevelEditorUI.playLevel = play;
 		Boot("CustomLevel");
@@ -48,27 +54,46 @@ public class CustomLevelTests : GameTest
 	}
 
 	[Fact]
-	public void EditorChangesABlankLevelSavesItAndLoadsItBack()
+	public void TheShippedLevelPlaysAsAMissionFromTheEditor()
+	{
+		Open(false, false);
+		Assert.Contains("label Info: Compound by Garnotix, 8x9, enemies 1, insertion points 1", Do("show"));
+		Do("click Play", "key Space");
+		Assert.Single(GameManager.m.enemyCharacters);
+		Assert.Equal(4, GameManager.m.playerCharacters.Length);
+		Do("click DoorButton,0", "click SoldierSlot,0", "click SoldierSlot,1", "click SoldierSlot,2", "click SoldierSlot,3", "click BreachButton");
+		Assert.Contains("label Phase: PLAN TURN 1", Do("show"));
+		string screen = Do("click PortraitHolder,0", "wait 1", "cell 2 5", "click PortraitHolder,1", "wait 1", "cell 4 5", "click BreachButton", "wait 12", "show");
+		Assert.Equal(GameManager.GameState.GameOver, GameManager.m.state);
+		Assert.True(AfterActionReport.eMissionSuccess);
+		Assert.Contains("label Phase: SUCCESS", screen);
+	}
+
+	[Fact]
+	public void EditorChangesABlankLevelSavesItLoadsItBackAndPlaysIt()
 	{
 		Open(true, false);
 		Assert.Equal(new string('0', 100), Grid.GetLevelString());
-		Do("click Block (2,3)", "click Block (3,3)", "click Wall",
+		Do("click Block (3,2)", "click Block (5,2)", "click Wall", "click Block (4,2)", "click Door",
 			"click Block (4,2)", "click Block (4,1)", "click Block (3,1)", "click Block (5,1)", "click Block (3,0)", "click Block (5,0)", "click InsertionPoint",
 			"click Block (6,6)", "click Insurgent", "click Save");
 		Assert.Contains("enemies 1, insertion points 1, selected 0: saved craptest.bncmap", Do("show"));
 		Assert.True(File.Exists(Path.Combine(saveFolder, "craptest.bncmap")));
 
-		Do("click Load", "wait 0.1");
+		Do("click Load");
 		CustomLevelManager clm = CustomLevelManager.clm;
 		Assert.False(clm.blankLevelMode);
 		string tiles = Grid.GetLevelString();
-		Assert.Equal('2', tiles[3 * 10 + 2]);
-		Assert.Equal('2', tiles[3 * 10 + 3]);
-		Assert.Equal(98, tiles.Replace("2", "").Length);
+		Assert.Equal("0002320000", tiles.Substring(20, 10));
+		Assert.Equal(3, tiles.Replace("0", "").Length);
 		Assert.Equal(new Coordinates(4, 2), clm.insertionPoints[0].doorCell);
 		Assert.Equal(new Coordinates(5, 0), clm.insertionPoints[0].spawnPoints[4]);
 		Assert.Equal(new Coordinates(6, 6), clm.enemySpawnsHunt[0].mPosition);
-		Assert.Equal("Insurgent", clm.enemySpawnsHunt[0].enemyType);
+
+		Do("click Play", "key Space", "click DoorButton,0", "click SoldierSlot,0", "click SoldierSlot,1", "click SoldierSlot,2", "click SoldierSlot,3", "click BreachButton");
+		Assert.True(GameManager.m.isPlanningPhase());
+		Assert.Equal(GridManager.gridManager.getCell(4, 2), GameManager.m.playerCharacters[0].entryDoor);
+		Assert.Equal(new Vector3(6, -0.5f, 6), GameManager.m.enemyCharacters[0].transform.position);
 	}
 
 	[Fact]
@@ -130,5 +155,9 @@ public class CustomLevelTests : GameTest
 		Assert.Equal(2, level.enemyLayouts[0].enemiesToSpawn);
 		Assert.Equal(new Vector3(2, -0.5f, 3), level.enemyLayoutsVeryHard[0].spawnPoints[0].transform.position);
 		Assert.Equal(270f, level.enemyLayoutsVeryHard[0].spawnPoints[0].initialOrientation);
+		EnemySpawnPoint first = level.enemyLayoutsVeryEasy[0].guaranteedSpawnPoints[0];
+		Assert.Equal(EnemySpawnPoint.behaviorType.Defensive, first.combatBehavior);
+		Assert.Equal(EnemySpawnPoint.behaviorType.Flanker, first.alertedBehavior);
+		Assert.Equal("Insurgent", first.enemyPrefab.name);
 	}
 }
