@@ -202,5 +202,71 @@ public class ScreensTests : GameTest
 		Do("click UndoButton", "cell 5 8", "drag 5 8 8 11");
 		Assert.Equal(2, TutorialManager.i.currentSoldierMan);
 		Assert.Equal(45f, ((TutorialPath)GameManager.m.playerCharacters[3].personalTactic).ctp.waypointPath.lastWaypoint().placement.rot);
+		PlayerValues.tutorialMode = false;
+	}
+
+	// ---- the instant replay ----
+
+	[Fact]
+	public void InstantReplay_PlaysTheRecordedMissionAgainFromItsStart_WithItsHits_ThenOffersItAgain()
+	{
+		GameManager.currGameMode = GameManager.GameMode.BombDefusal;
+		GameManager.useUav = false;
+		GameManager.dbnoMode = false;
+		GameManager.difficulty = 3;
+		Random.seed = 7;
+		Boot("SCN_OFF_BLD_01");
+		Do("key Space", "click PopupOkButton", "click DoorButton,0", "click SoldierSlot,0", "click SoldierSlot,1", "click SoldierSlot,2", "click SoldierSlot,3", "click BreachButton");
+		GameManager gm = GameManager.m;
+		gm.timeForBombsToGoOff = 2f;
+		PlayerCharacter pc = gm.playerCharacters[3];
+		Do("click PortraitHolder,3", "wait 1", "cell 6 6", "click BreachButton", "wait 8");
+		Assert.Equal(GameManager.GameState.GameOver, gm.state);
+		Vector3 end = pc.transform.position;
+
+		string replay = Do("click ReplayButton", "show");
+		Assert.True(gm.doingInstantReplay);
+		Assert.Contains("label Phase: REPLAY", replay);
+		Assert.DoesNotContain("button ReplayButton", replay);
+		Assert.True(pc.transform.position.z < 3f);
+		bool hitShown = false;
+		for (int i = 0; i < 12 && gm.doingInstantReplay; i++) {
+			replay = Do("wait 0.5", "show");
+			hitShown |= replay.Contains("Ticker: ");
+		}
+		Assert.True(hitShown);
+		Assert.False(gm.doingInstantReplay);
+		Assert.Equal(end, pc.transform.position);
+		Assert.Contains("button ReplayButton", Do("show"));
+		GameManager.currGameMode = GameManager.GameMode.TerroristHunt;
+	}
+
+	// ---- the overlays and the pool ----
+
+	[Fact]
+	public void Overlay_AnElementLetGo_GoesBackToThePoolForTheNextOne_TwiceLetGoIsStillOne_ASceneIconOnlyHides()
+	{
+		Boot("SCN_OFF_BLD_01");
+		Transform grenade = GameManager.m.playerCharacters[0].transform;
+		OverlayElement timer = OverlayManager.m.SpawnGrenadeTimer(2, grenade);
+		Assert.Contains("label GrenadeTimer: 2", Do("show"));
+		timer.isActive = false;
+		Assert.DoesNotContain("GrenadeTimer", Do("wait 0.1", "show"));
+		Assert.Same(timer, OverlayManager.m.SpawnGrenadeTimer(3, grenade));
+		Assert.Contains("label GrenadeTimer: 3", Do("show"));
+
+		// the tutorial lets its finger go both ways at once
+		OverlayElement finger = PoolManager.p.SpawnPooledObject("VerticalFinger").GetComponent<OverlayElement>();
+		finger.isActive = false;
+		finger.GetComponent<PooledObject>().ReturnToPool();
+		Do("wait 0.1");
+		Assert.NotSame(PoolManager.p.SpawnPooledObject("VerticalFinger"), PoolManager.p.SpawnPooledObject("VerticalFinger"));
+
+		OverlayElement cover = GameManager.m.fullCoverIcon;
+		cover.GetComponent<UISprite>().enabled = true;
+		cover.isActive = false;
+		Assert.DoesNotContain("sprite FullCoverIcon", Do("wait 0.1", "show"));
+		cover.isActive = true;
+		Assert.Contains("sprite FullCoverIcon", Do("wait 0.1", "show"));
 	}
 }
