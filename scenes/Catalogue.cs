@@ -14,12 +14,13 @@ public static class Catalogue
 		root.SetActive(false);
 		MetroData data = root.AddComponent<MetroData>();
 
+		// damage in hit points a shot, as Shot deals it and the marketplace's bar reads it (25 to 165)
 		Transform guns = List(root, "Guns");
-		Weapon(guns, "Prefab_SOPMOD", 0, Gun.gunType.assault, 60, 0.6f, 1.0f, 0.15f, true);
-		Weapon(guns, "Prefab_MP5", 800, Gun.gunType.assault, 55, 0.4f, 0.8f, 0.1f, true);
-		Weapon(guns, "Prefab_M870", 1200, Gun.gunType.shotgun, 45, 0.9f, 2.5f, 0.9f, false);
-		Weapon(guns, "Prefab_Mk16_Desert_Raider", 2500, Gun.gunType.assault, 70, 0.7f, 1.2f, 0.17f, true).hiddenFromMarketplace = true;
-		Weapon(guns, "Prefab_Mk18_Jungle_Warfare", 2500, Gun.gunType.assault, 68, 0.6f, 1.1f, 0.14f, true).hiddenFromMarketplace = true;
+		Weapon(guns, "Prefab_SOPMOD", 0, Gun.gunType.assault, 60, 0.6f, 40f, 0.15f, true);
+		Weapon(guns, "Prefab_MP5", 800, Gun.gunType.assault, 55, 0.4f, 32f, 0.1f, true);
+		Weapon(guns, "Prefab_M870", 1200, Gun.gunType.shotgun, 45, 0.9f, 100f, 0.9f, false);
+		Weapon(guns, "Prefab_Mk16_Desert_Raider", 2500, Gun.gunType.assault, 70, 0.7f, 48f, 0.17f, true).hiddenFromMarketplace = true;
+		Weapon(guns, "Prefab_Mk18_Jungle_Warfare", 2500, Gun.gunType.assault, 68, 0.6f, 44f, 0.14f, true).hiddenFromMarketplace = true;
 
 		Transform attachments = List(root, "Attachments");
 		Attachment(attachments, "attSuppressor", 300, MetroListDataAttachment.AttachmentType.Suppressor, "Prefab_Suppressor");

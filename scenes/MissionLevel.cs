@@ -191,19 +191,36 @@ public static class MissionLevel
 	}
 	static EnemyCharacter enemy;
 
-	// an enemy layout for every difficulty: spawns that many of the points (the guaranteed ones first)
-	public static LevelManager.EnemyLayout AddEnemyLayout(int enemiesToSpawn, EnemySpawnPoint[] guaranteed, EnemySpawnPoint[] others)
+	// an enemy layout for those difficulties (1 very easy to 5 very hard; none given: all): spawns that many of the points
+	// (the guaranteed ones first)
+	public static LevelManager.EnemyLayout AddEnemyLayout(int enemiesToSpawn, EnemySpawnPoint[] guaranteed, EnemySpawnPoint[] others, params int[] difficulties)
 	{
 		LevelManager.EnemyLayout layout = new LevelManager.EnemyLayout();
 		layout.enemiesToSpawn = enemiesToSpawn;
 		layout.guaranteedSpawnPoints = new List<EnemySpawnPoint>(guaranteed);
 		layout.spawnPoints = new List<EnemySpawnPoint>(others);
-		levelManager.enemyLayoutsVeryEasy.Add(layout);
-		levelManager.enemyLayoutsEasy.Add(layout);
-		levelManager.enemyLayouts.Add(layout);
-		levelManager.enemyLayoutsHard.Add(layout);
-		levelManager.enemyLayoutsVeryHard.Add(layout);
+		List<LevelManager.EnemyLayout>[] lists = {levelManager.enemyLayoutsVeryEasy, levelManager.enemyLayoutsEasy, levelManager.enemyLayouts,
+			levelManager.enemyLayoutsHard, levelManager.enemyLayoutsVeryHard};
+		for (int d = 1; d <= 5; d++) {
+			if (difficulties.Length == 0 || System.Array.IndexOf(difficulties, d) >= 0) {
+				lists[d - 1].Add(layout);
+			}
+		}
 		return layout;
+	}
+
+	// a spot an alerted enemy may take up in its room, facing that way (its cover counted as the editor counts it)
+	public static TacticalPosition AddTacticalPosition(int x, int z, float facing)
+	{
+		TacticalPosition tp = new GameObject("TacticalPosition " + x + "," + z).AddComponent<TacticalPosition>();
+		tp.transform.position = new Vector3(x, -0.5f, z);
+		tp.directionToFace = facing;
+		foreach (GridCell cell in PathHelper.adjacentCellsForEditor(gridManager.getCell(x, z), false)) {
+			if (cell.isHalfCover) {
+				tp.numAdjacentCover++;
+			}
+		}
+		return tp;
 	}
 
 	public static LevelManager.BombLayout AddBombLayout(int numBombsToSpawn, params BombSpawnPoint[] points)
@@ -420,6 +437,14 @@ public static class MissionLevel
 		Serialized(ec);
 		ec.myAlignment = Character.alignment.enemy;
 		ec.voiceType = "Enemy";
+		ec.maxHealth = Statistics.HealthByRating(new CharacterInfo(name, string.Empty).health.rating);	// his info's ratings, as he makes it on waking
+		// the tactical positions he likes: near, in a corner, by cover, watching the doors the squad may come through
+		ec.tacPosPrefs.distanceToReachWeight = -0.5f;
+		ec.tacPosPrefs.inCornerWeight = 1f;
+		ec.tacPosPrefs.nextToCoverWeight = 2f;
+		ec.tacPosPrefs.likelyEntryPointSeenWeight = 3f;
+		ec.tacPosPrefs.seesAllLikelyEntryPointsWeight = 2f;
+		ec.tacPosPrefs.unlikelyEntryPointSeenWeight = 1f;
 		Fill(ec);
 		return ec;
 	}
@@ -462,16 +487,18 @@ public static class MissionLevel
 	}
 	#endregion
 
-	// the prefabs the soldiers' gear and guns load from Resources, filled in for the catalogue's items
+	// the prefabs the soldiers' gear and guns load from Resources, filled in for the catalogue's items; a gun asked for by a
+	// name the catalogue lacks (a new soldier's gunM4, an enemy's unnamed AR15) is the catalogue's default gun
 	static void Equipment()
 	{
 		MetroData data = catalogue;
 		foreach (Transform item in data.transform.Find("Guns")) {
 			foreach (string path in new string[] {"Equipment/Guns/MK_" + item.name, "Equipment/Guns/" + item.name}) {
-				Gun gun = (Gun)Resources.Load(path, typeof(Gun));
-				Serialized(gun);
-				gun.myType = item.GetComponent<MetroListDataWeapon>().myType;
+				GunPrefab(path, item.GetComponent<MetroListDataWeapon>());
 			}
+		}
+		foreach (string id in new string[] {"gunM4", "AR15", "MK_Prefab_AR15_Base"}) {
+			GunPrefab("Equipment/Guns/" + id, data.Get("Guns", "Prefab_SOPMOD") as MetroListDataWeapon);
 		}
 		foreach (string list in new string[] {"GearUniforms", "GearVests", "GearHelmets", "GearFacegear"}) {
 			foreach (Transform item in data.transform.Find(list)) {
@@ -495,6 +522,19 @@ public static class MissionLevel
 		foreach (string head in ManFace.headPrefabs) {
 			Serialized((ManFace)Resources.Load("Heads/" + head, typeof(ManFace)));
 		}
+	}
+
+	// a gun's stats as Character.LoadGunFromMetroDatabase takes them from the catalogue
+	static void GunPrefab(string path, MetroListDataWeapon weapon)
+	{
+		Gun gun = (Gun)Resources.Load(path, typeof(Gun));
+		Serialized(gun);
+		gun.myType = weapon.myType;
+		gun.accuracy = weapon.accuracy;
+		gun.noise = weapon.noise;
+		gun.power = weapon.damage;
+		gun.range = weapon.range;
+		gun.timeBetweenShots = weapon.fireDelay;
 	}
 
 	// a component as Unity's serializer leaves one saved in a prefab: strings empty, arrays and lists empty, not null

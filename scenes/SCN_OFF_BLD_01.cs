@@ -26,12 +26,26 @@ public static class Scene_SCN_OFF_BLD_01
 		front.allowExplosiveBreach = true;
 		front.allowLockpickBreach = true;
 		front.allowShotgunBreach = true;
-		EnemySpawnPoint lobby = MissionLevel.AddEnemy(4, 9, 180f);
-		EnemySpawnPoint office = MissionLevel.AddEnemy(10, 8, 270f);
-		MissionLevel.AddEnemyLayout(2, new EnemySpawnPoint[] {lobby, office}, new EnemySpawnPoint[0]);
+		// where alerted enemies hold: behind the crates, in the corners watching the doors
+		MissionLevel.AddTacticalPosition(3, 7, 180f);
+		MissionLevel.AddTacticalPosition(1, 10, 135f).isCorner = true;
+		MissionLevel.AddTacticalPosition(6, 10, 180f);
+		MissionLevel.AddTacticalPosition(12, 6, 270f);
+		MissionLevel.AddTacticalPosition(12, 10, 225f).isCorner = true;
+		MissionLevel.AddTacticalPosition(9, 10, 225f);
+		// one enemy a room; on hard one more, on very hard two more
+		EnemySpawnPoint[] rooms = {MissionLevel.AddEnemy(4, 9, 180f), MissionLevel.AddEnemy(10, 8, 270f)};
+		EnemySpawnPoint[] more = {MissionLevel.AddEnemy(1, 10, 135f), MissionLevel.AddEnemy(12, 10, 225f)};
+		MissionLevel.AddEnemyLayout(2, rooms, new EnemySpawnPoint[0], 1, 2, 3);
+		MissionLevel.AddEnemyLayout(3, rooms, more, 4);
+		MissionLevel.AddEnemyLayout(4, rooms, more, 5);
 		MissionLevel.AddBombLayout(1, MissionLevel.AddBomb(10, 9, 12, 11, 10f));
-		MissionLevel.levelManager.bombSpawnEnemyTypes.Add(MissionLevel.AddEnemy(12, 4, 270f));
-		MissionLevel.AddExtraction(MissionLevel.AddZone("Street", 0, 0, 13, 2), 180f, new Vector2(3, 4), new Vector2(4, 4), new Vector2(5, 4), new Vector2(6, 4));
+		// the waves that come for the defusers (up to five a wave on very hard), along the office's front wall
+		for (int x = 8; x <= 12; x++) {
+			MissionLevel.levelManager.bombSpawnEnemyTypes.Add(MissionLevel.AddEnemy(x, 4, 0f));
+		}
+		// extraction: the squad starts at the back of the office, out of the enemies' sight, and fights its way out to the street
+		MissionLevel.AddExtraction(MissionLevel.AddZone("Street", 0, 0, 13, 2), 270f, new Vector2(11, 4), new Vector2(12, 4), new Vector2(11, 5), new Vector2(12, 5));
 		MissionLevel.Finish();
 	}
 }

@@ -60,9 +60,10 @@ public class ActorTests : GameTest
 		EnemyCharacter office = EnemyAt(10, 8);
 		PlayerCharacter pc = gm.playerCharacters[0];
 		Assert.False(lobby.isAlerted || office.isAlerted);
-		// a tough one, so that the fight lasts
+		// a tough one, so that the fight lasts, and a loud gun, so that it is heard in the office
 		lobby.immuneToCrits = true;
 		lobby.maxHealth = lobby.health = 60;
+		pc.myGun.noise = 1f;
 		Do("click PortraitHolder,0", "cell 4 6", "click ConfirmButton", "click BreachButton", "wait 8");
 		Assert.True(lobby.isAlerted);
 		Assert.Equal(pc, lobby.knowledge.knownPlayerSoldiers[0].soldier);

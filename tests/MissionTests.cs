@@ -88,6 +88,7 @@ public class MissionTests : GameTest
 		BootMission(GameManager.GameMode.TerroristHunt);
 		ToFirstPlan();
 		PlayerCharacter pc = gm.playerCharacters[3];
+		Do("click PortraitHolder,0", "wait 1", "cell 5 6", "click PortraitHolder,1", "wait 1", "cell 3 5", "click PortraitHolder,2", "wait 1", "cell 4 7");
 		Do("click PortraitHolder,3", "wait 1", "cell 6 6", "click BreachButton");
 		Assert.Equal(GameManager.GameState.BreachingCutscene, gm.state);
 		Do("wait 1.2");
@@ -109,7 +110,10 @@ public class MissionTests : GameTest
 	public void Extraction_TheWholeSquadOutInTheStreet_IsAWin()
 	{
 		BootMission(GameManager.GameMode.Extraction);
-		Do("key Space");
+		// from the back of the office: two hold, facing the office's enemy; then into the inner door, facing the lobby's
+		Do("key Space", "click PortraitHolder,2", "wait 1", "click Tactic,Hold", "drag 11 6 10 8", "click PortraitHolder,3", "wait 1", "click Tactic,Hold", "drag 12 6 10 8", "click BreachButton", "wait 8");
+		Do("click PortraitHolder,0", "wait 1", "cell 6 7", "drag 6 7 4 9", "click PortraitHolder,1", "wait 1", "cell 6 6", "drag 6 6 4 9",
+			"click PortraitHolder,2", "wait 1", "cell 8 8", "click PortraitHolder,3", "wait 1", "cell 9 7", "click BreachButton", "wait 8");
 		for (int i = 0; i < 4; i++) {
 			Do("click PortraitHolder," + i, "wait 1", "cell " + (3 + i) + " 1");
 		}
