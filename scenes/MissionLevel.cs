@@ -121,6 +121,8 @@ public static class MissionLevel
 		room.doorVecs = doors;
 		room.roomOverheadOffsets = new Room.RoomOverheadOffset[0];
 		GameObject overhead = Engine.NewAsset("RoomOverhead");
+		overhead.layer = 16;	// LayerMasks.roomOverheads: the intel choice picks a room by its overhead
+		overhead.AddComponent<BoxCollider>();
 		overhead.AddComponent<MeshFilter>();
 		room.roomOverheadPrefab = overhead.AddComponent<MeshRenderer>();
 		room.roomOverheadPrefab.material = new Material(Shader.Find("Diffuse"));

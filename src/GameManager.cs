@@ -865,12 +865,11 @@ public class GameManager : MonoBehaviour {
 			tacticChosen();
 			return;
 		}
-		if (!currentTactic.choice.choiceMade) {
-			if (currentTactic.choice.legalToConfirm()) {
+		//a confirmed choice stands, whether or not it marks itself made (the item, room, stabilize and surprise choices don't)
+		if (currentTactic.choice.choiceMade || currentTactic.choice.legalToConfirm()) {
+			if (!currentTactic.choice.choiceMade) {
 				currentTactic.confirm(confirmAudio);
 			}
-		}
-		if (currentTactic.choice.choiceMade) {
 			tacticChosen();
 		} else {
 			dropCurrentTactic();

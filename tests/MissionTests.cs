@@ -151,6 +151,25 @@ public class MissionTests : GameTest
 	}
 
 	[Fact]
+	public void ChoicesWithoutAPath_AMedpackAndTheIntelOnARoom_StayTheSoldiersTactics_AndAreCarriedOut()
+	{
+		SaveGame.Init();
+		TeamInfo team = TeamInfo.generateNewTeam();
+		team.teamMembers[1].loadout.invSlot0 = "conGenericMedpack";
+		team.teamMembers[2].setSpecialization(CharacterInfo.EnumeratedSpec.Intelligence);
+		BootMission(GameManager.GameMode.TerroristHunt, team);
+		ToFirstPlan();
+		// the medpack on himself; the intel on the office, picked by holding on it
+		Do("click PortraitHolder,1", "wait 1", "click Tactic,Consumable", "click ConfirmButton");
+		Do("click PortraitHolder,2", "wait 1", "click Tactic,Intel", "drag 10 6 10 6", "click ConfirmButton");
+		Assert.IsType<UseItem>(gm.playerCharacters[1].personalTactic);
+		Assert.IsType<RevealRoomAI>(gm.playerCharacters[2].myAI);
+		Do("click BreachButton", "wait 3");
+		Assert.Null(gm.playerCharacters[1].itemOne);
+		Assert.False(gm.enemyCharacters[1].isHidden);
+	}
+
+	[Fact]
 	public void TerroristHunt_BothEnemiesDown_IsAWin_AfterTheKillCam()
 	{
 		BootMission(GameManager.GameMode.TerroristHunt);
