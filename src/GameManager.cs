@@ -731,7 +731,7 @@ public class GameManager : MonoBehaviour {
 		float rot = pc.directionOfView;
 		if (tactic == "Grenade" || tactic == "ThrowAndGo" || tactic == "Catch") {
 			selectItem(pc, true);
-		} else if (tactic == "Consumable") {
+		} else if (tactic == "Consumable" || tactic == "Stabilize") {
 			selectItem(pc, false);
 		}
 		bool flash = hasGrenade(pc) && ((Grenade)pc.SelectedItem).behavior == Grenade.GrenadeBehavior.Flashbang;
@@ -790,7 +790,8 @@ public class GameManager : MonoBehaviour {
 			beginTactic(new UseItem(pc), Character.TacticVariation.UseConsumable);
 			return true;
 		case "Stabilize":
-			if (!TacticHelper.isStabilizeAvailable(pc)) {
+			//the downed man is brought round with the medpack the soldier carries (MoveNextToCellAI uses it up)
+			if (pc.SelectedItem == null || pc.SelectedItem is Grenade || !TacticHelper.isStabilizeAvailable(pc)) {
 				return false;
 			}
 			startChoosingForStabilize();

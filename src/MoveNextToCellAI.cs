@@ -176,7 +176,7 @@ public class MoveNextToCellAI : CharacterAI {
 
 					if (!moveResult) // we're at the end
 					{
-						if (revivingCharacter && targetCell.occupants.Count > 0)
+						if (revivingCharacter && this.targetCell.occupants.Count > 0)
 						{
 							return;
 						}

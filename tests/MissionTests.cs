@@ -288,6 +288,30 @@ public class MissionTests : GameTest
 	}
 
 	[Fact]
+	public void Stabilize_TheSoldiersMedpackBringsADownedManRound()
+	{
+		SaveGame.Init();
+		TeamInfo team = TeamInfo.generateNewTeam();
+		team.teamMembers[3].loadout.invSlot0 = "conGenericFragGrenade";
+		team.teamMembers[3].loadout.invSlot1 = "conGenericMedpack";
+		BootMission(GameManager.GameMode.TerroristHunt, team);
+		GameManager.dbnoMode = true;
+		ToFirstPlan();
+		Do("click PortraitHolder,0", "wait 1", "cell 6 7", "click PortraitHolder,1", "wait 1", "cell 3 5", "click PortraitHolder,2", "wait 1", "cell 4 6",
+			"click PortraitHolder,3", "wait 1", "cell 6 6", "click BreachButton", "wait 8");
+		PlayerCharacter downed = gm.playerCharacters[2];
+		downed.takeDamage(downed.health, Character.damageType.bullet, Vector3.zero, gm.enemyCharacters[0]);
+		Assert.True(downed.isDbno());
+		Do("click PortraitHolder,3", "wait 1", "click Tactic,Stabilize", "drag " + downed.gridX + " " + downed.gridZ + " " + downed.gridX + " " + downed.gridZ, "click ConfirmButton");
+		Assert.IsType<MoveNextToCellAI>(gm.playerCharacters[3].myAI);
+		Do("click BreachButton", "wait 8");
+		Assert.True(downed.isAlive());
+		Assert.Equal(Mathf.RoundToInt(.125f * downed.maxHealth), downed.health);
+		Assert.Null(gm.playerCharacters[3].itemTwo);
+		Assert.IsType<Grenade>(gm.playerCharacters[3].itemOne);
+	}
+
+	[Fact]
 	public void Experience_FillsLevelBars_GivesSkillPointsPerLevel_AndStopsAt30()
 	{
 		CharacterInfo info = new CharacterInfo("Pete", "Stone");
