@@ -811,24 +811,30 @@ public class GameManager : MonoBehaviour {
 			beginTactic(new IntelDirectLink(pc), Character.TacticVariation.WedgeDoor);
 			return true;
 		case "Surprise":
-			if (!pc.isDirectAction() || !TacticHelper.isSurpriseAvailable(pc)) {
+			if (!finalTactic(pc, CharacterInfo.EnumeratedSpec.WeaponsSergeant) || !TacticHelper.isSurpriseAvailable(pc)) {
 				return false;
 			}
 			dropCurrentTactic();
 			beginTactic(new SurpriseTactic(pc), Character.TacticVariation.Surprise);
 			return true;
 		case "Regeneration":
-			if (!pc.isMedic()) {
+			if (!finalTactic(pc, CharacterInfo.EnumeratedSpec.Medic)) {
 				return false;
 			}
 			dropCurrentTactic();
 			beginTactic(new Regeneration(pc), Character.TacticVariation.Regeneration);
 			return true;
 		case "FirstShot":
+			if (!finalTactic(pc, CharacterInfo.EnumeratedSpec.DirectAction)) {
+				return false;
+			}
 			dropCurrentTactic();
 			beginTactic(firstTurnPath ? new FirstShot(pc, second, rot) : new FirstShot(pc), Character.TacticVariation.FirstShot);
 			return true;
 		case "Ghost":
+			if (!finalTactic(pc, CharacterInfo.EnumeratedSpec.Intelligence)) {
+				return false;
+			}
 			dropCurrentTactic();
 			beginTactic(firstTurnPath ? new GhostMove(pc, second, rot) : new GhostMove(pc), Character.TacticVariation.Ghost);
 			return true;
@@ -838,6 +844,11 @@ public class GameManager : MonoBehaviour {
 			return true;
 		}
 		return false;
+	}
+
+	//a class's final tactic is its perk of level 30, used once a mission (the AIs spend it)
+	static bool finalTactic(PlayerCharacter pc, CharacterInfo.EnumeratedSpec spec) {
+		return pc.myInfo.myOverridenClass() == spec && pc.myInfo.level >= 30 && pc.isFinalTacticAvailable;
 	}
 
 	bool hasGrenade(PlayerCharacter pc) {

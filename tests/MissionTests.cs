@@ -312,6 +312,25 @@ public class MissionTests : GameTest
 	}
 
 	[Fact]
+	public void FinalTactic_OnlyForItsClassAtLevel30_OnceAMission()
+	{
+		SaveGame.Init();
+		TeamInfo team = TeamInfo.generateNewTeam();
+		team.teamMembers[0].setSpecialization(CharacterInfo.EnumeratedSpec.DirectAction);
+		team.teamMembers[0].level = 30;
+		team.teamMembers[3].setSpecialization(CharacterInfo.EnumeratedSpec.WeaponsSergeant);
+		team.teamMembers[3].level = 30;
+		BootMission(GameManager.GameMode.TerroristHunt, team);
+		ToFirstPlan();
+		Do("click PortraitHolder,3", "wait 1", "click Tactic,FirstShot");
+		Assert.Equal(Character.TacticVariation.Move, gm.playerCharacters[3].tacticVariation);
+		Do("click PortraitHolder,0", "wait 1", "click Tactic,FirstShot", "cell 6 7", "click BreachButton", "wait 8");
+		Assert.False(gm.playerCharacters[0].isFinalTacticAvailable);
+		Do("click PortraitHolder,0", "wait 1", "click Tactic,FirstShot");
+		Assert.Equal(Character.TacticVariation.Move, gm.playerCharacters[0].tacticVariation);
+	}
+
+	[Fact]
 	public void Experience_FillsLevelBars_GivesSkillPointsPerLevel_AndStopsAt30()
 	{
 		CharacterInfo info = new CharacterInfo("Pete", "Stone");
