@@ -28,6 +28,9 @@ public class MetroData : MonoBehaviour {
 		Instance = this;
 		saveTransform();
 		SaveGame.Init();
+		if (!PizzaPrefs.HasKey("save_GunDatabase")) {
+			GetSave("GunDatabase").Save();	// the gun database has a saved form from the first launch (a legacy squad has no guns in it)
+		}
 	}
 
 	// there is no store for downloadable content here: the Frozen Synapse squad comes with the PizzaPrefs flag alone

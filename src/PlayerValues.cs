@@ -57,6 +57,9 @@ public class PlayerValues {
 				teams.Add(value);
 				loadedForms[value.squadIndex] = savedForm(value.squadIndex);
 				listCharacters();
+				if (value.isCreated && MetroData.numSquadsOwned < value.squadIndex) {
+					MetroData.numSquadsOwned = value.squadIndex;	// a squad made on the legacy menu counts among the squads the other menus list
+				}
 			}
 		}
 	}
