@@ -29,7 +29,9 @@ public static class MissionScreens
 		pool.pooledPrefabs.Add(Ticker("GrazeTicker", Color.gray));
 		pool.pooledPrefabs.Add(Ticker("CritTicker", Color.red));
 		pool.pooledPrefabs.Add(Ticker("HealTicker", Color.green));
-		pool.pooledPrefabs.Add(Label("GrenadeTimer", 0.6f));
+		PooledObject timer = Label("GrenadeTimer", 0.6f);
+		timer.gameObject.AddComponent<MeshRenderer>();	// the throw choosers show and hide the timer by its renderer
+		pool.pooledPrefabs.Add(timer);
 		pool.pooledPrefabs.Add(Icon("DoorWedgeIcon", "BC_Icons_wedge", 0f));
 		pool.pooledPrefabs.Add(Icon("RoomIntelIcon", "BC_Icons_intel", 0f));
 		pool.pooledPrefabs.Add(Icon("UAVRevealIcon", "BC_Icons_uav", 2.5f));

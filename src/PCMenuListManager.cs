@@ -419,6 +419,7 @@ public class PCMenuListManager : MonoBehaviour
 			else
 			{
 				Debug.Log("hello morgan");
+				PCMenuManager.activateMenu("SquadReplacementMenu", 0, string.Empty);
 			}
 		}
 	}

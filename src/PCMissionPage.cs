@@ -116,7 +116,7 @@ public class PCMissionPage : PCMenu {
 			PCMenuListManager.lastGameMode = node.parent.displayedText;
 		}
 		
-		PizzaPrefs.SaveToDisk();
+		MetroData.Instance.SaveAll();	// the save objects too: a gun the menu gave a soldier who had none in the database is kept
 		AudioController.Play("UI_Click");
 		
 		LoadScreen.missionLocation = missionLabel.text;
