@@ -700,6 +700,7 @@ public static class Scene_MetroUI
 		sceneEvent.useUAV = uavToggle;
 		sceneEvent.difficulty = cards;
 		sceneEvent.lblBestTime = Text("BestTime", missionPanel.transform, 300, -220, string.Empty);
+		sceneEvent.bestTimeColor = Color.white;
 	}
 	#endregion
 

@@ -486,6 +486,11 @@ public class GameManager : MonoBehaviour {
 	}
 
 	void startUavReveal() {
+		if (MetroData.Instance != null) {
+			MetroSaveDataInventory inventory = MetroData.Instance.CreateInventoryObject();
+			inventory.Remove("conUAV");	// the drone the player brought is spent (the PC menu's UAV needs none)
+			inventory.Save();
+		}
 		state = GameState.UavReveal;
 		phaseTimer = uavRevealTime;
 		revealingDudes = true;

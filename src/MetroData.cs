@@ -12,9 +12,16 @@ public class MetroData : MonoBehaviour {
 
 	private Transform saves;
 
-	// squads made on the PC menu, numbered 1..numSquadsOwned; kept in the store at once (deleting a squad only writes it to disk)
+	// squads made on the PC menu, numbered 1..numSquadsOwned; kept in the store at once (deleting a squad only writes it to disk);
+	// until the PC menu has counted them, the squads made on the other menus from squad 1 on
 	public static int numSquadsOwned {
-		get { return PizzaPrefs.GetInt("NumSquadsOwned", 0); }
+		get {
+			int made = 0;
+			while (new TeamInfo(made + 1).isCreated) {
+				made++;
+			}
+			return PizzaPrefs.GetInt("NumSquadsOwned", made);
+		}
 		set { PizzaPrefs.SetInt("NumSquadsOwned", value); }
 	}
 

@@ -57,9 +57,6 @@ public class PlayerValues {
 				teams.Add(value);
 				loadedForms[value.squadIndex] = savedForm(value.squadIndex);
 				listCharacters();
-				if (value.isCreated && MetroData.numSquadsOwned < value.squadIndex) {
-					MetroData.numSquadsOwned = value.squadIndex;	// a squad made on the legacy menu counts among the squads the other menus list
-				}
 			}
 		}
 	}
@@ -102,6 +99,7 @@ public class PlayerValues {
 		totalCompletedMissions = PizzaPrefs.GetInt("TotalCompletedMissions", 0);
 		totalLaunches = PizzaPrefs.GetInt("TotalLaunches", 0) + 1;
 		PizzaPrefs.SetInt("TotalLaunches", totalLaunches);
+		GameManager.dbnoMode = PizzaPrefs.GetInt("Permadeath", 0) == 1;	// the setting as saved (its toggle sets it too, once the settings page opens)
 	}
 
 	public static void savePlayerInfo() {
