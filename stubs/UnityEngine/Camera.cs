@@ -129,7 +129,7 @@ namespace UnityEngine
 		public static Camera[] allCameras {
 			get {
 				List<Camera> r = new List<Camera>();
-				foreach (Object o in Engine.FindObjectsOfType(typeof(Camera), false)) {
+				foreach (Object o in Engine.Live(typeof(Camera))) {
 					Camera c = (Camera)o;
 					if (c.enabled) r.Add(c);
 				}
@@ -140,7 +140,7 @@ namespace UnityEngine
 		public static int allCamerasCount { get { return allCameras.Length; } }
 		public static Camera main {
 			get {
-				foreach (Object o in Engine.FindObjectsOfType(typeof(Camera), false)) {
+				foreach (Object o in Engine.Live(typeof(Camera))) {
 					Camera c = (Camera)o;
 					if (c.enabled && c.CompareTag("MainCamera")) return c;
 				}

@@ -44,6 +44,7 @@ namespace UnityEngine
 						c.m_Transform.m_Parent = p;
 						p.m_Children.Add(c.m_Transform);
 					}
+					Engine.Changed();
 					foreach (Component comp in g.m_Components.ToArray()) {
 						if (comp is Transform || comp.m_Destroyed) continue;
 						Component cc = Engine.AddComponent(c, comp.GetType());

@@ -80,8 +80,8 @@ namespace UnityEngine
 		public static void DestroyObject(Object obj, float t) { Engine.Destroy(obj, t); }
 		public static void DontDestroyOnLoad(Object target) { Engine.DontDestroyOnLoad(target); }
 
-		public static Object FindObjectOfType(Type type) { Object[] all = Engine.FindObjectsOfType(type, true); return all.Length > 0 ? all[0] : null; }
-		public static Object[] FindObjectsOfType(Type type) { return Engine.FindObjectsOfType(type, false); }
+		public static Object FindObjectOfType(Type type) { List<Object> all = Engine.Live(type); return all.Count > 0 ? all[0] : null; }
+		public static Object[] FindObjectsOfType(Type type) { return Engine.FindObjectsOfType(type); }
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{

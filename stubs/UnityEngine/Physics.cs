@@ -49,12 +49,9 @@ namespace UnityEngine
 		static List<Collider> Colliders(int layerMask)
 		{
 			List<Collider> r = new List<Collider>();
-			foreach (GameObject go in Engine.SceneObjects()) {
-				if (!go.activeInHierarchy || (layerMask & (1 << go.layer)) == 0) continue;
-				foreach (Component c in go.m_Components) {
-					Collider col = c as Collider;
-					if (col != null && !col.m_Destroyed && col.enabled && (raycastsHitTriggers || !col.isTrigger)) r.Add(col);
-				}
+			foreach (Object o in Engine.Live(typeof(Collider))) {
+				Collider col = (Collider)o;
+				if ((layerMask & (1 << col.m_GameObject.layer)) != 0 && col.enabled && (raycastsHitTriggers || !col.isTrigger)) r.Add(col);
 			}
 			return r;
 		}

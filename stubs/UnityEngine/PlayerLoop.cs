@@ -46,6 +46,9 @@ namespace UnityEngine
 		internal static GameObject s_Constructing;
 		internal static List<GameObject> s_Objects = new List<GameObject>();
 		internal static List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
+		// in the order of s_Behaviours: those not started yet, and by message those whose class has it
+		static List<MonoBehaviour> s_Unstarted = new List<MonoBehaviour>();
+		static Dictionary<string, List<MonoBehaviour>> s_Receivers = new Dictionary<string, List<MonoBehaviour>>();
 		static List<Component> s_PendingWake = new List<Component>();
 		static int s_Suspend;
 		static int s_Order;
@@ -74,7 +77,10 @@ namespace UnityEngine
 			s_PendingLevel = null;
 			foreach (GameObject go in RootObjects(true)) DestroyNow(go);
 			s_Objects.Clear();
+			Changed();
 			s_Behaviours.Clear();
+			s_Unstarted.Clear();
+			s_Receivers.Clear();
 			s_PendingWake.Clear();
 			s_Suspend = 0;
 			s_Coroutines.Clear();
@@ -163,6 +169,7 @@ namespace UnityEngine
 		{
 			go.m_Order = ++s_Order;
 			s_Objects.Add(go);
+			Changed();
 		}
 
 		internal static Component AddComponent(GameObject go, Type type)
@@ -188,10 +195,13 @@ namespace UnityEngine
 			c.m_GameObject = go;
 			c.m_Order = ++s_Order;
 			go.m_Components.Add(c);
+			Changed();
 			c.OnAdded();
 			MonoBehaviour b = c as MonoBehaviour;
 			if (b != null) {
 				s_Behaviours.Add(b);
+				s_Unstarted.Add(b);
+				foreach (KeyValuePair<string, List<MonoBehaviour>> r in s_Receivers) if (FindMethod(b.GetType(), r.Key, 0) != null) r.Value.Add(b);
 				b.m_Pending = true;
 				s_PendingWake.Add(b);
 				if (s_Suspend == 0) FlushPending();
@@ -215,6 +225,7 @@ namespace UnityEngine
 		// brings every component of go and its children to the state its activity asks for
 		internal static void Refresh(GameObject go)
 		{
+			Changed();
 			if (go == null || go.m_Destroyed || go.m_Transform == null) return;
 			foreach (Transform t in go.m_Transform.HierarchyList())
 				foreach (Component c in t.m_GameObject.m_Components.ToArray()) UpdateState(c);
@@ -275,6 +286,8 @@ namespace UnityEngine
 				s_Purge = false;
 				s_Objects.RemoveAll(delegate(GameObject g) { return g.m_Destroyed; });
 				s_Behaviours.RemoveAll(delegate(MonoBehaviour b) { return b.m_Destroyed; });
+				s_Unstarted.RemoveAll(delegate(MonoBehaviour b) { return b.m_Destroyed; });
+				foreach (List<MonoBehaviour> r in s_Receivers.Values) r.RemoveAll(delegate(MonoBehaviour b) { return b.m_Destroyed; });
 			}
 		}
 
@@ -302,6 +315,7 @@ namespace UnityEngine
 					foreach (Component c in g.m_Components) Forget(c);
 					g.m_Destroyed = true;
 				}
+				Changed();
 				s_Purge = true;
 			} else if (comp != null) {
 				if (comp is Transform) { Debug.LogError("Destroying the transform component is not allowed; destroy the GameObject instead."); return; }
@@ -311,6 +325,7 @@ namespace UnityEngine
 				if (comp.m_Destroyed) return;
 				if (comp.m_GameObject != null) comp.m_GameObject.m_Components.Remove(comp);
 				Forget(comp);
+				Changed();
 			} else {
 				obj.m_Destroyed = true;
 			}
@@ -328,6 +343,27 @@ namespace UnityEngine
 		}
 
 		// ---- finding ----
+
+		// what FindObjectsOfType finds, by the type asked for, kept until the scene changes
+		static Dictionary<Type, List<Object>> s_Found = new Dictionary<Type, List<Object>>();
+
+		// an object or a component added or destroyed, or objects activated, deactivated or moved in the hierarchy
+		internal static void Changed() { s_Found.Clear(); }
+
+		// the GameObjects and components of that type on active scene objects, in creation order (callers don't change the list)
+		internal static List<Object> Live(Type type)
+		{
+			List<Object> r;
+			if (s_Found.TryGetValue(type, out r)) return r;
+			r = new List<Object>();
+			foreach (GameObject go in s_Objects) {
+				if (go.m_Destroyed || go.IsAsset || !go.activeInHierarchy) continue;
+				if (type.IsInstanceOfType(go)) r.Add(go);
+				foreach (Component c in go.m_Components) if (!c.m_Destroyed && type.IsInstanceOfType(c)) r.Add(c);
+			}
+			s_Found[type] = r;
+			return r;
+		}
 
 		internal static List<GameObject> SceneObjects()
 		{
@@ -363,15 +399,9 @@ namespace UnityEngine
 			return null;
 		}
 
-		internal static Object[] FindObjectsOfType(Type type, bool firstOnly)
+		internal static Object[] FindObjectsOfType(Type type)
 		{
-			List<Object> r = new List<Object>();
-			foreach (GameObject go in SceneObjects()) {
-				if (!go.activeInHierarchy) continue;
-				if (type.IsInstanceOfType(go)) r.Add(go);
-				foreach (Component c in go.m_Components) if (!c.m_Destroyed && type.IsInstanceOfType(c)) r.Add(c);
-				if (firstOnly && r.Count > 0) break;
-			}
+			List<Object> r = Live(type);
 			// as Unity, an array of the type asked for (callers write FindObjectsOfType(typeof(T)) as T[])
 			if (!typeof(Object).IsAssignableFrom(type)) return r.ToArray();
 			Object[] typed = (Object[])Array.CreateInstance(type, r.Count);
@@ -515,16 +545,28 @@ namespace UnityEngine
 
 		static void RunStarts()
 		{
-			foreach (MonoBehaviour b in s_Behaviours.ToArray()) {
+			foreach (MonoBehaviour b in s_Unstarted.ToArray()) {
 				if (b.m_Destroyed || !b.m_On || b.m_Started) continue;
 				b.m_Started = true;
 				Call(b, "Start");
 			}
+			s_Unstarted.RemoveAll(delegate(MonoBehaviour b) { return b.m_Started; });
+		}
+
+		// the behaviours whose class has that message, in the order of s_Behaviours
+		static List<MonoBehaviour> Receivers(string name)
+		{
+			List<MonoBehaviour> r;
+			if (s_Receivers.TryGetValue(name, out r)) return r;
+			r = new List<MonoBehaviour>();
+			foreach (MonoBehaviour b in s_Behaviours) if (FindMethod(b.GetType(), name, 0) != null) r.Add(b);
+			s_Receivers[name] = r;
+			return r;
 		}
 
 		static void CallAll(string name)
 		{
-			foreach (MonoBehaviour b in s_Behaviours.ToArray()) {
+			foreach (MonoBehaviour b in Receivers(name).ToArray()) {
 				if (b.m_Destroyed || !b.m_On || !b.m_Started) continue;
 				Call(b, name);
 			}

@@ -110,6 +110,6 @@ namespace UnityEngine
 		}
 		public static void UnloadAsset(Object assetToUnload) { }
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
-		public static Object[] FindObjectsOfTypeAll(Type type) { return Engine.FindObjectsOfType(type, false); }
+		public static Object[] FindObjectsOfTypeAll(Type type) { return Engine.FindObjectsOfType(type); }
 	}
 }
