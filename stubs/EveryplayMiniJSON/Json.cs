@@ -1,9 +1,6 @@
 // Stands in for the Everyplay SDK's EveryplayMiniJSON.Json: JSON text to and from Dictionary<string, object>, List<object>, string, long, double, bool and null.
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
-using System.Text;
 using System.Text.Json;
 
 namespace EveryplayMiniJSON {
@@ -41,64 +38,9 @@ namespace EveryplayMiniJSON {
 			return null;
 		}
 
+		// the same JSON text as Prime31's MiniJSON writes
 		public static string Serialize(object obj) {
-			StringBuilder sb = new StringBuilder();
-			Write(sb, obj);
-			return sb.ToString();
-		}
-
-		static void Write(StringBuilder sb, object value) {
-			if (value == null) {
-				sb.Append("null");
-			} else if (value is string || value is char || value is Enum) {
-				WriteString(sb, value.ToString());
-			} else if (value is bool) {
-				sb.Append((bool)value ? "true" : "false");
-			} else if (value is IDictionary) {
-				sb.Append('{');
-				bool first = true;
-				foreach (DictionaryEntry entry in (IDictionary)value) {
-					if (!first) sb.Append(',');
-					first = false;
-					WriteString(sb, entry.Key.ToString());
-					sb.Append(':');
-					Write(sb, entry.Value);
-				}
-				sb.Append('}');
-			} else if (value is IList) {
-				sb.Append('[');
-				bool first = true;
-				foreach (object item in (IList)value) {
-					if (!first) sb.Append(',');
-					first = false;
-					Write(sb, item);
-				}
-				sb.Append(']');
-			} else if (Type.GetTypeCode(value.GetType()) >= TypeCode.SByte && Type.GetTypeCode(value.GetType()) <= TypeCode.Decimal) {
-				sb.Append(Convert.ToString(value, CultureInfo.InvariantCulture));
-			} else {
-				WriteString(sb, value.ToString());
-			}
-		}
-
-		static void WriteString(StringBuilder sb, string s) {
-			sb.Append('"');
-			foreach (char c in s) {
-				switch (c) {
-					case '"': sb.Append("\\\""); break;
-					case '\\': sb.Append("\\\\"); break;
-					case '\b': sb.Append("\\b"); break;
-					case '\f': sb.Append("\\f"); break;
-					case '\n': sb.Append("\\n"); break;
-					case '\r': sb.Append("\\r"); break;
-					case '\t': sb.Append("\\t"); break;
-					default:
-						if (c < ' ') sb.Append("\\u").Append(((int)c).ToString("x4"));
-						else sb.Append(c);
-						break;
-				}
-			}
-			sb.Append('"');
+			return MiniJSON.jsonEncode(obj);
 		}
 	}
 }
