@@ -235,6 +235,17 @@ public class MetroTests : GameTest
 	}
 
 	[Fact]
+	public void AMissionsBestTimeShowsForItsDifficulty()
+	{
+		BootWithSquad();
+		MetroData.Instance.CreateMissionObject().SetRating("Office", "OfficeMission1", 2, 3, 12.5f, 0f);
+		PizzaPrefs.SetInt("TrainingPrompt", 1);
+		Open("CampaignButton");
+		Do("click terroristHuntMode", "click OfficeDot", "wait 1", "click OfficeMission1Button", "wait 3", "click Difficulty3");
+		Assert.Contains("BestTime: <color='#ffffffff'>Best Time: 12.5 sec</color>", Do("show"));
+	}
+
+	[Fact]
 	public void TrainingPromptAsksOnceAndStartsTheTutorial()
 	{
 		BootWithSquad();

@@ -230,6 +230,17 @@ public class MissionTests : GameTest
 	}
 
 	[Fact]
+	public void Uav_SpendsTheDroneThePlayerBrought()
+	{
+		BootMission(GameManager.GameMode.TerroristHunt);
+		MetroData.Instance.CreateInventoryObject().AddItem("conUAV", "Consumables", 0);
+		GameManager.useUav = true;
+		Do("key Space");
+		Assert.Equal(GameManager.GameState.UavReveal, gm.state);
+		Assert.Equal(0, MetroData.Instance.CreateInventoryObject().HasItem("conUAV"));
+	}
+
+	[Fact]
 	public void Downed_InPermadeathMode_ASoldierGoesDownFirst_ThenDiesForGood()
 	{
 		BootMission(GameManager.GameMode.TerroristHunt);

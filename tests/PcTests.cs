@@ -154,6 +154,17 @@ public class PcTests : GameTest
 	}
 
 	[Fact]
+	public void BackInTheMenuWithASoldierLost_TheReplacementPageComesUpAtOnce()
+	{
+		StartWithASquad();
+		Soldier(3).isDead = true;
+		Soldier(3).Save();
+		Boot("PCMenu");
+		Assert.Equal("SquadReplacementMenu", PCMenuManager.activeMenu.name);
+		Assert.Contains("label Soldier3: SOLDIER / INCOMPLETE", Do("show"));
+	}
+
+	[Fact]
 	public void SkillPointsAreSpentOnTheStatsPageAndKept()
 	{
 		StartWithASquad();

@@ -133,6 +133,20 @@ public class ProfileTests : GameTest
 	}
 
 	[Fact]
+	public void TheNextLaunchKeepsTheSquadsTheOtherMenusMade_AndThePermadeathSetting()
+	{
+		Catalogue.Build();
+		CreateSquad(1, "Ghost Team");
+		PizzaPrefs.SetInt("Permadeath", 1);
+		PizzaPrefs.SaveToDisk();
+
+		Restart();
+		SaveGame.Init();
+		Assert.Equal(1, MetroData.numSquadsOwned);
+		Assert.True(GameManager.dbnoMode);
+	}
+
+	[Fact]
 	public void ASquadSaveMadeByHandTakesOverTheOneMadeWhenAskedFor()
 	{
 		Catalogue.Build();

@@ -241,6 +241,24 @@ public class ScreensTests : GameTest
 		GameManager.currGameMode = GameManager.GameMode.TerroristHunt;
 	}
 
+	[Fact]
+	public void GrenadeTimer_IsShownOverTheCellTheThrowIsAimedAt()
+	{
+		SaveGame.Init();
+		team = TeamInfo.generateNewTeam();
+		team.teamMembers[3].loadout.invSlot0 = "conGenericFragGrenade";
+		PlayerValues.currSquadInfo = team;
+		Boot("SCN_OFF_BLD_01");
+		Do("key Space", "click DoorButton,0", "click SoldierSlot,0", "click SoldierSlot,1", "click SoldierSlot,2", "click SoldierSlot,3", "click BreachButton");
+		Do("click PortraitHolder,3", "wait 1", "click Tactic,Grenade", "cell 5 8");
+		OverlayElement timer = null;
+		foreach (OverlayElement e in Object.FindObjectsOfType(typeof(OverlayElement))) {
+			if (e.name == "GrenadeTimer")
+				timer = e;
+		}
+		Assert.True(timer.renderer.enabled);
+	}
+
 	// ---- the overlays and the pool ----
 
 	[Fact]
