@@ -30,7 +30,7 @@ public static class MissionScreens
 		pool.pooledPrefabs.Add(Ticker("CritTicker", Color.red));
 		pool.pooledPrefabs.Add(Ticker("HealTicker", Color.green));
 		PooledObject timer = Label("GrenadeTimer", 0.6f);
-		timer.gameObject.AddComponent<MeshRenderer>();	// the throw choices show and hide it by its renderer
+		timer.gameObject.AddComponent<MeshRenderer>();	// the throw choosers show and hide the timer by its renderer
 		pool.pooledPrefabs.Add(timer);
 		pool.pooledPrefabs.Add(Icon("DoorWedgeIcon", "BC_Icons_wedge", 0f));
 		pool.pooledPrefabs.Add(Icon("RoomIntelIcon", "BC_Icons_intel", 0f));
