@@ -40,9 +40,9 @@ public static class Scene_SCN_OFF_BLD_01
 		MissionLevel.AddEnemyLayout(3, rooms, more, 4);
 		MissionLevel.AddEnemyLayout(4, rooms, more, 5);
 		MissionLevel.AddBombLayout(1, MissionLevel.AddBomb(10, 9, 12, 11, 10f));
-		// the waves that come for the defusers (up to five a wave on very hard), along the office's front wall
-		for (int x = 8; x <= 12; x++) {
-			MissionLevel.levelManager.bombSpawnEnemyTypes.Add(MissionLevel.AddEnemy(x, 4, 0f));
+		// the waves that come for the defusers (up to five a wave on very hard): along the lobby's far wall, through the inner door
+		for (int z = 4; z <= 8; z++) {
+			MissionLevel.levelManager.bombSpawnEnemyTypes.Add(MissionLevel.AddEnemy(1, z, 90f));
 		}
 		// extraction: the squad starts at the back of the office, out of the enemies' sight, and fights its way out to the street
 		MissionLevel.AddExtraction(MissionLevel.AddZone("Street", 0, 0, 13, 2), 270f, new Vector2(11, 4), new Vector2(12, 4), new Vector2(11, 5), new Vector2(12, 5));
