@@ -211,6 +211,21 @@ public class MissionTests : GameTest
 	}
 
 	[Fact]
+	public void BombWave_CallsAsManyWaitingEnemiesAsTheDifficultySays()
+	{
+		BootMission(GameManager.GameMode.BombDefusal);
+		ToFirstPlan();
+		gm.spawnNewEnemies(gm.bombs[0]);
+		int called = 0;
+		for (int i = 2; i < gm.enemyCharacters.Length; i++) {
+			if (!gm.enemyCharacters[i].isPooled) {
+				called++;
+			}
+		}
+		Assert.InRange(called, gm.levelManager.medMinBmbEnmySpwns, gm.levelManager.medMaxBmbEnmySpwns);
+	}
+
+	[Fact]
 	public void Quitting_WhilePlanning_EndsTheMissionAsAFailure()
 	{
 		BootMission(GameManager.GameMode.TerroristHunt);
