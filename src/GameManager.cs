@@ -1637,6 +1637,7 @@ public class GameManager : MonoBehaviour {
 				doingInstantReplay = false;
 				NGUI_TacOverlay.tacOverlay.replayButton.SetActive(true);
 				NGUI_TacOverlay.tacOverlay.prePostActionPopup.SetActive(true);
+				NGUI_TacOverlay.tacOverlay.missionCompleteTextHolder.SetActive(true);
 			}
 		}
 	}

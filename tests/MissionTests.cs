@@ -207,6 +207,7 @@ public class MissionTests : GameTest
 		screen = Do("wait 7", "show");
 		Assert.False(gm.doingInstantReplay);
 		Assert.Contains("label Phase: FAILURE", screen);
+		Assert.Contains("label MissionCompleteText: MISSION OVER", screen);
 		Assert.Contains("button ViewAARButton", screen);
 	}
 
