@@ -22,7 +22,7 @@ public static class Scene_CustomLevel
 			CustomLevelManager.customLevelName = shippedLevel;
 
 		if (LevelEditorUI.playLevel) {
-			MissionLevel.Begin(new string[] {"0"});	// the GameManager and the GridManager, on which CustomLevelManager generates the level's grid
+			MissionLevel.Begin(null);	// the GameManager and the GridManager, on which CustomLevelManager generates the level's grid
 			foreach (string type in enemyTypes)
 				((CustomEnemySpawn)Resources.Load("CustomLevelStuff/EnemyTypes/" + type, typeof(CustomEnemySpawn))).myVisual = MissionLevel.EnemyPrefab(type);
 		}
@@ -36,9 +36,8 @@ public static class Scene_CustomLevel
 		clm.height = 10;
 
 		if (LevelEditorUI.playLevel) {
-			// awoken in this order: the level loads, CustomLevelMission hands its pieces to the mission, then the room and the rest wake
+			// awoken in this order: the level loads, then CustomLevelMission builds the mission around it
 			new GameObject("CustomLevelMission").AddComponent<CustomLevelMission>();
-			MissionLevel.AddRoom("Level", 0, 0, 0, 0);
 			MissionLevel.Finish();
 		}
 		else {
@@ -151,31 +150,14 @@ public static class Scene_CustomLevel
 }
 
 // Scene_CustomLevel's part that wakes after CustomLevelManager has loaded the level and before the mission does: the
-// level's size, doors, insertion points and hunt enemies become the mission's (MissionLevel's grid and room were placeholders).
+// level's doors, its one room, insertion points and hunt enemies become the mission's.
 public class CustomLevelMission : MonoBehaviour
 {
 	void Awake()
 	{
 		CustomLevelManager clm = CustomLevelManager.clm;
 		LevelManager level = MissionLevel.levelManager;
-		Destroy(MissionLevel.gridManager.transform.Find("Grid").gameObject);
-		level.initialCameraPosition = new Vector3((clm.width - 1) * 0.5f, 0f, (clm.height - 1) * 0.5f);
-		level.wholeZone.upperRightCellVec = new Vector2[] {new Vector2(clm.width - 1, clm.height - 1)};
-
-		List<Vector2> doors = new List<Vector2>();
-		for (int i = 0; i < clm.levelCells.Length; i++) {
-			if (clm.levelCells[i] == '3') {
-				GameObject door = new GameObject("Door " + (i % clm.width) + "," + (i / clm.width));
-				door.transform.position = new Vector3(i % clm.width, -0.5f, i / clm.width);
-				door.AddComponent<MeshFilter>();
-				door.AddComponent<MeshRenderer>();
-				door.AddComponent<WorldDoor>();
-				doors.Add(new Vector2(i % clm.width, i / clm.width));
-			}
-		}
-		level.room.upperRightCellVec = level.wholeZone.upperRightCellVec;
-		level.room.doorVecs = doors.ToArray();
-		level.room.roomIntelIconLocation.position = new Vector3(level.initialCameraPosition.x, 2f, level.initialCameraPosition.z);
+		MissionLevel.AddRoom("Level", 0, 0, clm.width - 1, clm.height - 1, MissionLevel.Around(clm.width, clm.height, clm.levelCells));
 
 		foreach (CustomInsertionPoint ip in clm.insertionPoints) {
 			Vector2[] stack = new Vector2[ip.spawnPoints.Length];

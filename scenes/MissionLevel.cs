@@ -22,6 +22,7 @@ public static class MissionLevel
 
 	// The GameManager and the grid. rows[z] holds one character a cell along x: GridManager's cell types
 	// (0 floor, 1 half cover, 2 wall, 3 door, 4 low cover, 5 black wall, 6 open doorway, 7 three-quarter cover).
+	// rows null: the grid is generated on the GridManager elsewhere (a custom level's), and Around follows it.
 	public static GameManager Begin(string[] rows)
 	{
 		catalogue = MetroData.Instance != null ? MetroData.Instance : Catalogue.Build();
@@ -38,25 +39,12 @@ public static class MissionLevel
 		gridManager.doorCellPrefab = CellPrefab("DoorCell", passableGridLayer);
 		gridManager.penetrableCellPrefab = CellPrefab("PenetrableCell", impassableGridLayer);
 		gridManager.openDoorCellPrefab = CellPrefab("OpenDoorCell", passableGridLayer);
-		int width = rows[0].Length;
-		Color[] colors = new Color[width * rows.Length];
-		for (int z = 0; z < rows.Length; z++) {
-			for (int x = 0; x < width; x++) {
-				colors[z * width + x] = CellColor(rows[z][x]);
+		if (rows != null) {
+			Color[] colors = new Color[rows[0].Length * rows.Length];
+			for (int i = 0; i < colors.Length; i++) {
+				colors[i] = CellColor(rows[i / rows[0].Length][i % rows[0].Length]);
 			}
-		}
-		gridManager.GenerateGridFromTexture2D(colors, width, rows.Length, "Grid");
-		// a door object on every door cell
-		for (int z = 0; z < rows.Length; z++) {
-			for (int x = 0; x < width; x++) {
-				if (rows[z][x] == '3') {
-					GameObject door = new GameObject("Door " + x + "," + z);
-					door.transform.position = new Vector3(x, -0.5f, z);
-					door.AddComponent<MeshFilter>();
-					door.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Diffuse"));
-					door.AddComponent<WorldDoor>();
-				}
-			}
+			gridManager.GenerateGridFromTexture2D(colors, rows[0].Length, rows.Length, "Grid");
 		}
 
 		levelManager = new GameObject("LevelManager").AddComponent<LevelManager>();
@@ -74,10 +62,31 @@ public static class MissionLevel
 		levelManager.bombSpawnEnemyTypes = new List<EnemySpawnPoint>();
 		levelManager.extractionZones = new List<LevelManager.ExtractionZone>();
 		levelManager.overShoulderObjects = new GameObject[0];
-		levelManager.initialCameraPosition = new Vector3((width - 1) * 0.5f, 0, (rows.Length - 1) * 0.5f);
-		levelManager.wholeZone = AddZone("WholeLevel", 0, 0, width - 1, rows.Length - 1);
 		gameManager.levelManager = levelManager;
+		if (rows != null) {
+			Around(rows[0].Length, rows.Length, string.Join(string.Empty, rows));
+		}
 		return gameManager;
+	}
+
+	// what stands on a generated grid (cells: its cell types, row after row from z = 0): a door object on every door
+	// cell, the camera's start over the middle, the zone of the whole level; gives the door cells
+	public static Vector2[] Around(int width, int height, string cells)
+	{
+		List<Vector2> doors = new List<Vector2>();
+		for (int i = 0; i < cells.Length; i++) {
+			if (cells[i] == '3') {
+				GameObject door = new GameObject("Door " + (i % width) + "," + (i / width));
+				door.transform.position = new Vector3(i % width, -0.5f, i / width);
+				door.AddComponent<MeshFilter>();
+				door.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Diffuse"));
+				door.AddComponent<WorldDoor>();
+				doors.Add(new Vector2(i % width, i / width));
+			}
+		}
+		levelManager.initialCameraPosition = new Vector3((width - 1) * 0.5f, 0, (height - 1) * 0.5f);
+		levelManager.wholeZone = AddZone("WholeLevel", 0, 0, width - 1, height - 1);
+		return doors.ToArray();
 	}
 
 	static Color CellColor(char c)
@@ -115,7 +124,9 @@ public static class MissionLevel
 	// a room over the cells from (x1,z1) to (x2,z2), its walls and the door cells on them included
 	public static Room AddRoom(string name, int x1, int z1, int x2, int z2, params Vector2[] doors)
 	{
-		Room room = new GameObject(name).AddComponent<Room>();
+		GameObject go = new GameObject(name);
+		go.SetActive(false);	// it wakes (reading its cells) once they are set, also when added in play
+		Room room = go.AddComponent<Room>();
 		room.bottomLeftCellVec = new Vector2[] {new Vector2(x1, z1)};
 		room.upperRightCellVec = new Vector2[] {new Vector2(x2, z2)};
 		room.doorVecs = doors;
@@ -132,6 +143,7 @@ public static class MissionLevel
 		if (levelManager.room == null) {
 			levelManager.room = room;
 		}
+		go.SetActive(true);
 		return room;
 	}
 

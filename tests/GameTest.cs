@@ -19,6 +19,7 @@ public abstract class GameTest : IDisposable
 	protected GameTest()
 	{
 		RestoreLaunchStatics();
+		UnityEngine.Random.seed = 0;	// the engine's Random as at launch too
 		Directory.CreateDirectory(saveFolder);
 		PlayerPrefs.folder = saveFolder;
 		SaveGame.initialized = false;
