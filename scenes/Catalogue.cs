@@ -155,4 +155,87 @@ public static class Catalogue
 		mission.flagSpriteName = "BC_Sprites_flag_usa";
 		return mission;
 	}
+
+	// the prefabs the soldiers' guns, attachments, gear, consumables and heads load from Resources, filled in for the
+	// catalogue's items; a gun asked for by a name the catalogue lacks (a new soldier's gunM4, an enemy's unnamed AR15)
+	// is the catalogue's default gun
+	public static void Equipment(MetroData data)
+	{
+		foreach (Transform item in data.transform.Find("Guns")) {
+			foreach (string path in new string[] { "Equipment/Guns/MK_" + item.name, "Equipment/Guns/" + item.name }) {
+				GunPrefab(path, item.GetComponent<MetroListDataWeapon>());
+			}
+		}
+		foreach (string id in new string[] { "gunM4", "AR15", "MK_Prefab_AR15_Base" }) {
+			GunPrefab("Equipment/Guns/" + id, data.Get("Guns", "Prefab_SOPMOD") as MetroListDataWeapon);
+		}
+		foreach (Transform item in data.transform.Find("Attachments")) {
+			MetroListDataAttachment attachment = item.GetComponent<MetroListDataAttachment>();
+			GunAttachment part = (GunAttachment)Resources.Load("Equipment/Attachments/MK_" + attachment.internalAttachmentId, typeof(GunAttachment));
+			Serialized(part);
+			part.equipmentType = attachmentSlots[(int)attachment.attachmentType];
+		}
+		foreach (string list in new string[] { "GearUniforms", "GearVests", "GearHelmets", "GearFacegear" }) {
+			foreach (Transform item in data.transform.Find(list)) {
+				string path = "Equipment/Gear/" + item.name;
+				Serialized(list == "GearUniforms" || list == "GearVests" ? Resources.Load(path, typeof(TorsoWear)) as Component : Resources.Load(path, typeof(Helmet)) as Component);
+				if (item.name == "Prefab_Vest_SAS") {
+					Serialized(Resources.Load(path + "_NoPatch", typeof(TorsoWear)) as Component);
+				}
+			}
+		}
+		foreach (Transform item in data.transform.Find("Consumables")) {
+			string path = "Equipment/Consumables/" + item.name;
+			if (item.name.Contains("Grenade")) {
+				Grenade grenade = (Grenade)Resources.Load(path, typeof(Grenade));
+				Serialized(grenade);
+				grenade.consumableType = EquipmentPiece.ConsumableType.Grenade;
+				grenade.behavior = item.name.Contains("Flash") ? Grenade.GrenadeBehavior.Flashbang : Grenade.GrenadeBehavior.Frag;
+			} else if (item.name.Contains("Medpack")) {
+				EquipmentPiece medpack = (EquipmentPiece)Resources.Load(path, typeof(EquipmentPiece));
+				Serialized(medpack);
+				medpack.consumableType = EquipmentPiece.ConsumableType.Medpack;
+			}
+		}
+		foreach (string head in ManFace.headPrefabs) {
+			Serialized((ManFace)Resources.Load("Heads/" + head, typeof(ManFace)));
+		}
+	}
+
+	// a gun's stats as Character.LoadGunFromMetroDatabase takes them from the catalogue
+	static void GunPrefab(string path, MetroListDataWeapon weapon)
+	{
+		Gun gun = (Gun)Resources.Load(path, typeof(Gun));
+		Serialized(gun);
+		gun.myType = weapon.myType;
+		gun.accuracy = weapon.accuracy;
+		gun.noise = weapon.noise;
+		gun.power = weapon.damage;
+		gun.range = weapon.range;
+		gun.timeBetweenShots = weapon.fireDelay;
+	}
+
+	// where each kind of attachment goes on a gun (MetroListDataAttachment.AttachmentType's order)
+	static EquipmentPiece.EquipmentType[] attachmentSlots = { EquipmentPiece.EquipmentType.Grip, EquipmentPiece.EquipmentType.SightsOptics,
+		EquipmentPiece.EquipmentType.Muzzle, EquipmentPiece.EquipmentType.SideRail, EquipmentPiece.EquipmentType.Trigger,
+		EquipmentPiece.EquipmentType.SideRail, EquipmentPiece.EquipmentType.GasSystem };
+
+	// a component as Unity's serializer leaves one saved in a prefab: strings empty, arrays and lists empty, not null
+	public static void Serialized(Component c)
+	{
+		for (System.Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType) {
+			foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly)) {
+				if (f.GetValue(c) != null || f.IsInitOnly) {
+					continue;
+				}
+				if (f.FieldType == typeof(string)) {
+					f.SetValue(c, string.Empty);
+				} else if (f.FieldType.IsArray && !typeof(Object).IsAssignableFrom(f.FieldType)) {
+					f.SetValue(c, System.Array.CreateInstance(f.FieldType.GetElementType(), 0));
+				} else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) {
+					f.SetValue(c, System.Activator.CreateInstance(f.FieldType));
+				}
+			}
+		}
+	}
 }

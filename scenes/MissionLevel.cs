@@ -272,7 +272,7 @@ public static class MissionLevel
 	public static void Finish()
 	{
 		MissionScreens.Build();
-		Equipment();
+		Catalogue.Equipment(catalogue);
 		GameManager gm = gameManager;
 		BuildCameras(gm);
 		BuildWorldIcons(gm);
@@ -424,7 +424,7 @@ public static class MissionLevel
 		asset.layer = 10;
 		CharacterParts(asset);
 		PlayerCharacter pc = asset.AddComponent<PlayerCharacter>();
-		Serialized(pc);
+		Catalogue.Serialized(pc);
 		pc.myAlignment = Character.alignment.player;
 		pc.voiceType = "Seal";
 		Fill(pc);
@@ -448,7 +448,7 @@ public static class MissionLevel
 		asset.layer = 11;
 		CharacterParts(asset);
 		EnemyCharacter ec = asset.AddComponent<EnemyCharacter>();
-		Serialized(ec);
+		Catalogue.Serialized(ec);
 		ec.myAlignment = Character.alignment.enemy;
 		ec.voiceType = "Enemy";
 		ec.maxHealth = Statistics.HealthByRating(new CharacterInfo(name, string.Empty).health.rating);	// his info's ratings, as he makes it on waking
@@ -491,7 +491,7 @@ public static class MissionLevel
 		c.confusedParticle = confused.AddComponent<ParticleSystem>();
 		confused.AddComponent<MeshRenderer>();
 		c.myHealthBlocks = Child(c, "HealthBlocks").AddComponent<HealthBlocks>();
-		Serialized(c.myHealthBlocks);
+		Catalogue.Serialized(c.myHealthBlocks);
 		c.bodyRenderers = c.GetComponentsInChildren<Renderer>();
 		c.headAccessories = new GameObject[0];
 		c.goodFrozenMat = new Material[0];
@@ -500,75 +500,6 @@ public static class MissionLevel
 		c.defaultHelmet = string.Empty;
 	}
 	#endregion
-
-	// the prefabs the soldiers' gear and guns load from Resources, filled in for the catalogue's items; a gun asked for by a
-	// name the catalogue lacks (a new soldier's gunM4, an enemy's unnamed AR15) is the catalogue's default gun
-	static void Equipment()
-	{
-		MetroData data = catalogue;
-		foreach (Transform item in data.transform.Find("Guns")) {
-			foreach (string path in new string[] {"Equipment/Guns/MK_" + item.name, "Equipment/Guns/" + item.name}) {
-				GunPrefab(path, item.GetComponent<MetroListDataWeapon>());
-			}
-		}
-		foreach (string id in new string[] {"gunM4", "AR15", "MK_Prefab_AR15_Base"}) {
-			GunPrefab("Equipment/Guns/" + id, data.Get("Guns", "Prefab_SOPMOD") as MetroListDataWeapon);
-		}
-		foreach (string list in new string[] {"GearUniforms", "GearVests", "GearHelmets", "GearFacegear"}) {
-			foreach (Transform item in data.transform.Find(list)) {
-				string path = "Equipment/Gear/" + item.name;
-				Serialized(list == "GearUniforms" || list == "GearVests" ? Resources.Load(path, typeof(TorsoWear)) as Component : Resources.Load(path, typeof(Helmet)) as Component);
-			}
-		}
-		foreach (Transform item in data.transform.Find("Consumables")) {
-			string path = "Equipment/Consumables/" + item.name;
-			if (item.name.Contains("Grenade")) {
-				Grenade grenade = (Grenade)Resources.Load(path, typeof(Grenade));
-				Serialized(grenade);
-				grenade.consumableType = EquipmentPiece.ConsumableType.Grenade;
-				grenade.behavior = item.name.Contains("Flash") ? Grenade.GrenadeBehavior.Flashbang : Grenade.GrenadeBehavior.Frag;
-			} else if (item.name.Contains("Medpack")) {
-				EquipmentPiece medpack = (EquipmentPiece)Resources.Load(path, typeof(EquipmentPiece));
-				Serialized(medpack);
-				medpack.consumableType = EquipmentPiece.ConsumableType.Medpack;
-			}
-		}
-		foreach (string head in ManFace.headPrefabs) {
-			Serialized((ManFace)Resources.Load("Heads/" + head, typeof(ManFace)));
-		}
-	}
-
-	// a gun's stats as Character.LoadGunFromMetroDatabase takes them from the catalogue
-	static void GunPrefab(string path, MetroListDataWeapon weapon)
-	{
-		Gun gun = (Gun)Resources.Load(path, typeof(Gun));
-		Serialized(gun);
-		gun.myType = weapon.myType;
-		gun.accuracy = weapon.accuracy;
-		gun.noise = weapon.noise;
-		gun.power = weapon.damage;
-		gun.range = weapon.range;
-		gun.timeBetweenShots = weapon.fireDelay;
-	}
-
-	// a component as Unity's serializer leaves one saved in a prefab: strings empty, arrays and lists empty, not null
-	static void Serialized(Component c)
-	{
-		for (System.Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType) {
-			foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly)) {
-				if (f.GetValue(c) != null || f.IsInitOnly) {
-					continue;
-				}
-				if (f.FieldType == typeof(string)) {
-					f.SetValue(c, string.Empty);
-				} else if (f.FieldType.IsArray && !typeof(Object).IsAssignableFrom(f.FieldType)) {
-					f.SetValue(c, System.Array.CreateInstance(f.FieldType.GetElementType(), 0));
-				} else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) {
-					f.SetValue(c, System.Activator.CreateInstance(f.FieldType));
-				}
-			}
-		}
-	}
 
 	#region Hud
 	static void BuildAtlas()

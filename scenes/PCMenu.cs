@@ -15,7 +15,7 @@ public static class Scene_PCMenu
 
 	public static void Setup()
 	{
-		Equipment(Catalogue.Build());
+		Catalogue.Equipment(Catalogue.Build());
 
 		GameObject uiRoot = Node(null, "UI Root (2D)", 0f, 0f);
 		UIRoot rootScaler = uiRoot.AddComponent<UIRoot>();
@@ -795,7 +795,7 @@ public static class Scene_PCMenu
 		Transform headCenter = AssetChild(head, "HeadCenter");
 		go.AddComponent<Animator>();
 		PlayerCharacter man = go.AddComponent<PlayerCharacter>();
-		Serialized(man);
+		Catalogue.Serialized(man);
 		man.myAlignment = Character.alignment.player;
 		man.myInfo = new CharacterInfo(string.Empty, string.Empty);
 		man.gunHandle = gunHandle;
@@ -820,59 +820,6 @@ public static class Scene_PCMenu
 		go.transform.parent = parent;
 		go.layer = 10;
 		return go.transform;
-	}
-
-	// the prefabs the soldiers' gear, guns, attachments and heads load from Resources, filled in for the catalogue's items
-	static void Equipment(MetroData data)
-	{
-		foreach (Transform item in data.transform.Find("Guns")) {
-			MetroListDataWeapon weapon = item.GetComponent<MetroListDataWeapon>();
-			foreach (string path in new string[] {"Equipment/Guns/MK_" + item.name, "Equipment/Guns/" + item.name}) {
-				Gun gun = (Gun)Resources.Load(path, typeof(Gun));
-				Serialized(gun);
-				gun.myType = weapon.myType;
-			}
-		}
-		foreach (Transform item in data.transform.Find("Attachments")) {
-			MetroListDataAttachment attachment = item.GetComponent<MetroListDataAttachment>();
-			GunAttachment part = (GunAttachment)Resources.Load("Equipment/Attachments/MK_" + attachment.internalAttachmentId, typeof(GunAttachment));
-			Serialized(part);
-			part.equipmentType = attachmentSlots[(int)attachment.attachmentType];
-		}
-		foreach (string list in new string[] {"GearUniforms", "GearVests", "GearHelmets", "GearFacegear"}) {
-			foreach (Transform item in data.transform.Find(list)) {
-				string path = "Equipment/Gear/" + item.name;
-				Gear gear = list == "GearUniforms" || list == "GearVests"
-					? (Gear)Resources.Load(path, typeof(TorsoWear)) : (Gear)Resources.Load(path, typeof(Helmet));
-				Serialized(gear);
-				if (item.name == "Prefab_Vest_SAS")
-					Serialized(Resources.Load(path + "_NoPatch", typeof(TorsoWear)) as Component);
-			}
-		}
-		foreach (string head in ManFace.headPrefabs)
-			Serialized((ManFace)Resources.Load("Heads/" + head, typeof(ManFace)));
-	}
-
-	// where each kind of attachment goes on a gun (MetroListDataAttachment.AttachmentType's order)
-	static EquipmentPiece.EquipmentType[] attachmentSlots = {EquipmentPiece.EquipmentType.Grip, EquipmentPiece.EquipmentType.SightsOptics,
-		EquipmentPiece.EquipmentType.Muzzle, EquipmentPiece.EquipmentType.SideRail, EquipmentPiece.EquipmentType.Trigger,
-		EquipmentPiece.EquipmentType.SideRail, EquipmentPiece.EquipmentType.GasSystem};
-
-	// a component as Unity's serializer leaves one saved in a prefab: strings empty, arrays and lists empty, not null
-	static void Serialized(Component c)
-	{
-		for (System.Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType) {
-			foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly)) {
-				if (f.GetValue(c) != null || f.IsInitOnly)
-					continue;
-				if (f.FieldType == typeof(string))
-					f.SetValue(c, string.Empty);
-				else if (f.FieldType.IsArray && !typeof(Object).IsAssignableFrom(f.FieldType))
-					f.SetValue(c, System.Array.CreateInstance(f.FieldType.GetElementType(), 0));
-				else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))
-					f.SetValue(c, System.Activator.CreateInstance(f.FieldType));
-			}
-		}
 	}
 
 	// ---- building blocks ----
