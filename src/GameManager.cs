@@ -778,7 +778,7 @@ public class GameManager : MonoBehaviour {
 				return false;
 			}
 			dropCurrentTactic();
-			beginTactic(new ThrowAndGo(pc), Character.TacticVariation.ThrowAndGo);
+			beginTactic(firstTurnPath ? new ThrowAndGo(pc, second, rot) : new ThrowAndGo(pc), Character.TacticVariation.ThrowAndGo);
 			return true;
 		case "Catch":
 			if (!hasGrenade(pc) || !TacticHelper.isCatchAvailable(pc)) {

@@ -170,6 +170,21 @@ public class MissionTests : GameTest
 	}
 
 	[Fact]
+	public void ThrowAndGo_OnTheFirstTurn_TheBreacherThrowsThroughTheDoor_ThenGoesIn()
+	{
+		SaveGame.Init();
+		TeamInfo team = TeamInfo.generateNewTeam();
+		team.teamMembers[3].setSpecialization(CharacterInfo.EnumeratedSpec.Breacher);
+		team.teamMembers[3].loadout.invSlot0 = "conGenericFlashGrenade";
+		BootMission(GameManager.GameMode.TerroristHunt, team);
+		ToFirstPlan();
+		PlayerCharacter pc = gm.playerCharacters[3];
+		Do("click PortraitHolder,3", "wait 1", "click Tactic,ThrowAndGo", "cell 4 8", "cell 5 6", "click ConfirmButton", "click BreachButton", "wait 8");
+		Assert.Null(pc.itemOne);
+		Assert.Equal(Cell(5, 6), pc.MyGridCell);
+	}
+
+	[Fact]
 	public void TerroristHunt_BothEnemiesDown_IsAWin_AfterTheKillCam()
 	{
 		BootMission(GameManager.GameMode.TerroristHunt);
