@@ -1,5 +1,5 @@
 // The small mission level (an office building): a street, a front door into two rooms joined by an inner door, cover,
-// two enemies, a bomb (for bomb defusal) and the street to get out to (for extraction).
+// two to four enemies by difficulty, a bomb and its waves (for bomb defusal) and the street to get out to (for extraction).
 using UnityEngine;
 
 public static class Scene_SCN_OFF_BLD_01
