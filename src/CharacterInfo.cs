@@ -21,6 +21,7 @@ public class CharacterInfo {
 	public int experience;	// what is gained past the current level
 	public int skillPoints;
 	public bool isDead;
+	public int lifetimeKills, lifetimeAssists, lifetimeDamageTaken, lifetimeSpecialActions;	// over every mission
 
 	public Stat health = new Stat();
 	public Stat speed = new Stat();

@@ -1472,6 +1472,10 @@ public class GameManager : MonoBehaviour {
 			AfterActionReport.eLeveledUp[i] = false;
 			if (!tutorial) {
 				AfterActionReport.eLeveledUp[i] = gainExperience(info, xp);
+				info.lifetimeKills += kills;
+				info.lifetimeAssists += assists;
+				info.lifetimeDamageTaken += pc.totalDamageTaken;
+				info.lifetimeSpecialActions += pc.specialActionsPerformed;
 			}
 		}
 		int stars = 0;

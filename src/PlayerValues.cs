@@ -244,6 +244,10 @@ public class PlayerValues {
 		c.experience = sq.experience;
 		c.skillPoints = sq.skillPoints;
 		c.isDead = sq.isDead;
+		c.lifetimeKills = sq.lifetimeKills;
+		c.lifetimeAssists = sq.lifetimeAssists;
+		c.lifetimeDamageTaken = sq.lifetimeDamageTaken;
+		c.lifetimeSpecialActions = sq.lifetimeSpecialActions;
 		c.health.rating = sq.health;
 		c.speed.rating = sq.speed;
 		c.accuracy.rating = sq.accuracy;
@@ -282,6 +286,10 @@ public class PlayerValues {
 		sq.experience = c.experience;
 		sq.skillPoints = c.skillPoints;
 		sq.isDead = c.isDead;
+		sq.lifetimeKills = c.lifetimeKills;
+		sq.lifetimeAssists = c.lifetimeAssists;
+		sq.lifetimeDamageTaken = c.lifetimeDamageTaken;
+		sq.lifetimeSpecialActions = c.lifetimeSpecialActions;
 		sq.health = c.health.rating;
 		sq.speed = c.speed.rating;
 		sq.accuracy = c.accuracy.rating;

@@ -43,6 +43,11 @@ public class FlowTests : GameTest
 		Assert.Contains("label Alpha Team: * Alpha Team", squad);
 		Assert.Equal("Bob", MetroData.Instance.GetSquaddie(1, 1).firstName);
 		Assert.Equal(75, MetroData.Instance.GetSquaddie(1, 1).experience);
+		int kills = 0;
+		for (int n = 1; n <= 4; n++) {
+			kills += MetroData.Instance.GetSquaddie(1, n).lifetimeKills;
+		}
+		Assert.Equal(2, kills);	// both enemies, on the soldiers' lifetime stats
 		Assert.Equal(75 + 100, PlayerValues.silver);	// the menu gave the soldiers the database gun they lacked, and its silver
 
 		Do("click MISSIONS", "wait 3", "click StartMission", "wait 4");
