@@ -84,7 +84,9 @@ public static class Catalogue
 		Transform missions = List(root, missionList);
 		MetroListDataMission first = Mission(missions, "OfficeMission1", "SCN_OFF_BLD_01", GameManager.GameMode.TerroristHunt, new int[] { 0, 0, 0, 0, 0 });
 		MetroListDataMission second = Mission(missions, "OfficeMission2", "SCN_OFF_BLD_01", GameManager.GameMode.BombDefusal, new int[] { 1, 2, 4, 6, 8 });
+		MetroListDataMission third = Mission(missions, "OfficeMission3", "SCN_OFF_BLD_01", GameManager.GameMode.Extraction, new int[] { 2, 4, 6, 8, 10 });
 		first.nextMission = second;
+		second.nextMission = third;
 
 		root.SetActive(true);
 		return data;
