@@ -173,9 +173,11 @@ public static class Catalogue
 		}
 		foreach (Transform item in data.transform.Find("Attachments")) {
 			MetroListDataAttachment attachment = item.GetComponent<MetroListDataAttachment>();
-			GunAttachment part = (GunAttachment)Resources.Load("Equipment/Attachments/MK_" + attachment.internalAttachmentId, typeof(GunAttachment));
-			Serialized(part);
-			part.equipmentType = attachmentSlots[(int)attachment.attachmentType];
+			foreach (string prefix in new string[] { "MK_", string.Empty }) {
+				GunAttachment part = (GunAttachment)Resources.Load("Equipment/Attachments/" + prefix + attachment.internalAttachmentId, typeof(GunAttachment));
+				Serialized(part);
+				part.equipmentType = attachmentSlots[(int)attachment.attachmentType];
+			}
 		}
 		foreach (string list in new string[] { "GearUniforms", "GearVests", "GearHelmets", "GearFacegear" }) {
 			foreach (Transform item in data.transform.Find(list)) {

@@ -56,7 +56,9 @@ public class PlayerCharacter : Character {
 
 	void Start() {
 		if (!dontLoadGun && myGun == null) {
-			if (myLoadout != null && !string.IsNullOrEmpty(myLoadout.gunId)) {
+			if (myLoadout != null && MetroData.Instance != null && MetroData.Instance.Get("Guns", myLoadout.gunId) != null) {
+				LoadGunFromMetroDatabase(myLoadout.metroGunID, false);	//a menu's gun: the database's, with its attachments and colours
+			} else if (myLoadout != null && !string.IsNullOrEmpty(myLoadout.gunId)) {
 				LoadMyGun();
 			} else {
 				LoadGun(defaultGun == null ? string.Empty : defaultGun);

@@ -253,6 +253,12 @@ public class PcTests : GameTest
 		Do("click BackToTabs", "click WeaponsTab", "click Suppressors", "click None");
 		Assert.Equal(string.Empty, MetroSaveDataGuns.GunSave[5].suppId);
 		Assert.Equal(1, Owned("attSuppressor"));
+
+		// in the mission he carries that gun, with what is on it
+		Do("click attSuppressor", "click MISSIONS", "wait 3", "click StartMission", "wait 4");
+		Gun gun = GameManager.m.playerCharacters[0].myGun;
+		Assert.Equal("Prefab_MP5", gun.name);
+		Assert.Equal("Prefab_Suppressor", gun.muzzleAttachment.name);
 	}
 
 	[Fact]
