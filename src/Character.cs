@@ -2375,7 +2375,17 @@ public class Character : MonoBehaviour {
 	}
 	
 	public virtual bool checkIfCanShootAtPerson(Character target) {
-		return false;
+		if (target == this || !target.isAlive() || target.isPooled) {
+			return false;
+		}
+		PlayerCharacter pc = target as PlayerCharacter;
+		if (pc != null && pc.isExtracted) {
+			return false;
+		}
+		if (target.myAlignment == myAlignment && !doingFriendlyFire()) {
+			return false;
+		}
+		return canSeeTargetGuy(target);
 	}
 	#endregion
 	

@@ -285,20 +285,6 @@ public class EnemyCharacter : Character {
 		}
 		return true;
 	}
-
-	public override bool checkIfCanShootAtPerson(Character target) {
-		if (target == this || !target.isAlive() || target.isPooled) {
-			return false;
-		}
-		PlayerCharacter pc = target as PlayerCharacter;
-		if (pc != null && pc.isExtracted) {
-			return false;
-		}
-		if (target.myAlignment == myAlignment && !doingFriendlyFire()) {
-			return false;
-		}
-		return canSeeTargetGuy(target);
-	}
 	#endregion
 
 	#region Alerting
