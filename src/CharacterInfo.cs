@@ -21,7 +21,10 @@ public class CharacterInfo {
 	public int experience;	// what is gained past the current level
 	public int skillPoints;
 	public bool isDead;
-	public int lifetimeKills, lifetimeAssists, lifetimeDamageTaken, lifetimeSpecialActions;	// over every mission
+	public int lifetimeKills;	// over every mission, as the save keeps them
+	public int lifetimeAssists;
+	public int lifetimeDamageTaken;
+	public int lifetimeSpecialActions;
 
 	public Stat health = new Stat();
 	public Stat speed = new Stat();
