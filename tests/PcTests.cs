@@ -104,6 +104,18 @@ public class PcTests : GameTest
 	}
 
 	[Fact]
+	public void AnEmptyNameKeepsTheOldOne()
+	{
+		Boot("PCMenu");
+		Do("key Space", "click SEALS", "click Portrait2", "click MEDIC", "click ConfirmClass");
+		UILabel last = GameObject.Find("LastName").GetComponent<UILabel>();
+		string old = last.text;
+		Assert.Contains("label LastName: |", Do("click LastName", "show"));
+		Do("key Return");
+		Assert.Equal(old, last.text);
+	}
+
+	[Fact]
 	public void SquadsAreSelectedViewedAndDeleted()
 	{
 		StartWithASquad();
@@ -281,7 +293,8 @@ public class PcTests : GameTest
 		string screen = Do("click MISSIONS", "wait 3", "show");
 		Assert.Contains("label MissionName: " + LocStrings.strings["OfficeMission1"].ToUpper(), screen);
 		Assert.Contains("label Difficulty: EASY", screen);
-		Do("click Difficulty", "key DownArrow", "key Return", "click UAV", "key DownArrow", "key Return", "click StartMission");
+		// Return closes a list for good: the next DownArrow changes nothing
+		Do("click Difficulty", "key DownArrow", "key Return", "key DownArrow", "click UAV", "key DownArrow", "key Return", "click StartMission");
 		Assert.Equal("SCN_OFF_BLD_01", LoadScreen.levelToLoad);
 		Assert.Equal(2, GameManager.difficulty);
 		Assert.True(GameManager.useUav);

@@ -6,7 +6,7 @@ using UnityEngine;
 public class UICamera : MonoBehaviour {
 	public enum ClickNotification { None, Always, BasedOnDelta }
 
-	// The state of one pointer (a mouse button, or the keyboard's submit key).
+	// The state of one pointer (a mouse button, or the keyboard).
 	public class MouseOrTouch {
 		public Vector2 pos;
 		public Vector2 delta;
@@ -198,14 +198,8 @@ public class UICamera : MonoBehaviour {
 		currentTouch = mController;
 		inputHasFocus = false;
 
-		bool submitDown = submitKey0 != KeyCode.None && Input.GetKeyDown(submitKey0);
-		bool submitUp = submitKey0 != KeyCode.None && Input.GetKeyUp(submitKey0);
-		if (submitDown || submitUp) {
-			currentTouch.current = mSel;
-			ProcessTouch(submitDown, submitUp);
-			currentTouch.current = null;
-		}
-		if (submitDown) Notify(mSel, "OnKey", KeyCode.Return);
+		// the submit key reaches the selected widget as OnKey only, never as a press or a click
+		if (submitKey0 != KeyCode.None && Input.GetKeyDown(submitKey0)) Notify(mSel, "OnKey", KeyCode.Return);
 
 		int vertical = 0, horizontal = 0;
 		if (Input.GetKeyDown(KeyCode.UpArrow) || Input.GetKeyDown(KeyCode.W)) vertical++;

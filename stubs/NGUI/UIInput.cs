@@ -1,6 +1,7 @@
 // Stands in for NGUI (the Tasharen Entertainment UI plug-in): UIInput, a text field. Once selected (clicked) it starts
-// empty and takes the typed characters (Input.inputString) into its label, shown with a caret; Return (typed, or the
-// submit key) sends functionName(text) to eventReceiver (its own object when none) and ends the selection.
+// empty and takes the typed characters (Input.inputString) into its label, shown with a caret from its next Update (the
+// caret isn't the field's text: the click that selects it still reads the old label); Return (typed, or the submit
+// key) sends functionName(text) to eventReceiver (its own object when none) and ends the selection.
 using UnityEngine;
 
 public class UIInput : MonoBehaviour {
@@ -31,16 +32,10 @@ public class UIInput : MonoBehaviour {
 
 	void OnSelect(bool isSelected) {
 		if (label == null || !enabled) return;
-		// the release of the Return that ended the input reaches UICamera as a click: it doesn't start a new one
-		if (isSelected && Input.GetKeyUp(KeyCode.Return)) {
-			selected = false;
-			return;
-		}
 		if (isSelected) {
 			mOldText = label.text;
 			mText = "";
 			mSelected = true;
-			UpdateLabel();
 		} else if (mSelected) {
 			// left without Return: what was typed stays shown, or the old text when nothing was
 			mSelected = false;
@@ -52,7 +47,6 @@ public class UIInput : MonoBehaviour {
 	void Update() {
 		if (!mSelected) return;
 		string typed = Input.inputString;
-		if (string.IsNullOrEmpty(typed)) return;
 		foreach (char c in typed) {
 			if (c == '\b') {
 				if (mText.Length > 0) mText = mText.Substring(0, mText.Length - 1);
