@@ -130,6 +130,10 @@ public class SquadReplacementPage : PCMenu {
 				soldierSave.special = currList.defaultSpecial;
 				soldierSave.skillPoints = 0;
 				soldierSave.experience = 0;
+				soldierSave.lifetimeAssists = 0;
+				soldierSave.lifetimeDamageTaken = 0;
+				soldierSave.lifetimeKills = 0;
+				soldierSave.lifetimeSpecialActions = 0;
 				soldierSave.isDead = false;
 				soldierSave.Save();
 			}

@@ -147,6 +147,7 @@ public class PcTests : GameTest
 		StartWithASquad();
 		string fallen = Soldier(3).firstName + " " + Soldier(3).lastName;
 		Soldier(3).isDead = true;
+		Soldier(3).lifetimeKills = 7;
 		Soldier(3).Save();
 
 		string screen = Do("click MARKETPLACE", "wait 3", "show");
@@ -159,9 +160,11 @@ public class PcTests : GameTest
 		Assert.False(Soldier(3).isDead);
 		Assert.StartsWith("Dan ", Soldier(3).name);
 		Assert.Equal(1, Soldier(3).level);
+		Assert.Equal(0, Soldier(3).lifetimeKills);
 
 		screen = Do("click OPTIONS", "wait 3", "click MEMORIAL", "show");
 		Assert.Contains("label FallenName: " + fallen, screen);
+		Assert.Contains("label FallenKills: 7", screen);
 		Assert.DoesNotContain("NoneDead", screen);
 	}
 
