@@ -344,7 +344,10 @@ public class PcTests : GameTest
 		Assert.Contains("i\tAAQuality\t4", prefs);
 		Assert.Contains("i\tFullscreen\t1", prefs);
 		Assert.Contains("i\tPermadeath\t1", prefs);
-		Screen.SetResolution(1024, 768, false);
+		// the screen's, as Unity's player keeps them for the next start
+		prefs = File.ReadAllText(Path.Combine(saveFolder, "playerprefs.txt"));
+		Assert.Contains("i\tScreenmanager Resolution Width\t1280", prefs);
+		Assert.Contains("i\tScreenmanager Is Fullscreen mode\t1", prefs);
 		QualitySettings.antiAliasing = 0;
 		GameManager.dbnoMode = false;
 	}

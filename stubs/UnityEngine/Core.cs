@@ -197,8 +197,8 @@ namespace UnityEngine
 
 	public static class Screen
 	{
-		static int s_Width = 1024, s_Height = 768;
-		public static bool fullScreen;
+		// kept between launches in PlayerPrefs, under the keys Unity's player keeps them under
+		public static bool fullScreen { get { return PlayerPrefs.GetInt("Screenmanager Is Fullscreen mode", 0) == 1; } }
 		public static float dpi = 96f;
 		public static bool showCursor = true;
 		public static bool lockCursor;
@@ -206,9 +206,9 @@ namespace UnityEngine
 		public static ScreenOrientation orientation = ScreenOrientation.Landscape;
 		public static bool autorotateToPortrait, autorotateToPortraitUpsideDown, autorotateToLandscapeLeft = true, autorotateToLandscapeRight = true;
 
-		public static int width { get { return s_Width; } }
-		public static int height { get { return s_Height; } }
-		public static Resolution currentResolution { get { Resolution r = new Resolution(); r.width = s_Width; r.height = s_Height; r.refreshRate = 60; return r; } }
+		public static int width { get { return PlayerPrefs.GetInt("Screenmanager Resolution Width", 1024); } }
+		public static int height { get { return PlayerPrefs.GetInt("Screenmanager Resolution Height", 768); } }
+		public static Resolution currentResolution { get { Resolution r = new Resolution(); r.width = width; r.height = height; r.refreshRate = 60; return r; } }
 		public static Resolution[] resolutions {
 			get {
 				int[,] sizes = { { 800, 600 }, { 1024, 768 }, { 1280, 720 }, { 1280, 800 }, { 1366, 768 }, { 1600, 900 }, { 1920, 1080 } };
@@ -220,9 +220,9 @@ namespace UnityEngine
 		public static void SetResolution(int width, int height, bool fullscreen) { SetResolution(width, height, fullscreen, 0); }
 		public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
 		{
-			s_Width = width;
-			s_Height = height;
-			fullScreen = fullscreen;
+			PlayerPrefs.SetInt("Screenmanager Resolution Width", width);
+			PlayerPrefs.SetInt("Screenmanager Resolution Height", height);
+			PlayerPrefs.SetInt("Screenmanager Is Fullscreen mode", fullscreen ? 1 : 0);
 		}
 	}
 
