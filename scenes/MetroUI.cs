@@ -377,6 +377,11 @@ public static class Scene_MetroUI
 		gun.blankMuzzle = string.Empty;
 		gun.blankSights = string.Empty;
 		gun.defaultSwatchIcon = string.Empty;
+		if (gun.renderer == null)
+		{
+			// the gun's body, which takes the colour the workbench gives it
+			gun.gameObject.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Diffuse"));
+		}
 	}
 
 	// The soldiers shown in the menus: one prefab a faction, with the parts Character's gear loading reaches.

@@ -88,7 +88,7 @@ public class MetroEquipmentpicker : MonoBehaviour {
 			}
 		}
 		
-		Show(false, null, null, this.soldierID, preview);
+		Show(false, workbench, fullscreen, this.soldierID, preview);
 		if( workbench != null )
 		{
 			//pop a color picker, store the value in the proper spot when needed.

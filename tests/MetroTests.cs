@@ -213,6 +213,24 @@ public class MetroTests : GameTest
 	}
 
 	[Fact]
+	public void WorkbenchColoursTheGunThroughARestart()
+	{
+		BootWithSquad();
+		Open("WorkbenchButton");
+		Do("click ItemCard(Clone)#1", "wait 3", "click GunColorButton", "wait 1", "click PickGun", "wait 1", "click Swatch#4", "click ConfirmButton", "wait 1");
+		int colour = MetroSaveDataGuns.GunSave[Soldier(1).gunId].baseGunColor;
+		Assert.NotEqual(0, colour);
+		Assert.False(PizzaPrefs.HasKey("Squad1Soldier-1"));
+
+		MetroSaveDataGuns.GunSave.Clear();
+		Boot("MetroUI");
+		Open("WorkbenchButton");
+		Do("click ItemCard(Clone)#1", "wait 3");
+		Color shown = GameObject.Find("PreviewObj").renderer.material.color;
+		Assert.Equal(MetroColorpicker.IntToColor(colour), shown);
+	}
+
+	[Fact]
 	public void StartsAMissionWithItsDifficultyModeAndUav()
 	{
 		BootWithSquad();
