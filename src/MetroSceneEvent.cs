@@ -66,6 +66,8 @@ public class MetroSceneEvent : MonoBehaviour
                     difficultySetting = difficulty[i].gameObject.GetComponent<MetroDifficultyCard>().difficulty;
                 }
             }
+            if (mission != null && mission.difficultyUnlocks[difficultySetting - 1] > PlayerValues.totalStars)
+                return;
             GameManager.difficulty = difficultySetting;
             if (mission != null)
             {

@@ -372,7 +372,13 @@ public class MetroTests : GameTest
 		Open("CampaignButton");
 		Do("click bombDefusalMode", "click OfficeDot", "wait 1", "click OfficeMission2Button", "wait 3");
 		Assert.Contains("NumStarsText: 2", Do("show"));
-		Do("click Difficulty2", "click StartMissionButton");
+		Do("click Difficulty2", "click StartMissionButton", "wait 3");
+		Assert.Equal("MetroUI", Application.loadedLevelName);
+		Assert.Null(LoadScreen.levelToLoad);
+
+		// a star unlocks the first difficulty; the second stays as its lock left it
+		PlayerValues.totalStars = 1;
+		Do("click StartMissionButton");
 		Assert.Equal(1, GameManager.difficulty);
 		Assert.Equal(GameManager.GameMode.BombDefusal, GameManager.currGameMode);
 	}
