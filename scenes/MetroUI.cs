@@ -666,8 +666,23 @@ public static class Scene_MetroUI
 		missionPanel.AddComponent<MetroPanelData>().breadcrumbs = "CAMPAIGN > MISSION";
 		Text("Title", missionPanel.transform, -250, 280, string.Empty);
 		Text("Location", missionPanel.transform, -250, 240, string.Empty);
-		Text("Description", missionPanel.transform, -250, 200, string.Empty);
 		Texture("MapImage", missionPanel.transform, -250, 50);
+		// the mission's brief (its description) over the panel: its button fades it up, a click on it fades it down
+		GameObject briefObj = Obj("Brief", missionPanel.transform, 0, 0);
+		briefObj.transform.localPosition += new Vector3(0, 0, -10);
+		MetroShowMissionBrief brief = briefObj.AddComponent<MetroShowMissionBrief>();
+		BoxCollider briefBox = briefObj.AddComponent<BoxCollider>();
+		briefBox.size = new Vector3(957, 600, 1);
+		briefBox.enabled = false;
+		brief.briefCollider = briefBox;
+		briefObj.AddComponent<MetroShowMissionBriefButton>().brief = brief;
+		UISprite backdrop = Sprite("BriefBackground", briefObj.transform, 0, 0, "Black");
+		backdrop.color = Color.clear;
+		brief.fadeUp = new TweenColor[] { Fade(backdrop, Color.clear, Color.black) };
+		brief.fadeDown = new TweenColor[] { Fade(backdrop, Color.black, Color.clear) };
+		Text("Description", briefObj.transform, -250, 200, string.Empty);
+		brief.briefButton = Button("BriefButton", missionPanel.transform, 300, 150);
+		brief.briefButton.AddComponent<MetroShowMissionBriefButton>().brief = brief;
 		MetroSelectToggle[] cards = new MetroSelectToggle[5];
 		for (int i = 0; i < 5; i++)
 		{
@@ -707,6 +722,16 @@ public static class Scene_MetroUI
 		sceneEvent.lblBestTime = Text("BestTime", missionPanel.transform, 300, -220, string.Empty);
 		sceneEvent.bestTimeColor = Color.white;
 	}
+
+	static TweenColor Fade(UIWidget widget, Color from, Color to)
+	{
+		TweenColor tween = widget.gameObject.AddComponent<TweenColor>();
+		tween.from = from;
+		tween.to = to;
+		tween.duration = 0.5f;
+		tween.enabled = false;
+		return tween;
+	}
 	#endregion
 
 	#region tabs
@@ -721,6 +746,8 @@ public static class Scene_MetroUI
 		Jump("StoreButton", main.transform, -120, 80, "IapScreen1");
 		Jump("SettingsButton", main.transform, 110, 80, "SettingsPanel");
 		Button("TrainingButton", main.transform, 340, 80).AddComponent<MetroTrainingButton>();
+		Jump("CreditsButton", main.transform, -350, -220, "CreditsPanel");
+		Button("VideoButton", main.transform, -120, -220).AddComponent<MetroPlayVideoEvent>().videoId = "PlanningPaths";
 		Sprite("Background", main.transform, 0, -100, "Blank");
 		Label("SquadName", main.transform, 0, -100, string.Empty).gameObject.AddComponent<MetroSquadLabel>();
 
@@ -756,6 +783,9 @@ public static class Scene_MetroUI
 		toggle.tickyGfx = Sprite("Tick", permadeath.transform, 0, 0, "UI_ICON_checkbox_unchecked");
 		SettingsSlider("MusicSlider", settings.transform, 0, true);
 		SettingsSlider("SFXSlider", settings.transform, -120, false);
+
+		GameObject credits = Panel("CreditsPanel", tab, "CREDITS");
+		Text("Credits", credits.transform, 0, 0, Scene_PCMenu.creditsText).gameObject.AddComponent<MetroCreditsScroll>();
 	}
 
 	// A dot on the campaign map: its boxes, one a game mode, lead to the panels of that place's missions.
@@ -1047,6 +1077,7 @@ public static class Scene_MetroUI
 		for (int slot = 1; slot <= 2; slot++)
 		{
 			MetroEventPickConsumable pick = Button("Slot" + slot + "Button", panel.transform, -350 + (slot - 1) * 200, -150).AddComponent<MetroEventPickConsumable>();
+			pick.gameObject.AddComponent<MetroSetInventorySlot>().inventorySlot = slot;
 			pick.list = consumablePicker;
 			pick.atlas = atlas;
 			pick.blankAtlas = atlas;

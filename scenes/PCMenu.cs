@@ -8,6 +8,7 @@ public static class Scene_PCMenu
 {
 	const int uiLayer = 5;
 	const float px = 2f / 1080f;	// one virtual pixel in world units
+	public const string creditsText = "BREACH & CLEAR\nMIGHTY RABBIT STUDIOS\nDEVOLVER DIGITAL";	// the mobile menus' credits too
 
 	static UIAtlas menuAtlas;
 	static UIFont font;
@@ -88,7 +89,7 @@ public static class Scene_PCMenu
 		Text(splash.transform, "Title", "BREACH & CLEAR", 180f, 200f);
 		splash.gameObject.SetActive(true);
 		PCCreditsMenu credits = Page<PCCreditsMenu>(pages, "CreditsMenu");
-		credits.creditsText = Text(credits.transform, "Credits", "BREACH & CLEAR\nMIGHTY RABBIT STUDIOS\nDEVOLVER DIGITAL", 180f, 0f).transform;
+		credits.creditsText = Text(credits.transform, "Credits", creditsText, 180f, 0f).transform;
 		SoldierMemorialPage memorial = MemorialPage(pages);
 		PCPressToStart pressToStart = Page<PCPressToStart>(splash.transform, "PressToStartMenu");
 		Text(pressToStart.transform, "PressAnyKey", "PRESS ANY KEY", 180f, -200f);

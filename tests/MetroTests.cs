@@ -184,7 +184,9 @@ public class MetroTests : GameTest
 		Assert.Equal("Prefab_Uniform_Desert", Soldier(1).uniform);
 		Assert.Equal(1, Inventory().HasItem("Prefab_Uniform_Multicam"));
 
-		Do("click Slot1Button", "wait 3", "click PickCard(Clone)#4", "wait 3");
+		Do("click Slot1Button", "wait 3");
+		Assert.Equal(1, MetroData.Instance.CurrentItemSlot);
+		Do("click PickCard(Clone)#4", "wait 3");
 		Assert.Equal("conGenericMedpack", Soldier(1).invSlot0);
 
 		Do("click Patch1Button", "wait 3", "click PickCard(Clone)#3", "wait 3");
@@ -381,6 +383,36 @@ public class MetroTests : GameTest
 		Do("click StartMissionButton");
 		Assert.Equal(1, GameManager.difficulty);
 		Assert.Equal(GameManager.GameMode.BombDefusal, GameManager.currGameMode);
+	}
+
+	[Fact]
+	public void TheMissionsBriefFadesUpAndDown()
+	{
+		BootWithSquad();
+		PizzaPrefs.SetInt("TrainingPrompt", 1);
+		Open("CampaignButton");
+		Do("click OfficeDot", "wait 1", "click OfficeMission1Button", "wait 3", "click BriefButton", "wait 1");
+		Transform panel = GameObject.Find("OfficeMissionsTabPanel0").transform;
+		Assert.False(MetroHelper.GetChild(panel, "BriefButton").gameObject.activeSelf);
+		Assert.Equal(1f, MetroHelper.GetComponent<UISprite>(panel, "BriefBackground").color.a);
+		// shown, the brief takes the panel's clicks: one on it fades it down, and the start button is reached again
+		Do("click Brief", "wait 1");
+		Assert.Equal(0f, MetroHelper.GetComponent<UISprite>(panel, "BriefBackground").color.a);
+		Do("click StartMissionButton");
+		Assert.Equal("SCN_OFF_BLD_01", LoadScreen.levelToLoad);
+	}
+
+	[Fact]
+	public void CreditsScrollAndATrainingVideoPlaysFromHome()
+	{
+		BootWithSquad();
+		Open("VideoButton");
+		Assert.Equal("PlanningPaths.mp4", Handheld.lastMovie);
+		Open("CreditsButton");
+		Assert.Contains("Credits: BREACH & CLEAR / MIGHTY RABBIT STUDIOS / DEVOLVER DIGITAL", Do("show"));
+		float y = GameObject.Find("Credits").transform.localPosition.y;
+		Do("wait 1");
+		Assert.True(GameObject.Find("Credits").transform.localPosition.y > y);
 	}
 
 	[Fact]
