@@ -184,7 +184,9 @@ public class MetroTests : GameTest
 		Assert.Equal("Prefab_Uniform_Desert", Soldier(1).uniform);
 		Assert.Equal(1, Inventory().HasItem("Prefab_Uniform_Multicam"));
 
-		Do("click Slot1Button", "wait 3", "click PickCard(Clone)#4", "wait 3");
+		Do("click Slot1Button", "wait 3");
+		Assert.Equal(1, MetroData.Instance.CurrentItemSlot);
+		Do("click PickCard(Clone)#4", "wait 3");
 		Assert.Equal("conGenericMedpack", Soldier(1).invSlot0);
 
 		Do("click Patch1Button", "wait 3", "click PickCard(Clone)#3", "wait 3");
@@ -210,6 +212,24 @@ public class MetroTests : GameTest
 
 		Do("click GunName", "type old faithful!");
 		Assert.Equal("Old faithful", gun.customName);
+	}
+
+	[Fact]
+	public void WorkbenchColoursTheGunThroughARestart()
+	{
+		BootWithSquad();
+		Open("WorkbenchButton");
+		Do("click ItemCard(Clone)#1", "wait 3", "click GunColorButton", "wait 1", "click PickGun", "wait 1", "click Swatch#4", "click ConfirmButton", "wait 1");
+		int colour = MetroSaveDataGuns.GunSave[Soldier(1).gunId].baseGunColor;
+		Assert.NotEqual(0, colour);
+		Assert.False(PizzaPrefs.HasKey("Squad1Soldier-1"));
+
+		MetroSaveDataGuns.GunSave.Clear();
+		Boot("MetroUI");
+		Open("WorkbenchButton");
+		Do("click ItemCard(Clone)#1", "wait 3");
+		Color shown = GameObject.Find("PreviewObj").renderer.material.color;
+		Assert.Equal(MetroColorpicker.IntToColor(colour), shown);
 	}
 
 	[Fact]
@@ -354,9 +374,45 @@ public class MetroTests : GameTest
 		Open("CampaignButton");
 		Do("click bombDefusalMode", "click OfficeDot", "wait 1", "click OfficeMission2Button", "wait 3");
 		Assert.Contains("NumStarsText: 2", Do("show"));
-		Do("click Difficulty2", "click StartMissionButton");
+		Do("click Difficulty2", "click StartMissionButton", "wait 3");
+		Assert.Equal("MetroUI", Application.loadedLevelName);
+		Assert.Null(LoadScreen.levelToLoad);
+
+		// a star unlocks the first difficulty; the second stays as its lock left it
+		PlayerValues.totalStars = 1;
+		Do("click StartMissionButton");
 		Assert.Equal(1, GameManager.difficulty);
 		Assert.Equal(GameManager.GameMode.BombDefusal, GameManager.currGameMode);
+	}
+
+	[Fact]
+	public void TheMissionsBriefFadesUpAndDown()
+	{
+		BootWithSquad();
+		PizzaPrefs.SetInt("TrainingPrompt", 1);
+		Open("CampaignButton");
+		Do("click OfficeDot", "wait 1", "click OfficeMission1Button", "wait 3", "click BriefButton", "wait 1");
+		Transform panel = GameObject.Find("OfficeMissionsTabPanel0").transform;
+		Assert.False(MetroHelper.GetChild(panel, "BriefButton").gameObject.activeSelf);
+		Assert.Equal(1f, MetroHelper.GetComponent<UISprite>(panel, "BriefBackground").color.a);
+		// shown, the brief takes the panel's clicks: one on it fades it down, and the start button is reached again
+		Do("click Brief", "wait 1");
+		Assert.Equal(0f, MetroHelper.GetComponent<UISprite>(panel, "BriefBackground").color.a);
+		Do("click StartMissionButton");
+		Assert.Equal("SCN_OFF_BLD_01", LoadScreen.levelToLoad);
+	}
+
+	[Fact]
+	public void CreditsScrollAndATrainingVideoPlaysFromHome()
+	{
+		BootWithSquad();
+		Open("VideoButton");
+		Assert.Equal("PlanningPaths.mp4", Handheld.lastMovie);
+		Open("CreditsButton");
+		Assert.Contains("Credits: BREACH & CLEAR / MIGHTY RABBIT STUDIOS / DEVOLVER DIGITAL", Do("show"));
+		float y = GameObject.Find("Credits").transform.localPosition.y;
+		Do("wait 1");
+		Assert.True(GameObject.Find("Credits").transform.localPosition.y > y);
 	}
 
 	[Fact]
