@@ -204,11 +204,18 @@ public static class Scene_MainMenuMinotro
 		team.lastNameLabel = Text("LastName", c, 150, 60, "");
 		team.specializationDescription = Text("SpecDescription", c, 0, -200, "");
 		GameObject specs = Child("Specializations", c, 0, -60);
+		LocStrings.Init();
+		team.initLocalizationStuff();	// each box is captioned with the class it gives
 		for (int i = 0; i < 6; i++) {
 			GameObject box = Child("Spec" + (i + 1), specs.transform, -250 + 100 * i, 0);
+			box.AddComponent<BoxCollider>().size = new Vector3(90, 50, 1);
+			box.AddComponent<UILabel>().text = team.specNames[i];
 			team.specBoxes[i] = box.AddComponent<UICheckbox>();
 			team.specBoxes[i].startsChecked = false;
 			team.specBoxes[i].radioButtonRoot = specs.transform;
+			NGUI_GenericCheckbox report = box.AddComponent<NGUI_GenericCheckbox>();
+			report.teamCreate = team;
+			report.numberToReport = i;
 		}
 		Button("TeamMember_Confirm", c, 0, -320, team.gameObject, "CONFIRM");
 		return team;

@@ -29,7 +29,7 @@ public class MainMenu_TeamCreate : MainMenu_Submenu
 	{	specNames[0] = LocStrings.strings["FireteamLeader"];
 		specNames[1] = LocStrings.strings["WeaponsSergeant"];
 		specNames[2] = LocStrings.strings["Breacher"];
-		specNames[3] = LocStrings.strings["CommunicationsSpecialist"];
+		specNames[3] = LocStrings.strings["Intelligence"];
 		specNames[4] = LocStrings.strings["DirectAction"];
 		specNames[5] = LocStrings.strings["Medic"];
 		for(int i = 0; i < 6; i ++)
@@ -78,9 +78,12 @@ public class MainMenu_TeamCreate : MainMenu_Submenu
 				MainMenu_Controller.teamInProgress.teamMembers[curSelectedMan].enumeratedSpec = CharacterInfo.EnumeratedSpec.Breacher;
 				break;
 			case 3:
-				MainMenu_Controller.teamInProgress.teamMembers[curSelectedMan].enumeratedSpec = CharacterInfo.EnumeratedSpec.DirectAction;
+				MainMenu_Controller.teamInProgress.teamMembers[curSelectedMan].enumeratedSpec = CharacterInfo.EnumeratedSpec.Intelligence;
 				break;
 			case 4:
+				MainMenu_Controller.teamInProgress.teamMembers[curSelectedMan].enumeratedSpec = CharacterInfo.EnumeratedSpec.DirectAction;
+				break;
+			case 5:
 				MainMenu_Controller.teamInProgress.teamMembers[curSelectedMan].enumeratedSpec = CharacterInfo.EnumeratedSpec.Medic;
 				break;
 		}

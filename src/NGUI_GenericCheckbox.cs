@@ -14,9 +14,9 @@ public class NGUI_GenericCheckbox : MonoBehaviour
 			answerTo.ChoiceSelected(numberToReport);
 		} else if ( state && (bool)teamCreate ) {
 			
-			if(numberToReport > 4)
+			if(numberToReport > 5)
 			{
-				numberToReport = 4;
+				numberToReport = 5;
 			}
 			teamCreate.changeSpecialization(numberToReport);
 		}

@@ -66,6 +66,24 @@ public class LegacyTests : GameTest
 	}
 
 	[Fact]
+	public void EachClassBoxGivesTheClassItsLabelNamesAndTheSaveKeepsIt()
+	{
+		StartAtTheMenu();
+		Do("click TeamCreate_Button");
+		for (int i = 1; i <= 6; i++) {
+			string screen = Do("click Spec" + i, "show");
+			CharacterInfo man = MainMenu_Controller.teamInProgress.teamMembers[0];
+			Assert.Contains("label Spec" + i + ": " + man.specialization, screen);
+			Assert.Equal(LocStrings.strings[man.enumeratedSpec.ToString()], man.specialization);
+			Assert.Contains("text SpecDescription: " + LocStrings.strings["specDesc" + i], screen);
+		}
+		Do("click TeamMember_Confirm");
+		SaveGame.initialized = false;
+		StartAtTheMenu();
+		Assert.Equal(CharacterInfo.EnumeratedSpec.Medic, PlayerValues.currSquadInfo.teamMembers[0].enumeratedSpec);
+	}
+
+	[Fact]
 	public void DeployingSpendsFuelAndTheSquadPlaysTheRoomsLevel()
 	{
 		StartAtTheMenu();
