@@ -125,7 +125,7 @@ public class MainMenu_Controller : MonoBehaviour {
 	public void ButtonPressed(string buttonName) {
 		if (curMenuState != MenuState.faction && curMenuState != MenuState.teamCreate) {
 			if (buttonName == "Squad_Button" && curMenuState != MenuState.squad) {
-				TransitionMenu(2);
+				TransitionMenu(PlayerValues.currSquadInfo == null ? 5 : 2);	// no squad yet: make one first
 			}
 			
 			if (buttonName == "Mission_Button" && curMenuState != MenuState.mission) {

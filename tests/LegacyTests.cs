@@ -84,6 +84,15 @@ public class LegacyTests : GameTest
 	}
 
 	[Fact]
+	public void SquadOnANewProfileLeadsToTeamCreation()
+	{
+		StartAtTheMenu();
+		Assert.Contains("text TeamName: <i>ALPHA TEAM</i>", Do("click Squad_Button", "show"));
+		CreateTeam();
+		Assert.Contains("text SquadName: <i>ALPHA TEAM</i>", Do("click Squad_Button", "show"));
+	}
+
+	[Fact]
 	public void DeployingSpendsFuelAndTheSquadPlaysTheRoomsLevel()
 	{
 		StartAtTheMenu();
