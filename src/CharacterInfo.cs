@@ -131,7 +131,7 @@ public class CharacterInfo {
 	}
 
 	public EquipmentPiece getGrip() {
-		return loadout.getGrip();
+		return loadout.gripId == string.Empty ? null : loadout.getGrip();	// a part the gun lacks
 	}
 
 	public EquipmentPiece getMagazine() {
@@ -151,7 +151,7 @@ public class CharacterInfo {
 	}
 
 	public EquipmentPiece getSideRail() {
-		return loadout.getSideRail();
+		return loadout.sideRailId == string.Empty ? null : loadout.getSideRail();	// a part the gun lacks
 	}
 
 	public EquipmentPiece getStock() {
@@ -163,11 +163,15 @@ public class CharacterInfo {
 	}
 
 	public EquipmentPiece getUpperRail() {
-		return loadout.getUpperRail();
+		return loadout.upperRailId == string.Empty ? null : loadout.getUpperRail();	// a part the gun lacks
 	}
 
 	public void swapGrip(string id) {
 		loadout.swapGrip(id);
+	}
+
+	public void swapMagazine(string id) {
+		loadout.swapMagazine(id);
 	}
 
 	public void swapMuzzle(string id) {
@@ -192,5 +196,9 @@ public class CharacterInfo {
 
 	public void swapTrigger(string id) {
 		loadout.swapTrigger(id);
+	}
+
+	public void swapUpperRail(string id) {
+		loadout.swapUpperRail(id);
 	}
 }

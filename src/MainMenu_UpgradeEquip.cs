@@ -142,10 +142,10 @@ public class MainMenu_UpgradeEquip : MainMenu_Submenu
 				break;
 		}
 		
-		if(piece == null) return;
-		
+		lastSelected = 0;	// nothing picked yet in this list (a part the gun lacks is null)
+		curSelected = string.Empty;
 		for(int i = 0; i < buttonElements.Length; i ++)
-		{	if(piece.equipmentId == buttonElements[i].myPiece.equipmentId)
+		{	if(piece != null && piece.equipmentId == buttonElements[i].myPiece.equipmentId)
 			{	buttonElements[i].background.color = new Color(0.56f,0.56f,0.56f,1);
 				curSelected = buttonElements[i].myPiece.equipmentId;
 				lastSelected = i;
@@ -183,7 +183,7 @@ public class MainMenu_UpgradeEquip : MainMenu_Submenu
 				PlayerValues.currSquadInfo.teamMembers[MainMenu_Controller.currentlySelectedSoldier].swapGrip(newItem);
 				break;
 			case EquipmentPiece.EquipmentType.Magazine:
-				PlayerValues.currSquadInfo.teamMembers[MainMenu_Controller.currentlySelectedSoldier].swapMuzzle(newItem);
+				PlayerValues.currSquadInfo.teamMembers[MainMenu_Controller.currentlySelectedSoldier].swapMagazine(newItem);
 				break;
 			case EquipmentPiece.EquipmentType.Trigger:
 				PlayerValues.currSquadInfo.teamMembers[MainMenu_Controller.currentlySelectedSoldier].swapTrigger(newItem);
@@ -201,7 +201,7 @@ public class MainMenu_UpgradeEquip : MainMenu_Submenu
 				PlayerValues.currSquadInfo.teamMembers[MainMenu_Controller.currentlySelectedSoldier].swapSideRail(newItem);
 				break;
 			case EquipmentPiece.EquipmentType.UpperRail:
-				PlayerValues.currSquadInfo.teamMembers[MainMenu_Controller.currentlySelectedSoldier].swapSideRail(newItem);
+				PlayerValues.currSquadInfo.teamMembers[MainMenu_Controller.currentlySelectedSoldier].swapUpperRail(newItem);
 				break;
 		}
 	}

@@ -93,6 +93,17 @@ public class LegacyTests : GameTest
 	}
 
 	[Fact]
+	public void EveryPartListOfTheWeaponScreenEquipsItsPart()
+	{
+		StartAtTheMenu();
+		CreateTeam();
+		Do("click Squad_Button", "click Button1", "click Weapon_Button", "click Button_Optics", "click Item_Button2", "click Button_Cancel");
+		foreach (string part in new string[] { "Grips", "SideRails", "UpperRails", "Magazines" })
+			Do("click Button_" + part, "click Item_Button" + (part == "Magazines" ? 2 : 1), "click Button_Equip", "click Button_Cancel");
+		Assert.Equal("gunM4*stockLE6*triggerMILSPEC*magazinePMAG*opticsCarryHandle*barrel145*railSystemM4Grips*sideRailLaser*upperRailFlashlight*gripVertical*muzzleA2Birdcage*none*none", PlayerValues.currSquadInfo.teamMembers[0].loadout.Save());
+	}
+
+	[Fact]
 	public void DeployingSpendsFuelAndTheSquadPlaysTheRoomsLevel()
 	{
 		StartAtTheMenu();
