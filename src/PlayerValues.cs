@@ -262,6 +262,7 @@ public class PlayerValues {
 		c.vestColor = sq.vestColor;
 		c.helmetColor = sq.helmetColor;
 		c.hasSecondSlot = sq.hasSecondSlot;
+		c.loadout.Load(sq.loadout);	// the parts the legacy weapon screens equip, under the gun and slots the save names
 		c.loadout.gunId = sq.gun;	// on the new soldier's default loadout, whose stock attachments the legacy weapon screens read
 		c.loadout.invSlot0 = sq.invSlot0;
 		c.loadout.invSlot1 = sq.invSlot1;
@@ -303,6 +304,7 @@ public class PlayerValues {
 		sq.vestColor = c.vestColor;
 		sq.helmetColor = c.helmetColor;
 		sq.hasSecondSlot = c.hasSecondSlot;
+		sq.SetLoadout(c.loadout);
 		sq.gun = c.loadout.gunId;
 		sq.gunId = c.loadout.metroGunID;
 		sq.invSlot0 = c.loadout.invSlot0;

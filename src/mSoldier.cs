@@ -376,7 +376,7 @@ public class MetroSaveDataSquaddie : MetroSaveDataItem
     public bool hasSecondSlot;
     public bool isDead;
 
-    public string loadout;
+    public string loadout = string.Empty;
     public string invSlot0;
     public string invSlot1;
     
@@ -455,6 +455,7 @@ public class MetroSaveDataSquaddie : MetroSaveDataItem
                     
                     invSlot0 = myString["InvSlot0"].ToString();
                     invSlot1 = myString["InvSlot1"].ToString();
+                    loadout = myString.ContainsKey("Loadout") ? myString["Loadout"].ToString() : string.Empty;
 
                     uniform = myString["Uniform"].ToString();
                     vest = myString["Vest"].ToString();
@@ -523,6 +524,7 @@ public class MetroSaveDataSquaddie : MetroSaveDataItem
 
         myHash.Add("InvSlot0", invSlot0);
         myHash.Add("InvSlot1", invSlot1);
+        myHash.Add("Loadout", loadout);
 
         myHash.Add("Uniform", uniform);
         myHash.Add("AlternateUniform", alternateUniform);

@@ -104,6 +104,17 @@ public class LegacyTests : GameTest
 	}
 
 	[Fact]
+	public void AnEquippedUpgradeIsThereAfterARestart()
+	{
+		StartAtTheMenu();
+		CreateTeam();
+		Do("click Squad_Button", "click Button1", "click Weapon_Button", "click Button_Optics", "click Item_Button2", "click Button_Equip", "click Button_Cancel", "click Button_Cancel", "click FirstNameButton", "type Hicks", "click ConfirmNameChange");
+		SaveGame.initialized = false;
+		StartAtTheMenu();
+		Assert.Equal("opticsRedDot", PlayerValues.currSquadInfo.teamMembers[0].loadout.opticsId);
+	}
+
+	[Fact]
 	public void DeployingSpendsFuelAndTheSquadPlaysTheRoomsLevel()
 	{
 		StartAtTheMenu();
