@@ -9,6 +9,8 @@ public static class Scene_MainMenuMinotro
 
 	public static void Setup()
 	{
+		Catalogue.Equipment(Catalogue.Build());
+
 		GameObject root = new GameObject("UI Root");
 		root.layer = uiLayer;
 		root.AddComponent<UIRoot>();

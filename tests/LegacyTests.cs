@@ -115,6 +115,18 @@ public class LegacyTests : GameTest
 	}
 
 	[Fact]
+	public void TheWeaponScreensStatsAreTheCataloguesGun()
+	{
+		StartAtTheMenu();
+		CreateTeam();
+		Do("click Squad_Button", "click Button1", "click Weapon_Button");
+		Gun gun = Object.FindObjectOfType<MainMenu_GunStatsBox>().gunToAnimate;
+		MetroListDataWeapon sopmod = (MetroListDataWeapon)MetroData.Instance.Get("Guns", "Prefab_SOPMOD");
+		Assert.Equal(sopmod.accuracy, gun.accuracy);
+		Assert.Equal(sopmod.damage, gun.power);
+	}
+
+	[Fact]
 	public void DeployingSpendsFuelAndTheSquadPlaysTheRoomsLevel()
 	{
 		StartAtTheMenu();
