@@ -66,6 +66,67 @@ public class LegacyTests : GameTest
 	}
 
 	[Fact]
+	public void EachClassBoxGivesTheClassItsLabelNamesAndTheSaveKeepsIt()
+	{
+		StartAtTheMenu();
+		Do("click TeamCreate_Button");
+		for (int i = 1; i <= 6; i++) {
+			string screen = Do("click Spec" + i, "show");
+			CharacterInfo man = MainMenu_Controller.teamInProgress.teamMembers[0];
+			Assert.Contains("label Spec" + i + ": " + man.specialization, screen);
+			Assert.Equal(LocStrings.strings[man.enumeratedSpec.ToString()], man.specialization);
+			Assert.Contains("text SpecDescription: " + LocStrings.strings["specDesc" + i], screen);
+		}
+		Do("click TeamMember_Confirm");
+		SaveGame.initialized = false;
+		StartAtTheMenu();
+		Assert.Equal(CharacterInfo.EnumeratedSpec.Medic, PlayerValues.currSquadInfo.teamMembers[0].enumeratedSpec);
+	}
+
+	[Fact]
+	public void SquadOnANewProfileLeadsToTeamCreation()
+	{
+		StartAtTheMenu();
+		Assert.Contains("text TeamName: <i>ALPHA TEAM</i>", Do("click Squad_Button", "show"));
+		CreateTeam();
+		Assert.Contains("text SquadName: <i>ALPHA TEAM</i>", Do("click Squad_Button", "show"));
+	}
+
+	[Fact]
+	public void EveryPartListOfTheWeaponScreenEquipsItsPart()
+	{
+		StartAtTheMenu();
+		CreateTeam();
+		Do("click Squad_Button", "click Button1", "click Weapon_Button", "click Button_Optics", "click Item_Button2", "click Button_Cancel");
+		foreach (string part in new string[] { "Grips", "SideRails", "UpperRails", "Magazines" })
+			Do("click Button_" + part, "click Item_Button" + (part == "Magazines" ? 2 : 1), "click Button_Equip", "click Button_Cancel");
+		Assert.Equal("gunM4*stockLE6*triggerMILSPEC*magazinePMAG*opticsCarryHandle*barrel145*railSystemM4Grips*sideRailLaser*upperRailFlashlight*gripVertical*muzzleA2Birdcage*none*none", PlayerValues.currSquadInfo.teamMembers[0].loadout.Save());
+	}
+
+	[Fact]
+	public void AnEquippedUpgradeIsThereAfterARestart()
+	{
+		StartAtTheMenu();
+		CreateTeam();
+		Do("click Squad_Button", "click Button1", "click Weapon_Button", "click Button_Optics", "click Item_Button2", "click Button_Equip", "click Button_Cancel", "click Button_Cancel", "click FirstNameButton", "type Hicks", "click ConfirmNameChange");
+		SaveGame.initialized = false;
+		StartAtTheMenu();
+		Assert.Equal("opticsRedDot", PlayerValues.currSquadInfo.teamMembers[0].loadout.opticsId);
+	}
+
+	[Fact]
+	public void TheWeaponScreensStatsAreTheCataloguesGun()
+	{
+		StartAtTheMenu();
+		CreateTeam();
+		Do("click Squad_Button", "click Button1", "click Weapon_Button");
+		Gun gun = Object.FindObjectOfType<MainMenu_GunStatsBox>().gunToAnimate;
+		MetroListDataWeapon sopmod = (MetroListDataWeapon)MetroData.Instance.Get("Guns", "Prefab_SOPMOD");
+		Assert.Equal(sopmod.accuracy, gun.accuracy);
+		Assert.Equal(sopmod.damage, gun.power);
+	}
+
+	[Fact]
 	public void DeployingSpendsFuelAndTheSquadPlaysTheRoomsLevel()
 	{
 		StartAtTheMenu();
