@@ -24,15 +24,17 @@ public static class Catalogue
 
 		Transform attachments = List(root, "Attachments");
 		Attachment(attachments, "attSuppressor", 300, MetroListDataAttachment.AttachmentType.Suppressor, "Prefab_Suppressor");
-		Attachment(attachments, "attRedDot", 250, MetroListDataAttachment.AttachmentType.Optic, "Prefab_RedDot");
+		Attachment(attachments, "attRedDot", 250, MetroListDataAttachment.AttachmentType.Optic, "Prefab_RedDot").starsRequired = 1;	// unlocked by the missions' stars
 		Attachment(attachments, "attForegrip", 150, MetroListDataAttachment.AttachmentType.Grip, "Prefab_Foregrip");
-		Attachment(attachments, "attLaser", 200, MetroListDataAttachment.AttachmentType.IRDevice, "Prefab_Laser");
+		Attachment(attachments, "attLaser", 200, MetroListDataAttachment.AttachmentType.IRDevice, "Prefab_Laser").starsRequired = 3;
 
 		Transform consumables = List(root, "Consumables");
 		Item<MetroListDataItem>(consumables, "conGenericFragGrenade", 50, MetroListDataItem.ItemAtlas.consumables);
 		Item<MetroListDataItem>(consumables, "conGenericFlashGrenade", 40, MetroListDataItem.ItemAtlas.consumables);
 		Item<MetroListDataItem>(consumables, "conGenericMedpack", 60, MetroListDataItem.ItemAtlas.consumables);
 		Item<MetroListDataItem>(consumables, "conUAV", 250, MetroListDataItem.ItemAtlas.consumables).globalConsumable = true;	// bought in the marketplace for a mission's UAV
+		Item<MetroListDataItem>(consumables, "conBreachCharge", 100, MetroListDataItem.ItemAtlas.consumables).globalConsumable = true;	// the squad's, used up on a door's BREACH
+		Item<MetroListDataItem>(consumables, "conLockpick", 50, MetroListDataItem.ItemAtlas.consumables).globalConsumable = true;	// and on its PICK
 
 		Transform uniforms = List(root, "GearUniforms");
 		Gear(uniforms, "Prefab_Uniform_Multicam", 0, MetroListDataGear.GearType.Uniform);
@@ -40,7 +42,7 @@ public static class Catalogue
 		Transform vests = List(root, "GearVests");
 		Gear(vests, "None", 0, MetroListDataGear.GearType.Vest);
 		Gear(vests, "Prefab_Vest_Plate", 0, MetroListDataGear.GearType.Vest);
-		Gear(vests, "Prefab_Vest_SAS", 400, MetroListDataGear.GearType.Vest);
+		Gear(vests, "Prefab_Vest_SAS", 400, MetroListDataGear.GearType.Vest).starsRequired = 2;
 		Transform helmets = List(root, "GearHelmets");
 		Gear(helmets, "None", 0, MetroListDataGear.GearType.Helmet);
 		Gear(helmets, "Prefab_Helmet_Ops", 0, MetroListDataGear.GearType.Helmet);
@@ -82,9 +84,12 @@ public static class Catalogue
 		List(root, "Premium");
 
 		Transform missions = List(root, missionList);
-		MetroListDataMission first = Mission(missions, "OfficeMission1", "SCN_OFF_BLD_01", GameManager.GameMode.TerroristHunt, new int[] { 0, 0, 0, 0, 0 });
-		MetroListDataMission second = Mission(missions, "OfficeMission2", "SCN_OFF_BLD_01", GameManager.GameMode.BombDefusal, new int[] { 1, 2, 4, 6, 8 });
-		MetroListDataMission third = Mission(missions, "OfficeMission3", "SCN_OFF_BLD_01", GameManager.GameMode.Extraction, new int[] { 2, 4, 6, 8, 10 });
+		MetroListDataMission first = Mission(missions, "OfficeMission1", "SCN_OFF_BLD_01", GameManager.GameMode.TerroristHunt, new int[] { 0, 0, 0, 0, 0 },
+			"Gunmen hold the office floor. Breach the front door, clear the lobby and the office, and leave none standing.");
+		MetroListDataMission second = Mission(missions, "OfficeMission2", "SCN_OFF_BLD_01", GameManager.GameMode.BombDefusal, new int[] { 1, 2, 4, 6, 8 },
+			"A bomb is set in the office. Breach, reach it and defuse it before it goes off, and hold against the waves that come for it.");
+		MetroListDataMission third = Mission(missions, "OfficeMission3", "SCN_OFF_BLD_01", GameManager.GameMode.Extraction, new int[] { 2, 4, 6, 8, 10 },
+			"The squad is cut off at the back of the office. Fight your way through the gunmen and out to the street.");
 		first.nextMission = second;
 		second.nextMission = third;
 
@@ -131,26 +136,29 @@ public static class Catalogue
 		return gun;
 	}
 
-	static void Attachment(Transform category, string id, int silver, MetroListDataAttachment.AttachmentType type, string internalId)
+	static MetroListDataAttachment Attachment(Transform category, string id, int silver, MetroListDataAttachment.AttachmentType type, string internalId)
 	{
 		MetroListDataAttachment att = Item<MetroListDataAttachment>(category, id, silver, MetroListDataItem.ItemAtlas.gun);
 		att.attachmentType = type;
 		att.internalAttachmentId = internalId;
+		return att;
 	}
 
-	static void Gear(Transform category, string id, int silver, MetroListDataGear.GearType type)
+	static MetroListDataGear Gear(Transform category, string id, int silver, MetroListDataGear.GearType type)
 	{
 		MetroListDataGear gear = Item<MetroListDataGear>(category, id, silver, type == MetroListDataGear.GearType.Facegear ? MetroListDataItem.ItemAtlas.gear2 : MetroListDataItem.ItemAtlas.gear);
 		gear.gearType = type;
 		gear.variantData = new MetroListDataGear.VariantData[0];
+		return gear;
 	}
 
-	static MetroListDataMission Mission(Transform category, string id, string level, GameManager.GameMode mode, int[] unlocks)
+	static MetroListDataMission Mission(Transform category, string id, string level, GameManager.GameMode mode, int[] unlocks, string brief)
 	{
 		MetroListDataMission mission = Item<MetroListDataMission>(category, id, 0, MetroListDataItem.ItemAtlas.none);
 		mission.levelID = level;
 		mission.missionType = mode;
 		mission.difficultyUnlocks = unlocks;
+		mission.description = brief;	// the brief that the PC missions page and the Metro mission panel show
 		mission.localizedMissionString = id;
 		mission.localizedLocationString = missionList;
 		mission.opTitle = id;

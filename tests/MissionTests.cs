@@ -284,6 +284,18 @@ public class MissionTests : GameTest
 	}
 
 	[Fact]
+	public void PickEntry_OpensTheDoorAtTheStart_AndUsesUpALockPick()
+	{
+		BootMission(GameManager.GameMode.TerroristHunt);
+		MetroData.Instance.CreateInventoryObject().AddItem("conLockpick", "Consumables", 0);
+		Do("key Space", "click DoorButton,0", "click PickOpenButton", "click SoldierSlot,0", "click SoldierSlot,1", "click SoldierSlot,2", "click SoldierSlot,3",
+			"click BreachButton", "click BreachButton", "wait 2");
+		Assert.Equal(GridCell.doorState.Open, Cell(6, 3).myDoorState);
+		Assert.True(Cell(6, 3).lockPicked);
+		Assert.Equal(0, MetroData.Instance.CreateInventoryObject().HasItem("conLockpick"));
+	}
+
+	[Fact]
 	public void Uav_SpendsTheDroneThePlayerBrought()
 	{
 		BootMission(GameManager.GameMode.TerroristHunt);

@@ -412,6 +412,27 @@ public class PcTests : GameTest
 	}
 
 	[Fact]
+	public void TheCatalogueLocksAnItemUntilTheSaveHoldsItsStars_SellsChargesAndPicks_AndBriefsTheMission()
+	{
+		StartWithASquad();
+		Silver = 5000;
+		string screen = Buy("click GearTab", "click Vests", "show");
+		Assert.Contains("label Locked: LOCKED", screen);
+		Assert.Contains("label StarsNeeded: 2", screen);
+		Do("click BackToTabs", "click ConsumablesTab", "click Consumables", "click conBreachCharge", "click Purchase", "click conLockpick", "click Purchase");
+		Assert.Equal(1, Owned("conBreachCharge"));
+		Assert.Equal(1, Owned("conLockpick"));
+		Assert.Contains("label Briefing: Gunmen hold the office floor.", Do("click MISSIONS", "wait 3", "show"));
+
+		MetroData.Instance.CreateMissionObject().SetRating(Catalogue.missionList, "OfficeMission1", 0, 2, 42f, 0f);
+		MetroData.Instance.SaveAll();
+		Boot("PCMenu");
+		Do("key Space", "wait 3");
+		Buy("click GearTab", "click Vests", "click Prefab_Vest_SAS", "click Purchase");
+		Assert.Equal(1, Owned("Prefab_Vest_SAS"));
+	}
+
+	[Fact]
 	public void WithoutTheSilverNothingIsBought()
 	{
 		StartWithASquad();
