@@ -1,5 +1,5 @@
 // The scene AfterActionReportUI: the after-action report (AfterActionReport drives it: the team report with its XP bars,
-// the stat points screen, the perks screen, and the Continue, Save and quit, Replay and Exit buttons).
+// the stat points screen, the perks screen, the Continue, Save and quit, Replay and Exit buttons, and the share box).
 using UnityEngine;
 
 public static class Scene_AfterActionReportUI
@@ -46,6 +46,13 @@ public static class Scene_AfterActionReportUI
 		aar.funPopup = Child(panel, "PausePopup");
 		Button(aar.funPopup, "ResumeGameButton", 0, 0);
 		aar.funPopup.SetActive(false);
+		// the share box: FACEBOOK opens it, its OK posts (then closes it), Cancel closes it; the report's buttons wait meanwhile
+		Button(panel, "FacebookButton", -200, -340);
+		aar.buttonColliders = panel.GetComponentsInChildren<Collider>();
+		aar.messageBox = Child(panel, "FacebookBox");
+		aar.facebookMessage = Text(aar.messageBox, "FacebookMessage");
+		aar.fbButtons = new GameObject[] { Button(aar.messageBox, "FacebookOKButton", -60, -60), Button(aar.messageBox, "FacebookCancelButton", 60, -60) };
+		aar.messageBox.SetActive(false);
 
 		TeamReport(Child(panel, "TeamReport"));
 		StatUpgrade(Child(panel, "StatUpgrade"));

@@ -1004,6 +1004,8 @@ public class AfterActionReport : MonoBehaviour {
           facebookMessage.text = datum;
         }
         posted = true;
+        posting = true;
+        GarnotixFacebook.postMessage(factionText.text + ": " + gameModeText.text + " " + tSuccessFail.text, messageDone, failedEvent);
       }
 	}
 	else if (buttonId == "ReplayButton") {

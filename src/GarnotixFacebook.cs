@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 public class GarnotixFacebook : MonoBehaviour {
@@ -5,5 +6,11 @@ public class GarnotixFacebook : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
+	}
+
+	// posts a message on the player's wall through the Facebook plug-in: done(error, result) when the post is answered,
+	// failed(error) when the plug-in reports a failure
+	public static void postMessage(string message, Action<string, object> done, Action<string> failed) {
+		Facebook.postMessage(message, done, failed);
 	}
 }

@@ -133,6 +133,45 @@ public class ScreensTests : GameTest
 		Assert.Equal(LoadScreen.menuLevel, LoadScreen.levelToLoad);
 	}
 
+	[Fact]
+	public void AfterActionReport_ShareBox_PostsThenRewardsSilver_ThenClosesAndTheButtonsWorkAgain()
+	{
+		FinishMission(true, 1, new int[] {10, 10, 10, 10});
+		ActiveMission(1);
+		Boot("AfterActionReportUI");
+		Do("wait 12");
+		int silver = PlayerValues.silver;
+		string box = Do("click FacebookButton", "click FacebookOKButton", "click ContinueButton", "show");
+		Assert.Contains("text FacebookMessage: Posting...", box);
+		Assert.DoesNotContain("button FacebookOKButton", box);
+		Assert.Equal(string.Empty, LoadScreen.levelToLoad);
+		box = Do("wait 1", "show");
+		Assert.Single(Facebook.posted);
+		Assert.True(PlayerValues.silver >= silver + 100);
+		Assert.Contains("text FacebookMessage: Posted! You have been rewarded: /  / " + (PlayerValues.silver - silver) + " Silver", box);
+		Assert.Equal(1, PlayerPrefs.GetInt("TimesShared", 0));
+		Do("click FacebookOKButton", "click ContinueButton");
+		Assert.Equal("SCN_OFF_BLD_01", LoadScreen.levelToLoad);
+	}
+
+	[Fact]
+	public void AfterActionReport_AFailedPostSaysSo_ATryAgainThatIsTheFifthShareGivesTheMk16()
+	{
+		FinishMission(true, 1, new int[] {10, 10, 10, 10});
+		PlayerPrefs.SetInt("TimesShared", 4);
+		Facebook.FailNextPostForTest("not signed in");
+		Boot("AfterActionReportUI");
+		string box = Do("wait 12", "click FacebookButton", "click FacebookOKButton", "wait 1", "show");
+		Assert.Contains("text FacebookMessage: Posting failed. Please try again.", box);
+		Assert.Equal(4, PlayerPrefs.GetInt("TimesShared", 0));
+
+		int silver = PlayerValues.silver;
+		box = Do("click FacebookOKButton", "click FacebookButton", "click FacebookOKButton", "wait 1", "show");
+		Assert.Contains("text FacebookMessage: Posted! You have been rewarded: /  / Mk16 Desert Raider Rifle", box);
+		Assert.Equal(silver, PlayerValues.silver);
+		Assert.Contains(MetroSaveDataGuns.GunSave.Values, gun => gun.baseGunId == "Prefab_Mk16_Desert_Raider");
+	}
+
 	// ---- the tutorial ----
 
 	static readonly string[][] tutorialMoves = {
