@@ -1,4 +1,4 @@
-// The start: boots the first scene (or the one named on the command line) and reads the player's commands.
+// The start: boots the first scene (or the one named on the command line), reads the player's commands, then ends the game as Unity's player does.
 using System;
 using UnityEngine;
 
@@ -12,6 +12,7 @@ public static class Program
 			if (!Host.Execute(line, Console.Out))
 				break;
 		}
+		Engine.Quit();
 		return 0;
 	}
 }

@@ -4,7 +4,8 @@ using System.Globalization;
 using System.IO;
 using System.Text;
 
-// The game's own key-value store, kept in memory and written to <PlayerPrefs.folder>/pizzaprefs.txt by SaveToDisk.
+// The game's own key-value store, kept in memory and written to <PlayerPrefs.folder>/pizzaprefs.txt by SaveToDisk, which each Set calls
+// (the first commit's callers count on the store persisting by itself, as PlayerPrefs does).
 // One line a key: kind (i, f, s), key and value, tab-separated, with \ escapes. Read again whenever the folder changes.
 public class PizzaPrefs {
 	const string fileName = "pizzaprefs.txt";
@@ -53,6 +54,7 @@ public class PizzaPrefs {
 
 	public static void SetInt(string key, int value) {
 		Values()[key] = value;
+		SaveToDisk();
 	}
 
 	public static float GetFloat(string key, float defaultValue) {
@@ -65,6 +67,7 @@ public class PizzaPrefs {
 
 	public static void SetFloat(string key, float value) {
 		Values()[key] = value;
+		SaveToDisk();
 	}
 
 	public static string GetString(string key, string defaultValue) {
@@ -77,6 +80,7 @@ public class PizzaPrefs {
 
 	public static void SetString(string key, string value) {
 		Values()[key] = value == null ? string.Empty : value;
+		SaveToDisk();
 	}
 
 	public static void SaveToDisk() {

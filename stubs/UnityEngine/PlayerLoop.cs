@@ -1,4 +1,4 @@
-// Stands in for part of Unity's UnityEngine: the player loop (Engine: objects' lives, messages, coroutines, invokes, destroys, scene loading, frames) and the yield instructions.
+// Stands in for part of Unity's UnityEngine: the player loop (Engine: objects' lives, messages, coroutines, invokes, destroys, scene loading, frames, the player's end) and the yield instructions.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -116,6 +116,14 @@ namespace UnityEngine
 				s_Suspend--;
 			}
 			FlushPending();
+		}
+
+		// the player's end (Application.Quit, the window closed): OnApplicationQuit to the scene's behaviours, then every object disabled and destroyed, then PlayerPrefs saved
+		public static void Quit()
+		{
+			foreach (MonoBehaviour b in s_Behaviours.ToArray()) if (!b.m_Destroyed && b.m_On) Call(b, "OnApplicationQuit");
+			foreach (GameObject go in RootObjects(false)) DestroyNow(go);
+			PlayerPrefs.Save();
 		}
 
 		public static GameObject NewAsset(string name)
