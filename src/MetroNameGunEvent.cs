@@ -88,6 +88,7 @@ public class MetroNameGunEvent : MonoBehaviour {
 				}
 				this.workbench.customGun.customName = this.gunName;
 				this.nameLabel.text = this.gunName;
+				MetroData.Instance.SaveAll();
 
 				this.keyboard = null;
 				MetroUISlider.Instance.enableSliding = true;

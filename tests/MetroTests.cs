@@ -1,5 +1,6 @@
 // The mobile menus (the MetroUI scene), driven as a player does through the host's commands; then the rules they rest on.
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -210,6 +211,7 @@ public class MetroTests : GameTest
 
 		Do("click GunName", "type old faithful!");
 		Assert.Equal("Old faithful", gun.customName);
+		Assert.Contains(",Old faithful,", PizzaPrefs.GetString("save_GunDatabase", string.Empty));
 	}
 
 	[Fact]
@@ -301,6 +303,16 @@ public class MetroTests : GameTest
 		Do("click PermadeathToggle");
 		Assert.Equal(0, PizzaPrefs.GetInt("Permadeath", 1));
 		Assert.False(GameManager.dbnoMode);
+	}
+
+	[Fact]
+	public void WhatThePlayerChangedIsOnDiskWhenTheGameEnds()
+	{
+		BootWithSquad();
+		// the program's own run: the slider keeps its value as it is destroyed, when the game ends
+		System.Console.SetIn(new StringReader("click HomeButton\nwait 3\nclick SettingsButton\nwait 3\nclick MusicSlider\nkey RightArrow\nquit\n"));
+		Program.Main(new string[] { "MetroUI" });
+		Assert.Contains("f\tSlider_MusicSlider\t0.625", File.ReadAllText(Path.Combine(saveFolder, "pizzaprefs.txt")));
 	}
 
 	// The rules the jobs rest on.
