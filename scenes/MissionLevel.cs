@@ -237,6 +237,15 @@ public static class MissionLevel
 		return tp;
 	}
 
+	// a point of an enemy's patrol, where he turns that way
+	public static PatrolPoint AddPatrolPoint(int x, int z, float facing)
+	{
+		PatrolPoint pp = new GameObject("PatrolPoint " + x + "," + z).AddComponent<PatrolPoint>();
+		pp.transform.position = new Vector3(x, -0.5f, z);
+		pp.directionToFace = facing;
+		return pp;
+	}
+
 	public static LevelManager.BombLayout AddBombLayout(int numBombsToSpawn, params BombSpawnPoint[] points)
 	{
 		LevelManager.BombLayout layout = new LevelManager.BombLayout();

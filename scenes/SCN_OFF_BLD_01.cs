@@ -1,6 +1,8 @@
 // The small mission level (an office building): a street, a front door into two rooms joined by an inner door, cover,
-// two to four enemies by difficulty, a bomb and its waves (for bomb defusal) and the street to get out to (for extraction).
+// two to four enemies by difficulty (the office's on patrol), an event alerting the office's enemies when the squad
+// enters it, a bomb and its waves (for bomb defusal) and the street to get out to (for extraction).
 using UnityEngine;
+using System.Collections.Generic;
 
 public static class Scene_SCN_OFF_BLD_01
 {
@@ -21,7 +23,7 @@ public static class Scene_SCN_OFF_BLD_01
 			"22222222222222",
 		});
 		MissionLevel.AddRoom("Lobby", 0, 3, 7, 11, new Vector2(6, 3), new Vector2(7, 7));
-		MissionLevel.AddRoom("Office", 7, 3, 13, 11, new Vector2(7, 7));
+		Room office = MissionLevel.AddRoom("Office", 7, 3, 13, 11, new Vector2(7, 7));
 		GameManager.InsertionPoint front = MissionLevel.AddDoor(6, 3, 0f, new Vector2(5, 2), new Vector2(4, 2), new Vector2(7, 2), new Vector2(8, 2), new Vector2(6, 1));
 		front.allowExplosiveBreach = true;
 		front.allowLockpickBreach = true;
@@ -36,9 +38,21 @@ public static class Scene_SCN_OFF_BLD_01
 		// one enemy a room; on hard one more, on very hard two more
 		EnemySpawnPoint[] rooms = {MissionLevel.AddEnemy(4, 9, 180f), MissionLevel.AddEnemy(10, 8, 270f)};
 		EnemySpawnPoint[] more = {MissionLevel.AddEnemy(1, 10, 135f), MissionLevel.AddEnemy(12, 10, 225f)};
+		// the office's enemy walks from his post to the far corner and back while unalerted
+		rooms[1].patrolInfo = new EnemyCharacter.PatrolInfo();
+		rooms[1].patrolInfo.doesPatrol = true;
+		rooms[1].patrolInfo.patrolPoints = new PatrolPoint[] {MissionLevel.AddPatrolPoint(9, 10, 270f), MissionLevel.AddPatrolPoint(10, 8, 270f)};
 		MissionLevel.AddEnemyLayout(2, rooms, new EnemySpawnPoint[0], 1, 2, 3);
 		MissionLevel.AddEnemyLayout(3, rooms, more, 4);
 		MissionLevel.AddEnemyLayout(4, rooms, more, 5);
+		// on every difficulty: the squad entering the office alerts the enemies there
+		AlertAllEnemiesMissionEvent alert = new GameObject("AlertOffice").AddComponent<AlertAllEnemiesMissionEvent>();
+		alert.howTriggered = MissionEvent.TriggerType.playerEntersZone;
+		alert.zonesThatTrigger = new List<Zone> {office};
+		alert.onlyAlertsEnemiesInSpecifiedZones = true;
+		alert.zonesToAlertEnemies = new Zone[] {office};
+		LevelManager lm = MissionLevel.levelManager;
+		lm.eventsVeryEasy = lm.eventsEasy = lm.eventsMedium = lm.eventsHard = lm.eventsVeryHard = new MissionEvent[] {alert};
 		MissionLevel.AddBombLayout(1, MissionLevel.AddBomb(10, 9, 12, 11, 10f));
 		// the waves that come for the defusers (up to five a wave on very hard): along the lobby's far wall, through the inner door
 		for (int z = 4; z <= 8; z++) {

@@ -206,6 +206,30 @@ public class MissionTests : GameTest
 	}
 
 	[Fact]
+	public void Patrol_TheOfficesEnemy_WalksToHisPointsTurnByTurn_WhileUnalerted()
+	{
+		BootMission(GameManager.GameMode.TerroristHunt);
+		ToFirstPlan();
+		EnemyCharacter ec = gm.enemyCharacters[1];
+		Do("click BreachButton", "wait 8");
+		Assert.Equal(Cell(9, 10), ec.MyGridCell);
+		Do("click BreachButton", "wait 8");
+		Assert.Equal(Cell(10, 8), ec.MyGridCell);
+		Assert.False(ec.isAlerted);
+	}
+
+	[Fact]
+	public void MissionEvent_TheSquadInTheOffice_AlertsItsEnemy_WhoHoldsNextTurnInsteadOfPatrolling()
+	{
+		BootMission(GameManager.GameMode.Extraction);
+		EnemyCharacter ec = gm.enemyCharacters[1];
+		Do("key Space", "click BreachButton", "wait 8");
+		Assert.True(ec.isAlerted);
+		Do("click BreachButton", "wait 8");
+		Assert.Equal(Cell(9, 10), ec.MyGridCell);
+	}
+
+	[Fact]
 	public void BombTimer_RunningOut_IsALoss_AndTheReplayPlaysItAgain()
 	{
 		BootMission(GameManager.GameMode.BombDefusal);
