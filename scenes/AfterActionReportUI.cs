@@ -50,6 +50,19 @@ public static class Scene_AfterActionReportUI
 		TeamReport(Child(panel, "TeamReport"));
 		StatUpgrade(Child(panel, "StatUpgrade"));
 		Perks(Child(panel, "Perks"));
+		Tooltip(panel);
+	}
+
+	// the tooltip over a stat the pointer rests on (the special's description)
+	static void Tooltip(GameObject panel)
+	{
+		PCTooltip tooltip = Child(panel, "Tooltip").AddComponent<PCTooltip>();
+		tooltip.tooltipFolder = Child(tooltip.gameObject, "TooltipFolder");
+		tooltip.toolTipBG = Sprite(tooltip.tooltipFolder, "TooltipBG", "Blank");
+		tooltip.tooltipIcon = Sprite(tooltip.tooltipFolder, "TooltipIcon", "Blank");
+		tooltip.tooltipHeader = Child(tooltip.tooltipFolder, "TooltipHeader").AddComponent<UILabel>();
+		tooltip.tooltipBody = Child(tooltip.tooltipFolder, "TooltipBody").AddComponent<UILabel>();
+		tooltip.tooltipFolder.SetActive(false);
 	}
 
 	static void TeamReport(GameObject screen)
@@ -146,6 +159,10 @@ public static class Scene_AfterActionReportUI
 			aar.sTickMarks[i] = Sprite(stat, "TickMark" + i, "BC_Sprites_bar");
 			aar.sGreenBlocks[i] = Sprite(stat, "GreenBlock" + i, "BC_Sprites_bar");
 			aar.sTooltips[i] = stat.AddComponent<PCTooltipObject>();
+			Catalogue.Serialized(aar.sTooltips[i]);	// its strings empty until the report sets them, as Unity serializes them
+			BoxCollider row = stat.AddComponent<BoxCollider>();	// the row the pointer rests on for the tooltip
+			row.center = new Vector3(0f, 150 - 40 * i, 0f);
+			row.size = new Vector3(200f, 30f, 1f);
 			aar.sTooltips[i].inAarTip = true;
 			Button(stat, "Minus," + i, 240, 150 - 40 * i);
 			Button(stat, "Plus," + i, 300, 150 - 40 * i);

@@ -65,6 +65,7 @@ public static class Scene_PCMenu
 			Sprite(managerObject.transform, "FunLineBottom", "Blank", 180f, -500f)};
 
 		PCPopupWindow popup = PopupWindow(ui);
+		Tooltip(ui);
 		PCMenuSoldierMeshes meshes = Node(null, "PCMenuSoldierMeshes", 0f, 0f).AddComponent<PCMenuSoldierMeshes>();
 
 		GameObject listObject = Node(Node(ui, "SideMenu", -1040f, 420f).transform, "PCMenuListManager", 348f, 0f);
@@ -134,6 +135,29 @@ public static class Scene_PCMenu
 				page.gameObject.SetActive(false);
 		}
 		pressToStart.gameObject.SetActive(false);
+	}
+
+	// the tooltip over what the pointer rests on (a PCTooltipObject with a text): its header, text and icon
+	static void Tooltip(Transform ui)
+	{
+		PCTooltip tooltip = Node(ui, "Tooltip", 0f, 0f).AddComponent<PCTooltip>();
+		Transform folder = Node(tooltip.transform, "TooltipFolder", 0f, 0f).transform;
+		tooltip.tooltipFolder = folder.gameObject;
+		tooltip.toolTipBG = Sprite(folder, "TooltipBG", "Blank", 0f, 0f);
+		tooltip.tooltipIcon = Sprite(folder, "TooltipIcon", "Blank", -120f, 20f);
+		tooltip.tooltipHeader = Text(folder, "TooltipHeader", string.Empty, 0f, 40f);
+		tooltip.tooltipBody = Text(folder, "TooltipBody", string.Empty, 0f, 0f);
+		folder.gameObject.SetActive(false);
+	}
+
+	// what the tooltip is shown for while the pointer rests on it (its strings empty, as Unity serializes them); a
+	// sprite's hitbox is of one unit, as NGUI sizes a sprite by its scale
+	static PCTooltipObject TooltipObject(GameObject go, float width, float height)
+	{
+		Hitbox(go, width, height);
+		PCTooltipObject tip = go.AddComponent<PCTooltipObject>();
+		Catalogue.Serialized(tip);
+		return tip;
 	}
 
 	// ---- the side menu ----
@@ -478,14 +502,14 @@ public static class Scene_PCMenu
 		page.reactionTimeBar = bars[3]; page.specialBar = bars[4]; page.speedBar = bars[5];
 		page.accuracyBar2 = bars2[0]; page.evasionBar2 = bars2[1]; page.healthBar2 = bars2[2];
 		page.reactionTimeBar2 = bars2[3]; page.specialBar2 = bars2[4]; page.speedBar2 = bars2[5];
-		page.specTooltipObj = texts[4].gameObject.AddComponent<PCTooltipObject>();
+		page.specTooltipObj = TooltipObject(texts[4].gameObject, 200f, 40f);
 
 		page.perkIcons = new UISprite[4];
 		page.perkTooltips = new PCTooltipObject[4];
 		page.perkLvls = new UILabel[4];
 		for (int i = 0; i < 4; i++) {
 			page.perkIcons[i] = Sprite(t, "Perk" + (i + 1), "Blank", -300f + 90f * i, -300f);
-			page.perkTooltips[i] = page.perkIcons[i].gameObject.AddComponent<PCTooltipObject>();
+			page.perkTooltips[i] = TooltipObject(page.perkIcons[i].gameObject, 1f, 1f);
 			page.perkLvls[i] = Text(page.perkIcons[i].transform, "PerkLevel" + (i + 1), "LVL " + (5 + 5 * i), 0f, -40f);
 		}
 		page.tacticIcons = new UISprite[2];
@@ -493,7 +517,7 @@ public static class Scene_PCMenu
 		page.tacticLvls = new UILabel[2];
 		for (int i = 0; i < 2; i++) {
 			page.tacticIcons[i] = Sprite(t, "Tactic" + (i + 1), "Blank", 100f + 90f * i, -300f);
-			page.tacticTooltips[i] = page.tacticIcons[i].gameObject.AddComponent<PCTooltipObject>();
+			page.tacticTooltips[i] = TooltipObject(page.tacticIcons[i].gameObject, 1f, 1f);
 			page.tacticLvls[i] = Text(page.tacticIcons[i].transform, "TacticLevel" + (i + 1), i == 0 ? "LVL 1" : "LVL 30", 0f, -40f);
 		}
 
@@ -550,7 +574,7 @@ public static class Scene_PCMenu
 		page.statDisplays = new PCMenuStatDisplay[5];
 		for (int i = 0; i < 5; i++) {
 			GameObject d = Node(t, "Stat" + (i + 1), 550f, 240f - 40f * i);
-			d.AddComponent<PCTooltipObject>();
+			TooltipObject(d, 300f, 30f);
 			PCMenuStatDisplay display = d.AddComponent<PCMenuStatDisplay>();
 			display.nameLabel = Text(d.transform, "Stat" + (i + 1) + "Name", string.Empty, -80f, 0f);
 			display.valueLabel = Text(d.transform, "Stat" + (i + 1) + "Value", string.Empty, 80f, 0f);
@@ -606,7 +630,6 @@ public static class Scene_PCMenu
 	{
 		GameObject go = Engine.NewAsset("Card");
 		go.layer = uiLayer;
-		Hitbox(go, 190f, 90f);
 		go.AddComponent<UIButtonScale>();
 		PCMarketplaceItemCard card = go.AddComponent<PCMarketplaceItemCard>();
 		card.marketPage = page;
@@ -616,7 +639,7 @@ public static class Scene_PCMenu
 		card.lockedStarsCountLabel = Text(go.transform, "StarsNeeded", string.Empty, 40f, 0f);
 		card.lockedStar = Sprite(go.transform, "LockedStar", "Blank", 60f, 0f);
 		card.wrench = Sprite(go.transform, "Wrench", "Blank", 80f, 30f);
-		card.toolTip = go.AddComponent<PCTooltipObject>();
+		card.toolTip = TooltipObject(go, 190f, 90f);
 		card.myHighlight = Node(go.transform, "Highlight", 0f, 0f);
 		return card;
 	}

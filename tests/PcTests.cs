@@ -183,6 +183,28 @@ public class PcTests : GameTest
 	}
 
 	[Fact]
+	public void TheTooltipShowsWhatThePointerRestsOn_APerkAGunsAttachmentsAndAStat()
+	{
+		StartWithASquad();
+		MetroGunSaveInfo mp5 = new MetroGunSaveInfo();
+		mp5.baseGunId = mp5.originalGunId = "Prefab_MP5";
+		mp5.suppId = "Prefab_Suppressor";
+		int gun = ((MetroSaveDataGuns)MetroData.Instance.GetSave("GunDatabase")).Add(mp5);
+		string screen = Do("click Stats1", "click Perk1", "show");
+		PCTooltipObject perk = ((PCSoldierStatsPage)PCMenuManager.GetPCMenuByName("SoldierStatsMenu")).perkTooltips[0];
+		Assert.NotEmpty(perk.bodyText);
+		Assert.Contains("label TooltipHeader: " + perk.headerText, screen);
+		Assert.Contains("label TooltipBody: " + perk.bodyText, screen);
+
+		// the first click equips the gun and lays the cards out anew; the pointer rests on it after the second
+		screen = Do("click Back", "wait 3", "click Loadout1", "click Guns", "click Gun" + gun, "click Gun" + gun, "show");
+		Assert.Contains("label TooltipBody: " + mp5.attachmentsListed(), screen);
+		screen = Do("click Stat1", "show");
+		Assert.Contains("label TooltipHeader: Accuracy", screen);
+		Assert.Contains("label TooltipBody: Improves chance of shots hitting and of critical shots.", screen);
+	}
+
+	[Fact]
 	public void ColoursPickedForASoldiersGearAreKept()
 	{
 		StartWithASquad();

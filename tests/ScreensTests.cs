@@ -57,6 +57,19 @@ public class ScreensTests : GameTest
 		Assert.Equal(LoadScreen.menuLevel, LoadScreen.levelToLoad);
 	}
 
+	[Fact]
+	public void AfterActionReport_TheTooltipOverTheSpecialStat_ShowsItsNameAndDescription_AndNoneOverAStatWithout()
+	{
+		FinishMission(true, 2, new int[] {200, 50, 50, 50});
+		Boot("AfterActionReportUI");
+		string screen = Do("wait 12", "click ContinueButton", "click Stat4", "show");
+		PCTooltipObject special = ((AfterActionReport)Object.FindObjectOfType(typeof(AfterActionReport))).sTooltips[4];
+		Assert.NotEmpty(special.bodyText);
+		Assert.Contains("label TooltipHeader: " + special.headerText, screen);
+		Assert.Contains("label TooltipBody: " + special.bodyText, screen);
+		Assert.DoesNotContain("label TooltipHeader", Do("click Stat1", "show"));
+	}
+
 	// the mission the menus started (the catalogue's first, its next one needs a star on the lowest difficulty)
 	void ActiveMission(int starsEarned)
 	{
