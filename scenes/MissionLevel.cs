@@ -2,7 +2,7 @@
 // prefabs, the grid (built by GridManager's own code from rows of cell types), rooms and zones, the LevelManager with its
 // doors, spawn points and layouts, the cameras, the HUD (NGUI_TacOverlay) with the door choice (DoorEntryManager), and the
 // screens' pooled objects. A mission scene calls Begin, then adds its rooms, doors and spawn points, then Finish.
-// SCN_OFF_BLD_01, TutorialLand2 and custom levels use it.
+// SCN_OFF_BLD_01, SCN_OFF_RM06, TutorialLand2 and custom levels use it.
 using UnityEngine;
 using System.Collections.Generic;
 

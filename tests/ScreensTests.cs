@@ -1,5 +1,5 @@
 // The screens: the after-action report (its XP bars, level-ups, stat points and perks, and where its buttons lead),
-// the tutorial, the instant replay; then the rules they rest on.
+// the tutorial, the instant replay, the trade-show start screens; then the rules they rest on.
 using UnityEngine;
 using Xunit;
 
@@ -270,6 +270,37 @@ public class ScreensTests : GameTest
 				timer = e;
 		}
 		Assert.True(timer.renderer.enabled);
+	}
+
+	// ---- the trade-show start screens ----
+
+	[Fact]
+	public void PaxMenu_TapAPlaceAUnitAndStart_TheMissionLoadsThroughLoadingLand_AndIsWon()
+	{
+		Boot("PaxMenu");
+		string screen = Do("wait 2", "click TapToStart", "click LvlButton,SCN_OFF_RM06,SIVAS", "click CanadaButton", "show");
+		Assert.Contains("text Location: SIVAS", screen);
+		Assert.Contains("text SelectedUnit: JTF2", screen);
+		Do("click StartMission");
+		Assert.Equal("FadeOut", Object.FindObjectOfType<PlayMakerFSM>().ActiveStateName);
+		Assert.Equal("SCN_OFF_RM06", LoadScreen.levelToLoad);
+		Do("wait 1", "key Space", "click DoorButton,0", "click SoldierSlot,0", "click SoldierSlot,1", "click SoldierSlot,2", "click SoldierSlot,3", "click BreachButton");
+		Assert.Equal("SCN_OFF_RM06", Application.loadedLevelName);
+		Do("click PortraitHolder,0", "wait 1", "cell 3 5", "click PortraitHolder,1", "wait 1", "cell 5 5",
+			"click PortraitHolder,2", "wait 1", "cell 4 6", "click PortraitHolder,3", "wait 1", "cell 6 5");
+		Assert.Contains("label Phase: SUCCESS", Do("click BreachButton", "wait 8", "show"));
+	}
+
+	[Theory]
+	[InlineData("QuickTapToStart")]
+	[InlineData("QuickTapToStart2")]
+	public void QuickTapToStart_TapThenADivision_LoadsTheOfficesRoom(string scene)
+	{
+		Boot(scene);
+		Assert.Contains("label TapToStart: SELECT DIVISION", Do("wait 2", "click TapToStart", "show"));
+		Do("click sealsButton", "wait 1.5");
+		Assert.Equal("SCN_OFF_RM06", Application.loadedLevelName);
+		Assert.Contains("label Phase: FLY-BY", Do("show"));
 	}
 
 	// ---- the overlays and the pool ----
