@@ -114,17 +114,7 @@ public class AudioController : SingletonMonoBehaviour<AudioController> {
 		Controller.categoryVolumes[name] = volume;
 	}
 
-	public static float GetCategoryVolume(string name) {
-		float v;
-		return Controller.categoryVolumes.TryGetValue(name, out v) ? v : 1f;
-	}
-
 	public static void SetCategoryPitch(string name, float pitch) {
 		Controller.categoryPitches[name] = pitch;
-	}
-
-	public static float GetCategoryPitch(string name) {
-		float p;
-		return Controller.categoryPitches.TryGetValue(name, out p) ? p : 1f;
 	}
 }

@@ -19,7 +19,6 @@ public class UICamera : MonoBehaviour {
 		public float clickTime = -1000f;
 		public GameObject clicked;
 		public ClickNotification clickNotification = ClickNotification.Always;
-		public bool touchBegan = true;
 		public bool pressStarted = false;
 		public bool dragStarted = false;
 	}

@@ -15,13 +15,8 @@ public class UIFont : MonoBehaviour {
 [System.Serializable]
 public class BMFont {
 	public int charSize = 16;
-	public int baseOffset = 0;
-	public int texWidth = 0;
-	public int texHeight = 0;
 	public List<BMGlyph> glyphs = new List<BMGlyph>();
 	Dictionary<int, BMGlyph> mDict;
-
-	public bool isValid { get { return glyphs.Count > 0; } }
 
 	public BMGlyph GetGlyph(int index) { return GetGlyph(index, false); }
 
@@ -49,7 +44,4 @@ public class BMGlyph {
 	public int width;
 	public int height;
 	public int offsetX;
-	public int offsetY;
-	public int advance;
-	public int channel;
 }

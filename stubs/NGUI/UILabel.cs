@@ -6,15 +6,11 @@ public class UILabel : UIWidget {
 	[SerializeField] protected string mText = "";
 	[SerializeField] protected int mMaxLineWidth = 0;
 	[SerializeField] protected int mMaxLineCount = 0;
-	[SerializeField] protected bool mMultiline = true;
-	[SerializeField] protected bool mEncoding = true;
 
 	public string text { get { return mText; } set { if (value == null) value = ""; if (mText != value) { mText = value; mChanged = true; } } }
 	public UIFont font { get { return mFont; } set { if (mFont != value) { mFont = value; mChanged = true; } } }
 	public int lineWidth { get { return mMaxLineWidth; } set { if (mMaxLineWidth != value) { mMaxLineWidth = value; mChanged = true; } } }
-	public int maxLineCount { get { return mMaxLineCount; } set { if (mMaxLineCount != value) { mMaxLineCount = value; mMultiline = value != 1; mChanged = true; } } }
-	public bool multiLine { get { return mMultiline; } set { if (mMultiline != value) { mMultiline = value; mChanged = true; } } }
-	public bool supportEncoding { get { return mEncoding; } set { mEncoding = value; mChanged = true; } }
+	public int maxLineCount { get { return mMaxLineCount; } set { if (mMaxLineCount != value) { mMaxLineCount = value; mChanged = true; } } }
 
 	public override Material material { get { return mFont != null ? mFont.material : mMat; } set { mMat = value; mChanged = true; } }
 }

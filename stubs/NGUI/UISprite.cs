@@ -38,8 +38,6 @@ public class UISprite : UIWidget {
 }
 
 public class UISlicedSprite : UISprite {
-	public bool fillCenter = true;
-
 	public override Vector4 border {
 		get {
 			UIAtlas.Sprite sp = sprite;

@@ -15,7 +15,6 @@ public abstract class UITweener : MonoBehaviour {
 	public bool ignoreTimeScale = true;
 	public float delay = 0f;
 	public float duration = 1f;
-	public int tweenGroup = 0;
 	public GameObject eventReceiver;
 	public string callWhenFinished;
 	public OnFinished onFinished;
@@ -36,8 +35,6 @@ public abstract class UITweener : MonoBehaviour {
 			return mAmountPerDelta;
 		}
 	}
-
-	public float tweenFactor { get { return mFactor; } }
 
 	protected virtual void OnEnable() { mLastReal = Time.realtimeSinceStartup; }
 

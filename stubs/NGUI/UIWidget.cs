@@ -16,7 +16,6 @@ public abstract class UIWidget : MonoBehaviour {
 	public Pivot pivot { get { return mPivot; } set { if (mPivot != value) { mPivot = value; mChanged = true; } } }
 	public int depth { get { return mDepth; } set { if (mDepth != value) { mDepth = value; mChanged = true; } } }
 	public virtual Material material { get { return mMat; } set { mMat = value; mChanged = true; } }
-	public Transform cachedTransform { get { return transform; } }
 	public bool hasChanged { get { return mChanged; } }
 
 	// Where the pivot sits within the widget's rectangle: x 0 = left .. 1 = right, y 0 = top .. 1 = bottom.
@@ -32,6 +31,4 @@ public abstract class UIWidget : MonoBehaviour {
 	}
 
 	public UIPanel panel { get { return NGUITools.FindInParents<UIPanel>(gameObject); } }
-
-	public void MarkAsChanged() { mChanged = true; }
 }

@@ -23,7 +23,6 @@ public class PlayMakerFSM : MonoBehaviour {
 		}
 	}
 
-	public string FsmName = "FSM";
 	public string ActiveStateName = "Start";
 	public Transition[] transitions = new Transition[0];
 

@@ -2,10 +2,6 @@
 using System.Collections.Generic;
 
 public class StoreKitBinding {
-	public static bool canMakePayments() {
-		return false;
-	}
-
 	public static void requestProductData(string[] productIdentifiers) {
 		StoreKitManager.Post(delegate { StoreKitManager.ProductListReceived(new List<StoreKitProduct>()); });
 	}
@@ -16,12 +12,5 @@ public class StoreKitBinding {
 
 	public static void restoreCompletedTransactions() {
 		StoreKitManager.Post(delegate { StoreKitManager.RestoreTransactionsFinished(); });
-	}
-
-	public static void finishPendingTransactions() {
-	}
-
-	public static List<StoreKitTransaction> getAllSavedTransactions() {
-		return new List<StoreKitTransaction>();
 	}
 }

@@ -4,9 +4,6 @@ public class StoreKitProduct {
 	public string title;
 	public string description;
 	public string price;
-	public string currencySymbol;
-	public string currencyCode;
-	public string formattedPrice;
 
 	public override string ToString() {
 		return string.Format("<StoreKitProduct> ID: {0}, title: {1}, price: {2}", productIdentifier, title, price);
