@@ -28,21 +28,15 @@ namespace UnityEngine
 		internal static bool s_InFixed;
 		static float s_TimeScale = 1f;
 		public static float fixedDeltaTime = 0.02f;
-		public static float maximumDeltaTime = 0.3333333f;
-		public static int captureFramerate;
 
 		public static float time { get { return s_Time; } }
 		public static float deltaTime { get { return s_InFixed ? fixedDeltaTime : s_DeltaTime; } }
-		public static float unscaledTime { get { return s_Unscaled; } }
-		public static float unscaledDeltaTime { get { return Engine.frameStep; } }
-		public static float fixedTime { get { return s_Time; } }
 		public static float smoothDeltaTime { get { return s_SmoothDelta; } }
 		public static float timeScale {
 			get { return s_TimeScale; }
 			set { if (value < 0f) throw new ArgumentException("Time.timeScale can't be negative"); s_TimeScale = value; }
 		}
 		public static int frameCount { get { return s_FrameCount; } }
-		public static int renderedFrameCount { get { return s_FrameCount; } }
 		// simulated: frames go by in fixed steps, so runs repeat exactly
 		public static float realtimeSinceStartup { get { return s_Unscaled; } }
 		public static float timeSinceLevelLoad { get { return s_Time - s_LevelLoadTime; } }
@@ -81,20 +75,11 @@ namespace UnityEngine
 		public static Vector3 insideUnitSphere {
 			get { Vector3 v; do { v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); } while (v.sqrMagnitude > 1f); return v; }
 		}
-		public static Vector2 insideUnitCircle {
-			get { Vector2 v; do { v = new Vector2(Range(-1f, 1f), Range(-1f, 1f)); } while (v.sqrMagnitude > 1f); return v; }
-		}
-		public static Vector3 onUnitSphere {
-			get { Vector3 v; do { v = insideUnitSphere; } while (v.sqrMagnitude < 1E-6f); return v.normalized; }
-		}
 		public static Quaternion rotation { get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); } }
-		public static Quaternion rotationUniform { get { return rotation; } }
-		public static Color ColorHSV() { return new Color(value, value, value, 1f); }
 	}
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
 		static void Write(string kind, object message)
 		{
 			string s = message == null ? "Null" : message.ToString();
@@ -142,7 +127,6 @@ namespace UnityEngine
 		MetroPlayerX86 = 18, MetroPlayerX64 = 19, MetroPlayerARM = 20, WP8Player = 21, BB10Player = 22
 	}
 	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-	public enum SystemLanguage { English = 10, Unknown = 42 }
 
 	public static class Application
 	{
@@ -151,25 +135,13 @@ namespace UnityEngine
 		public static bool quitRequested;
 		public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		public static SystemLanguage systemLanguage = SystemLanguage.English;
-		public static int targetFrameRate = -1;
-		public static bool runInBackground;
 		public static string lastOpenedURL;
 
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isWebPlayer { get { return false; } }
-		public static bool isMobilePlatform { get { return platform == RuntimePlatform.IPhonePlayer || platform == RuntimePlatform.Android; } }
-		public static bool isLoadingLevel { get { return Engine.s_PendingLevel != null; } }
 		public static string loadedLevelName { get { return s_LoadedLevelName; } }
 		public static int loadedLevel { get { return s_Levels.IndexOf(s_LoadedLevelName); } }
-		public static int levelCount { get { return s_Levels.Count; } }
-		public static string persistentDataPath { get { return PlayerPrefs.folder; } }
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
-		public static string temporaryCachePath { get { return System.IO.Path.GetTempPath(); } }
-		public static string streamingAssetsPath { get { return System.IO.Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
 		public static string version { get { return "1.0"; } }
-		public static string unityVersion { get { return "4.6.0f1"; } }
 
 		internal static void SetLoadedLevel(string name)
 		{
@@ -179,10 +151,8 @@ namespace UnityEngine
 
 		public static void LoadLevel(string name) { Engine.s_PendingLevel = name; }
 		public static void LoadLevel(int index) { if (index >= 0 && index < s_Levels.Count) LoadLevel(s_Levels[index]); else Debug.LogError("Level " + index + " couldn't be loaded"); }
-		public static AsyncOperation LoadLevelAsync(string name) { LoadLevel(name); return new AsyncOperation(); }
 		public static void Quit() { quitRequested = true; }
 		public static void OpenURL(string url) { lastOpenedURL = url; Debug.Log("OpenURL " + url); }
-		public static void CaptureScreenshot(string filename) { }
 	}
 
 	public struct Resolution
@@ -193,22 +163,14 @@ namespace UnityEngine
 		public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
 	}
 
-	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
-
 	public static class Screen
 	{
 		static int s_Width = 1024, s_Height = 768;
 		public static bool fullScreen;
 		public static float dpi = 96f;
-		public static bool showCursor = true;
-		public static bool lockCursor;
-		public static int sleepTimeout;
-		public static ScreenOrientation orientation = ScreenOrientation.Landscape;
-		public static bool autorotateToPortrait, autorotateToPortraitUpsideDown, autorotateToLandscapeLeft = true, autorotateToLandscapeRight = true;
 
 		public static int width { get { return s_Width; } }
 		public static int height { get { return s_Height; } }
-		public static Resolution currentResolution { get { Resolution r = new Resolution(); r.width = s_Width; r.height = s_Height; r.refreshRate = 60; return r; } }
 		public static Resolution[] resolutions {
 			get {
 				int[,] sizes = { { 800, 600 }, { 1024, 768 }, { 1280, 720 }, { 1280, 800 }, { 1366, 768 }, { 1600, 900 }, { 1920, 1080 } };
@@ -231,15 +193,10 @@ namespace UnityEngine
 		public static int antiAliasing;
 		public static float shadowDistance = 150f;
 		public static int vSyncCount = 1;
-		public static int masterTextureLimit;
-		public static int pixelLightCount = 4;
 		static int s_Level = 3;
 		public static string[] names { get { return new string[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" }; } }
-		public static int GetQualityLevel() { return s_Level; }
 		public static void SetQualityLevel(int index) { s_Level = index; }
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_Level = index; }
-		public static void IncreaseLevel() { s_Level = Math.Min(s_Level + 1, 5); }
-		public static void DecreaseLevel() { s_Level = Math.Max(s_Level - 1, 0); }
 	}
 
 	public enum FullScreenMovieControlMode { Full = 0, Minimal = 1, CancelOnInput = 2, Hidden = 3 }
@@ -253,7 +210,6 @@ namespace UnityEngine
 		public static bool PlayFullScreenMovie(string path, Color bgColor) { lastMovie = path; return true; }
 		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode) { lastMovie = path; return true; }
 		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode) { lastMovie = path; return true; }
-		public static void Vibrate() { }
 	}
 
 	public enum TouchScreenKeyboardType { Default = 0, ASCIICapable = 1, NumbersAndPunctuation = 2, URL = 3, NumberPad = 4, PhonePad = 5, NamePhonePad = 6, EmailAddress = 7 }
@@ -265,7 +221,6 @@ namespace UnityEngine
 		public bool done;
 		public bool wasCanceled;
 		public bool active;
-		public static bool hideInput;
 
 		public TouchScreenKeyboard(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline, bool secure, bool alert, string textPlaceholder)
 		{
