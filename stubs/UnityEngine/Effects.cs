@@ -5,26 +5,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum AudioRolloffMode { Logarithmic = 0, Linear = 1, Custom = 2 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-	public enum AnimationBlendMode { Blend = 0, Additive = 1 }
-	public enum AnimationCullingType { AlwaysAnimate = 0, BasedOnRenderers = 1 }
-	public enum ParticleSystemSimulationSpace { Local = 0, World = 1 }
 
 	public sealed class AudioClip : Object
 	{
 		public float length;
-		public int samples;
-		public int channels = 1;
-		public int frequency = 44100;
-		public bool isReadyToPlay { get { return true; } }
-	}
-
-	public sealed class AudioListener : Behaviour
-	{
-		public static float volume = 1f;
-		public static bool pause;
 	}
 
 	public sealed class AudioSource : Behaviour
@@ -33,18 +19,9 @@ namespace UnityEngine
 		public float volume = 1f;
 		public float pitch = 1f;
 		public bool loop;
-		public bool mute;
 		public bool playOnAwake = true;
-		public bool ignoreListenerVolume;
-		public bool bypassEffects;
 		public int priority = 128;
-		public float panLevel = 1f;
-		public float pan;
-		public float dopplerLevel = 1f;
-		public float spread;
-		public float minDistance = 1f;
 		public float maxDistance = 500f;
-		public AudioRolloffMode rolloffMode;
 		[NonSerialized] bool m_Playing;
 		[NonSerialized] bool m_Paused;
 		[NonSerialized] float m_Start;
@@ -61,7 +38,6 @@ namespace UnityEngine
 		public float time { get { return m_Playing ? Time.time - m_Start : 0f; } set { m_Start = Time.time - value; } }
 		public void Play() { m_Playing = true; m_Paused = false; m_Start = Time.time; lastPlayed = clip; }
 		public void Play(ulong delay) { Play(); }
-		public void PlayDelayed(float delay) { Play(); m_Start += delay; }
 		public void PlayOneShot(AudioClip clip) { lastPlayed = clip; }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { lastPlayed = clip; }
 		public void Stop() { m_Playing = false; m_Paused = false; }
@@ -73,12 +49,9 @@ namespace UnityEngine
 	public sealed class AnimationClip : Object
 	{
 		public float length;
-		public float frameRate = 60f;
 		public WrapMode wrapMode;
 		public Bounds localBounds;
 		public AnimationClip() { }
-		public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve) { }
-		public void ClearCurves() { }
 		public void AddEvent(AnimationEvent evt) { }
 	}
 
@@ -86,10 +59,6 @@ namespace UnityEngine
 	{
 		public string functionName;
 		public float time;
-		public float floatParameter;
-		public int intParameter;
-		public string stringParameter;
-		public Object objectReferenceParameter;
 	}
 
 	public sealed class AnimationState
@@ -103,10 +72,8 @@ namespace UnityEngine
 		public float speed = 1f;
 		public int layer;
 		public WrapMode wrapMode;
-		public AnimationBlendMode blendMode;
 		public void AddMixingTransform(Transform mix) { }
 		public void AddMixingTransform(Transform mix, bool recursive) { }
-		public void RemoveMixingTransform(Transform mix) { }
 		public float length { get { return clip != null ? clip.length : 0f; } }
 		public float time { get { return enabled ? (Time.time - m_Start) * speed : 0f; } set { m_Start = Time.time - (speed != 0f ? value / speed : 0f); } }
 		public float normalizedTime { get { return length > 0f ? time / length : 1f; } set { time = value * length; } }
@@ -125,11 +92,7 @@ namespace UnityEngine
 	{
 		[NonSerialized] List<AnimationState> m_States = new List<AnimationState>();
 		public AnimationClip clip;
-		public bool playAutomatically = true;
 		public WrapMode wrapMode;
-		public bool animatePhysics;
-		public bool animateOnlyIfVisible = true;
-		public AnimationCullingType cullingType;
 		public Bounds localBounds;
 
 		public AnimationState this[string name] { get { return State(name, false); } }
@@ -145,7 +108,6 @@ namespace UnityEngine
 			return st;
 		}
 		public IEnumerator GetEnumerator() { return m_States.ToArray().GetEnumerator(); }
-		public int GetClipCount() { return m_States.Count; }
 
 		public bool isPlaying { get { foreach (AnimationState s in m_States) if (s.Playing) return true; return false; } }
 		public bool IsPlaying(string name) { AnimationState s = State(name, false); return s != null && s.Playing; }
@@ -193,23 +155,6 @@ namespace UnityEngine
 		public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame, bool addLoopFrame) { AddClip(clip, newName); }
 		public void RemoveClip(string clipName) { m_States.RemoveAll(delegate(AnimationState s) { return s.name == clipName; }); }
 		public void RemoveClip(AnimationClip clip) { m_States.RemoveAll(delegate(AnimationState s) { return s.clip == clip; }); }
-		public AnimationClip GetClip(string name) { AnimationState s = State(name, false); return s != null ? s.clip : null; }
-		public void SyncLayer(int layer) { }
-	}
-
-	public class RuntimeAnimatorController : Object { }
-
-	public struct AnimatorStateInfo
-	{
-		internal int m_NameHash;
-		internal float m_NormalizedTime;
-		public int nameHash { get { return m_NameHash; } }
-		public float normalizedTime { get { return m_NormalizedTime; } }
-		public float length { get { return 0f; } }
-		public bool loop { get { return false; } }
-		public int tagHash { get { return 0; } }
-		public bool IsName(string name) { return Animator.StringToHash(name) == m_NameHash; }
-		public bool IsTag(string tag) { return false; }
 	}
 
 	// Mecanim: parameters and the state last asked to play; no state machine runs
@@ -218,43 +163,23 @@ namespace UnityEngine
 		Dictionary<string, object> m_Params = new Dictionary<string, object>();
 		Dictionary<int, float> m_LayerWeights = new Dictionary<int, float>();
 		[NonSerialized] string m_State = "";
-		[NonSerialized] float m_StateStart;
 		public float speed = 1f;
-		public bool applyRootMotion;
-		public RuntimeAnimatorController runtimeAnimatorController;
-		public AnimationCullingType cullingMode;
-		public int layerCount { get { return Math.Max(1, m_LayerWeights.Count); } }
 
 		T Get<T>(string name) { object v; return m_Params.TryGetValue(name, out v) && v is T ? (T)v : default(T); }
 		public void SetBool(string name, bool value) { m_Params[name] = value; }
-		public bool GetBool(string name) { return Get<bool>(name); }
 		public void SetFloat(string name, float value) { m_Params[name] = value; }
 		public void SetFloat(string name, float value, float dampTime, float deltaTime) { m_Params[name] = value; }
 		public float GetFloat(string name) { return Get<float>(name); }
 		public void SetInteger(string name, int value) { m_Params[name] = value; }
 		public int GetInteger(string name) { return Get<int>(name); }
-		public void SetTrigger(string name) { m_Params[name] = true; }
-		public void ResetTrigger(string name) { m_Params[name] = false; }
 		public void SetLayerWeight(int layerIndex, float weight) { m_LayerWeights[layerIndex] = weight; }
-		public float GetLayerWeight(int layerIndex) { float w; return m_LayerWeights.TryGetValue(layerIndex, out w) ? w : (layerIndex == 0 ? 1f : 0f); }
 		public void Play(string stateName) { Play(stateName, -1, 0f); }
 		public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
-		public void Play(string stateName, int layer, float normalizedTime) { m_State = stateName; m_StateStart = Time.time; }
+		public void Play(string stateName, int layer, float normalizedTime) { m_State = stateName; }
 		public void CrossFade(string stateName, float transitionDuration) { Play(stateName); }
 		public void CrossFade(string stateName, float transitionDuration, int layer) { Play(stateName, layer); }
 		public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) { Play(stateName, layer, normalizedTime); }
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-		{
-			AnimatorStateInfo i = new AnimatorStateInfo();
-			i.m_NameHash = StringToHash(m_State);
-			i.m_NormalizedTime = Time.time - m_StateStart;
-			return i;
-		}
-		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
-		public bool IsInTransition(int layerIndex) { return false; }
-		public void Rebind() { }
 		public void Update(float deltaTime) { }
-		public static int StringToHash(string name) { unchecked { int h = 17; foreach (char c in name ?? "") h = h * 31 + c; return h; } }
 	}
 
 	// keeps its play time: alive while playing and (looping or within duration + lifetime), and for a lifetime after Stop
@@ -274,20 +199,13 @@ namespace UnityEngine
 		}
 
 		public float startSize = 1f;
-		public float startSpeed = 5f;
 		public float startLifetime = 5f;
 		public float startRotation;
-		public float startDelay;
 		public Color startColor = Color.white;
-		public float emissionRate = 10f;
-		public bool enableEmission = true;
 		public bool loop = true;
 		public float playbackSpeed = 1f;
 		public float duration = 5f;
 		public bool playOnAwake = true;
-		public int maxParticles = 1000;
-		public float gravityModifier;
-		public ParticleSystemSimulationSpace simulationSpace;
 		public uint randomSeed;
 		[NonSerialized] int m_State = -1;      // -1 not yet started (plays on awake), 0 stopped, 1 playing, 2 paused, 3 stopping
 		[NonSerialized] float m_Start;
@@ -299,10 +217,7 @@ namespace UnityEngine
 
 		public float time { get { Begin(); return m_State == 1 ? (loop ? Elapsed % Math.Max(duration, 0.0001f) : Math.Min(Elapsed, duration)) : 0f; } set { m_Offset = value; m_Start = Time.time; } }
 		public bool isPlaying { get { Begin(); return m_State == 1 && (loop || Elapsed < duration); } }
-		public bool isStopped { get { Begin(); return !IsAlive(false) && m_State != 2; } }
 		public bool isPaused { get { Begin(); return m_State == 2; } }
-		public int particleCount { get { return IsAlive(false) && enableEmission ? Math.Min(maxParticles, Math.Max(1, (int)(emissionRate * Math.Min(startLifetime, 1f)))) : 0; } }
-		public int safeCollisionEventSize { get { return 0; } }
 
 		ParticleSystem[] Children(bool withChildren)
 		{
@@ -351,7 +266,6 @@ namespace UnityEngine
 		}
 		public void Emit(int count) { Begin(); }
 		public void Emit(Vector3 position, Vector3 velocity, float size, float lifetime, Color32 color) { Begin(); }
-		public int GetParticles(Particle[] particles) { return 0; }
 		public void SetParticles(Particle[] particles, int size) { }
 	}
 }

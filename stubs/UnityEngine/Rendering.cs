@@ -4,23 +4,15 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
 	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
 	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14 }
 	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7, DefaultHDR = 9 }
 	public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3 }
-	public enum LightShadows { None = 0, Hard = 1, Soft = 2 }
-	public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, UpperRight = 2, MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5, LowerLeft = 6, LowerCenter = 7, LowerRight = 8 }
 	public enum TextAlignment { Left = 0, Center = 1, Right = 2 }
-	public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
-	public enum SkinQuality { Auto = 0, Bone1 = 1, Bone2 = 2, Bone4 = 4 }
 
 	public sealed class Shader : Object
 	{
 		static Dictionary<string, Shader> s_Shaders = new Dictionary<string, Shader>();
-		static Dictionary<string, object> s_Globals = new Dictionary<string, object>();
-		public int maximumLOD = 600;
-		public static int globalMaximumLOD = 600;
 		public bool isSupported { get { return true; } }
 		public int renderQueue { get { return 2000; } }
 
@@ -32,13 +24,6 @@ namespace UnityEngine
 			if (!s_Shaders.TryGetValue(name, out s) || !s) { s = new Shader(); s.name = name; s_Shaders[name] = s; }
 			return s;
 		}
-		public static int PropertyToID(string name) { return name.GetHashCode(); }
-		public static void SetGlobalColor(string propertyName, Color color) { s_Globals[propertyName] = color; }
-		public static void SetGlobalFloat(string propertyName, float value) { s_Globals[propertyName] = value; }
-		public static void SetGlobalVector(string propertyName, Vector4 vec) { s_Globals[propertyName] = vec; }
-		public static void SetGlobalTexture(string propertyName, Texture tex) { s_Globals[propertyName] = tex; }
-		public static void SetGlobalMatrix(string propertyName, Matrix4x4 mat) { s_Globals[propertyName] = mat; }
-		public static void WarmupAllShaders() { }
 	}
 
 	public class Material : Object
@@ -46,7 +31,6 @@ namespace UnityEngine
 		Shader m_Shader;
 		Dictionary<string, object> m_Props = new Dictionary<string, object>();
 		public int renderQueue = -1;
-		public string[] shaderKeywords = new string[0];
 
 		public Material(Shader shader) { m_Shader = shader; m_Name = shader != null ? shader.name : ""; }
 		public Material(Material source)
@@ -69,9 +53,7 @@ namespace UnityEngine
 		public Shader shader { get { return m_Shader; } set { m_Shader = value; } }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
 		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
-		public int passCount { get { return 1; } }
 
 		T Get<T>(string name, T fallback) { object v; return m_Props.TryGetValue(name, out v) && v is T ? (T)v : fallback; }
 
@@ -82,20 +64,11 @@ namespace UnityEngine
 		public float GetFloat(string propertyName) { return Get(propertyName, 0f); }
 		public void SetInt(string propertyName, int value) { m_Props[propertyName] = (float)value; }
 		public int GetInt(string propertyName) { return (int)GetFloat(propertyName); }
-		public void SetVector(string propertyName, Vector4 vector) { m_Props[propertyName] = vector; }
-		public Vector4 GetVector(string propertyName) { return Get(propertyName, Vector4.zero); }
-		public void SetMatrix(string propertyName, Matrix4x4 matrix) { m_Props[propertyName] = matrix; }
-		public Matrix4x4 GetMatrix(string propertyName) { return Get(propertyName, Matrix4x4.identity); }
 		public void SetTexture(string propertyName, Texture texture) { m_Props[propertyName] = texture; }
 		public Texture GetTexture(string propertyName) { return Get<Texture>(propertyName, null); }
 		public void SetTextureOffset(string propertyName, Vector2 offset) { m_Props[propertyName + "_Offset"] = offset; }
-		public Vector2 GetTextureOffset(string propertyName) { return Get(propertyName + "_Offset", Vector2.zero); }
 		public void SetTextureScale(string propertyName, Vector2 scale) { m_Props[propertyName + "_Scale"] = scale; }
 		public Vector2 GetTextureScale(string propertyName) { return Get(propertyName + "_Scale", Vector2.one); }
-		public void CopyPropertiesFromMaterial(Material mat) { m_Props = new Dictionary<string, object>(mat.m_Props); }
-		public void EnableKeyword(string keyword) { }
-		public void DisableKeyword(string keyword) { }
-		public bool SetPass(int pass) { return true; }
 		public void Lerp(Material start, Material end, float t)
 		{
 			foreach (KeyValuePair<string, object> kv in end.m_Props) {
@@ -111,20 +84,15 @@ namespace UnityEngine
 	public class Texture : Object
 	{
 		internal int m_Width = 64, m_Height = 64;
-		public FilterMode filterMode = FilterMode.Bilinear;
 		public TextureWrapMode wrapMode;
-		public int anisoLevel = 1;
-		public float mipMapBias;
 		public virtual int width { get { return m_Width; } set { m_Width = value; } }
 		public virtual int height { get { return m_Height; } set { m_Height = value; } }
-		public Vector2 texelSize { get { return new Vector2(1f / width, 1f / height); } }
 	}
 
 	public sealed class Texture2D : Texture
 	{
 		Color[] m_Pixels;
 		public TextureFormat format = TextureFormat.RGBA32;
-		public int mipmapCount { get { return 1; } }
 
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height, format, mipmap, false) { }
@@ -142,16 +110,12 @@ namespace UnityEngine
 			return t;
 		}
 
-		public static Texture2D whiteTexture { get { Texture2D t = new Texture2D(4, 4); for (int i = 0; i < t.m_Pixels.Length; i++) t.m_Pixels[i] = Color.white; return t; } }
-		public static Texture2D blackTexture { get { Texture2D t = new Texture2D(4, 4); for (int i = 0; i < t.m_Pixels.Length; i++) t.m_Pixels[i] = Color.black; return t; } }
-
 		public Color GetPixel(int x, int y)
 		{
 			if (m_Pixels.Length == 0) return Color.clear;
 			x = Mathf.Clamp(x, 0, m_Width - 1); y = Mathf.Clamp(y, 0, m_Height - 1);
 			return m_Pixels[y * m_Width + x];
 		}
-		public Color GetPixelBilinear(float u, float v) { return GetPixel((int)(u * m_Width), (int)(v * m_Height)); }
 		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < m_Width && y < m_Height) m_Pixels[y * m_Width + x] = color; }
 		public Color[] GetPixels() { return GetPixels(0); }
 		public Color[] GetPixels(int miplevel) { return (Color[])m_Pixels.Clone(); }
@@ -161,24 +125,20 @@ namespace UnityEngine
 			for (int j = 0; j < blockHeight; j++) for (int i = 0; i < blockWidth; i++) r[j * blockWidth + i] = GetPixel(x + i, y + j);
 			return r;
 		}
-		public Color32[] GetPixels32() { Color32[] r = new Color32[m_Pixels.Length]; for (int i = 0; i < r.Length; i++) r[i] = m_Pixels[i]; return r; }
 		public void SetPixels(Color[] colors) { SetPixels(colors, 0); }
 		public void SetPixels(Color[] colors, int miplevel) { Array.Copy(colors, m_Pixels, Math.Min(colors.Length, m_Pixels.Length)); }
 		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
 		{
 			for (int j = 0; j < blockHeight; j++) for (int i = 0; i < blockWidth; i++) SetPixel(x + i, y + j, colors[j * blockWidth + i]);
 		}
-		public void SetPixels32(Color32[] colors) { for (int i = 0; i < colors.Length && i < m_Pixels.Length; i++) m_Pixels[i] = colors[i]; }
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 		public bool Resize(int width, int height) { m_Width = width; m_Height = height; m_Pixels = new Color[width * height]; return true; }
 		public bool Resize(int width, int height, TextureFormat format, bool hasMipMap) { this.format = format; return Resize(width, height); }
 		public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
-		public byte[] EncodeToPNG() { return new byte[0]; }
 		public void ReadPixels(Rect source, int destX, int destY) { }
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
-		public void Compress(bool highQuality) { }
 	}
 
 	public sealed class RenderTexture : Texture
@@ -186,33 +146,21 @@ namespace UnityEngine
 		public static RenderTexture active;
 		public int depth;
 		public RenderTextureFormat format;
-		public bool isPowerOfTwo;
 		public int antiAliasing = 1;
 		public RenderTexture(int width, int height, int depth) { m_Width = width; m_Height = height; this.depth = depth; }
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { this.format = format; }
 		public bool Create() { return true; }
 		public void Release() { }
-		public bool IsCreated() { return true; }
-		public void DiscardContents() { }
 		public static RenderTexture GetTemporary(int width, int height) { return new RenderTexture(width, height, 0); }
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return new RenderTexture(width, height, depthBuffer); }
-		public static void ReleaseTemporary(RenderTexture temp) { }
-	}
-
-	public struct BoneWeight
-	{
-		public float weight0, weight1, weight2, weight3;
-		public int boneIndex0, boneIndex1, boneIndex2, boneIndex3;
 	}
 
 	public sealed class Mesh : Object
 	{
 		Vector3[] m_Vertices = new Vector3[0];
 		Vector3[] m_Normals = new Vector3[0];
-		Vector4[] m_Tangents = new Vector4[0];
 		Vector2[] m_UV = new Vector2[0], m_UV2 = new Vector2[0];
 		Color[] m_Colors = new Color[0];
-		BoneWeight[] m_BoneWeights = new BoneWeight[0];
 		Matrix4x4[] m_Bindposes = new Matrix4x4[0];
 		List<int[]> m_SubMeshes = new List<int[]> { new int[0] };
 		Bounds m_Bounds;
@@ -229,8 +177,6 @@ namespace UnityEngine
 		static T[] Copy<T>(T[] a) { return a == null ? new T[0] : (T[])a.Clone(); }
 
 		public Vector3[] vertices { get { return Copy(m_Vertices); } set { m_Vertices = Copy(value); RecalculateBounds(); } }
-		public Vector3[] normals { get { return Copy(m_Normals); } set { m_Normals = Copy(value); } }
-		public Vector4[] tangents { get { return Copy(m_Tangents); } set { m_Tangents = Copy(value); } }
 		public Vector2[] uv { get { return Copy(m_UV); } set { m_UV = Copy(value); } }
 		public Vector2[] uv1 { get { return uv2; } set { uv2 = value; } }
 		public Vector2[] uv2 { get { return Copy(m_UV2); } set { m_UV2 = Copy(value); } }
@@ -239,28 +185,23 @@ namespace UnityEngine
 			get { Color32[] r = new Color32[m_Colors.Length]; for (int i = 0; i < r.Length; i++) r[i] = m_Colors[i]; return r; }
 			set { m_Colors = new Color[value == null ? 0 : value.Length]; for (int i = 0; i < m_Colors.Length; i++) m_Colors[i] = value[i]; }
 		}
-		public BoneWeight[] boneWeights { get { return Copy(m_BoneWeights); } set { m_BoneWeights = Copy(value); } }
 		public Matrix4x4[] bindposes { get { return Copy(m_Bindposes); } set { m_Bindposes = Copy(value); } }
 		public int[] triangles {
 			get { List<int> r = new List<int>(); foreach (int[] s in m_SubMeshes) r.AddRange(s); return r.ToArray(); }
 			set { m_SubMeshes = new List<int[]> { Copy(value) }; }
 		}
-		public int vertexCount { get { return m_Vertices.Length; } }
 		public int subMeshCount {
 			get { return m_SubMeshes.Count; }
 			set { while (m_SubMeshes.Count < value) m_SubMeshes.Add(new int[0]); while (m_SubMeshes.Count > value && m_SubMeshes.Count > 1) m_SubMeshes.RemoveAt(m_SubMeshes.Count - 1); }
 		}
 		public Bounds bounds { get { return m_Bounds; } set { m_Bounds = value; } }
-		public bool isReadable { get { return true; } }
 
 		public int[] GetTriangles(int submesh) { return Copy(m_SubMeshes[submesh]); }
-		public int[] GetIndices(int submesh) { return GetTriangles(submesh); }
-		public void SetTriangles(int[] triangles, int submesh) { subMeshCount = Math.Max(subMeshCount, submesh + 1); m_SubMeshes[submesh] = Copy(triangles); }
 		public void Clear() { Clear(true); }
 		public void Clear(bool keepVertexLayout)
 		{
-			m_Vertices = new Vector3[0]; m_Normals = new Vector3[0]; m_Tangents = new Vector4[0]; m_UV = new Vector2[0]; m_UV2 = new Vector2[0];
-			m_Colors = new Color[0]; m_BoneWeights = new BoneWeight[0]; m_SubMeshes = new List<int[]> { new int[0] }; m_Bounds = new Bounds();
+			m_Vertices = new Vector3[0]; m_Normals = new Vector3[0]; m_UV = new Vector2[0]; m_UV2 = new Vector2[0];
+			m_Colors = new Color[0]; m_SubMeshes = new List<int[]> { new int[0] }; m_Bounds = new Bounds();
 		}
 		public void RecalculateBounds()
 		{
@@ -281,8 +222,6 @@ namespace UnityEngine
 			for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
 			m_Normals = n;
 		}
-		public void Optimize() { }
-		public void MarkDynamic() { }
 		public void CombineMeshes(CombineInstance[] combine) { CombineMeshes(combine, true, true); }
 		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes) { CombineMeshes(combine, mergeSubMeshes, true); }
 		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices)
@@ -334,15 +273,7 @@ namespace UnityEngine
 		bool m_Enabled = true;
 		Material[] m_Materials = new Material[0];
 		[NonSerialized] bool m_Instanced;
-		public bool castShadows = true;
-		public bool receiveShadows = true;
 		public bool useLightProbes;
-		public Transform lightProbeAnchor;
-		public int lightmapIndex = -1;
-		public Vector4 lightmapTilingOffset;
-		public int sortingOrder;
-		public string sortingLayerName = "Default";
-		public int sortingLayerID;
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public bool isVisible { get { return m_Enabled && m_GameObject.IsLive; } }
@@ -391,59 +322,32 @@ namespace UnityEngine
 	public class SkinnedMeshRenderer : Renderer
 	{
 		public Transform[] bones = new Transform[0];
-		public Transform rootBone;
 		public Mesh sharedMesh;
 		public Bounds localBounds;
-		public SkinQuality quality;
-		public bool updateWhenOffscreen;
-		public bool skinNormals = true;
 		public override Bounds bounds { get { return Physics.WorldBounds(transform, localBounds.center, localBounds.size); } }
-		public void BakeMesh(Mesh mesh) { if (sharedMesh != null) { mesh.Clear(); mesh.vertices = sharedMesh.vertices; mesh.triangles = sharedMesh.triangles; mesh.uv = sharedMesh.uv; } }
 	}
 
 	public class LineRenderer : Renderer
 	{
 		Vector3[] m_Positions = new Vector3[0];
-		public bool useWorldSpace = true;
-		public float startWidth = 1f, endWidth = 1f;
 		public Color startColor = Color.white, endColor = Color.white;
-		public int positionCount { get { return m_Positions.Length; } set { SetVertexCount(value); } }
 		public void SetVertexCount(int count) { Array.Resize(ref m_Positions, Math.Max(0, count)); }
 		public void SetPosition(int index, Vector3 position) { if (index >= 0 && index < m_Positions.Length) m_Positions[index] = position; }
-		public Vector3 GetPosition(int index) { return m_Positions[index]; }
-		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
 		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
-	}
-
-	public class TrailRenderer : Renderer
-	{
-		public float time = 5f;
-		public float startWidth = 1f, endWidth = 1f;
-		public bool autodestruct;
 	}
 
 	public sealed class Font : Object
 	{
 		public Material material;
-		public string[] fontNames = new string[0];
 		public Font() { }
 		public Font(string name) { this.name = name; }
-		public bool HasCharacter(char c) { return true; }
 	}
 
 	public sealed class TextMesh : Component
 	{
 		public string text = "Hello World";
 		public Font font;
-		public int fontSize;
-		public FontStyle fontStyle;
-		public float offsetZ;
 		public TextAlignment alignment;
-		public TextAnchor anchor;
-		public float characterSize = 1f;
-		public float lineSpacing = 1f;
-		public float tabSize = 4f;
-		public bool richText = true;
 		public Color color = Color.white;
 	}
 
@@ -451,17 +355,9 @@ namespace UnityEngine
 	{
 		public LightType type = LightType.Point;
 		public Color color = Color.white;
-		public float intensity = 1f;
 		public float range = 10f;
-		public float spotAngle = 30f;
-		public LightShadows shadows;
-		public float shadowStrength = 1f;
 		public int cullingMask = -1;
-		public Texture cookie;
-		public Flare flare;
 	}
-
-	public sealed class Flare : Object { }
 
 	public sealed class Gizmos
 	{
@@ -473,9 +369,7 @@ namespace UnityEngine
 		public static void DrawSphere(Vector3 center, float radius) { }
 		public static void DrawWireSphere(Vector3 center, float radius) { }
 		public static void DrawCube(Vector3 center, Vector3 size) { }
-		public static void DrawWireCube(Vector3 center, Vector3 size) { }
 		public static void DrawIcon(Vector3 center, string name) { }
 		public static void DrawIcon(Vector3 center, string name, bool allowScaling) { }
-		public static void DrawFrustum(Vector3 center, float fov, float maxRange, float minRange, float aspect) { }
 	}
 }
