@@ -5,8 +5,6 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-	public enum RenderingPath { UsePlayerSettings = -1, VertexLit = 0, Forward = 1, DeferredLighting = 2 }
-	[Flags] public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2 }
 
 	public sealed class Camera : Behaviour
 	{
@@ -17,15 +15,8 @@ namespace UnityEngine
 		public float orthographicSize = 5f;
 		public float depth;
 		public int cullingMask = -1;
-		public int eventMask = -1;
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 		public RenderTexture targetTexture;
-		public bool useOcclusionCulling = true;
-		public bool hdr;
-		public RenderingPath renderingPath = RenderingPath.UsePlayerSettings;
-		public DepthTextureMode depthTextureMode;
-		public bool isOrthoGraphic { get { return orthographic; } set { orthographic = value; } }
 		Rect m_Rect = new Rect(0f, 0f, 1f, 1f);
 		float m_Aspect;
 		bool m_AspectSet;
@@ -46,8 +37,6 @@ namespace UnityEngine
 				m_Rect = new Rect(value.x / w, value.y / h, value.width / w, value.height / h);
 			}
 		}
-		public int pixelWidth { get { return (int)pixelRect.width; } }
-		public int pixelHeight { get { return (int)pixelRect.height; } }
 		public float aspect {
 			get {
 				if (m_AspectSet) return m_Aspect;
@@ -56,19 +45,7 @@ namespace UnityEngine
 			}
 			set { m_Aspect = value; m_AspectSet = true; }
 		}
-		public void ResetAspect() { m_AspectSet = false; }
 		public Vector3 velocity { get { return Vector3.zero; } }
-
-		public Matrix4x4 worldToCameraMatrix {
-			get { return Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse; }
-		}
-		public Matrix4x4 cameraToWorldMatrix { get { return worldToCameraMatrix.inverse; } }
-		public Matrix4x4 projectionMatrix {
-			get {
-				if (orthographic) return Matrix4x4.Ortho(-orthographicSize * aspect, orthographicSize * aspect, -orthographicSize, orthographicSize, nearClipPlane, farClipPlane);
-				return Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane);
-			}
-		}
 
 		// half extents of the view at distance z in front of the camera
 		void HalfSize(float z, out float hw, out float hh)
@@ -112,19 +89,6 @@ namespace UnityEngine
 		}
 		public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
 
-		public void Render() { }
-		public void RenderWithShader(Shader shader, string replacementTag) { }
-		public void SetReplacementShader(Shader shader, string replacementTag) { }
-		public void ResetReplacementShader() { }
-		public void CopyFrom(Camera other)
-		{
-			fieldOfView = other.fieldOfView; nearClipPlane = other.nearClipPlane; farClipPlane = other.farClipPlane;
-			orthographic = other.orthographic; orthographicSize = other.orthographicSize; depth = other.depth;
-			cullingMask = other.cullingMask; clearFlags = other.clearFlags; backgroundColor = other.backgroundColor;
-			m_Rect = other.m_Rect; targetTexture = other.targetTexture;
-			transform.position = other.transform.position; transform.rotation = other.transform.rotation;
-		}
-
 		// enabled cameras on active scene objects, by depth
 		public static Camera[] allCameras {
 			get {
@@ -137,7 +101,6 @@ namespace UnityEngine
 				return r.ToArray();
 			}
 		}
-		public static int allCamerasCount { get { return allCameras.Length; } }
 		public static Camera main {
 			get {
 				foreach (Object o in Engine.Live(typeof(Camera))) {

@@ -5,9 +5,6 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
-	public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
-	public enum RigidbodyInterpolation { None = 0, Interpolate = 1, Extrapolate = 2 }
-	public enum CollisionDetectionMode { Discrete = 0, Continuous = 1, ContinuousDynamic = 2 }
 	[Flags] public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
 
 	public struct RaycastHit
@@ -25,21 +22,12 @@ namespace UnityEngine
 		public Collider collider { get { return m_Collider; } }
 		public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
 		public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
-		public Vector3 barycentricCoordinate { get { return Vector3.zero; } }
-		public int triangleIndex { get { return -1; } }
-		public Vector2 textureCoord { get { return Vector2.zero; } }
-		public Vector2 textureCoord2 { get { return Vector2.zero; } }
-		public Vector2 lightmapCoord { get { return Vector2.zero; } }
 	}
 
 	public static class Physics
 	{
-		public const int IgnoreRaycastLayer = 4;
 		public const int DefaultRaycastLayers = -5;
-		public const int AllLayers = -1;
-		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 		public static bool raycastsHitTriggers = true;
-		public static float minPenetrationForPenalty = 0.05f;
 		public static void IgnoreCollision(Collider collider1, Collider collider2) { }
 		public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore) { }
 		public static void IgnoreLayerCollision(int layer1, int layer2) { }
@@ -148,17 +136,6 @@ namespace UnityEngine
 		{
 			return Cast(origin, direction, radius, distance, layerMask).ToArray();
 		}
-		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
-		{
-			List<Collider> r = new List<Collider>();
-			foreach (Collider c in Colliders(layerMask)) if (c.bounds.SqrDistance(position) <= radius * radius) r.Add(c);
-			return r.ToArray();
-		}
-		public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers)
-		{
-			foreach (Collider c in Colliders(layerMask)) if (c.bounds.SqrDistance(position) <= radius * radius) return true;
-			return false;
-		}
 
 		internal static Bounds WorldBounds(Transform t, Vector3 center, Vector3 size)
 		{
@@ -173,7 +150,6 @@ namespace UnityEngine
 
 	public class PhysicMaterial : Object
 	{
-		public float dynamicFriction = 0.6f, staticFriction = 0.6f, bounciness;
 		public PhysicMaterial() { }
 		public PhysicMaterial(string name) { this.name = name; }
 	}
@@ -187,7 +163,6 @@ namespace UnityEngine
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public Rigidbody attachedRigidbody { get { return m_GameObject.GetComponentInParent<Rigidbody>(); } }
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
-		public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
 		{
 			Bounds b = bounds;
@@ -209,61 +184,14 @@ namespace UnityEngine
 		public override Bounds bounds { get { return Physics.WorldBounds(transform, center, size); } }
 	}
 
-	public class SphereCollider : Collider
-	{
-		public Vector3 center = Vector3.zero;
-		public float radius = 0.5f;
-		public override Bounds bounds {
-			get {
-				Vector3 s = transform.lossyScale;
-				float r = radius * Mathf.Max(Math.Abs(s.x), Mathf.Max(Math.Abs(s.y), Math.Abs(s.z)));
-				return new Bounds(transform.TransformPoint(center), new Vector3(r, r, r) * 2f);
-			}
-		}
-	}
-
-	public class CapsuleCollider : Collider
-	{
-		public Vector3 center = Vector3.zero;
-		public float radius = 0.5f;
-		public float height = 2f;
-		public int direction = 1;
-		public override Bounds bounds {
-			get {
-				Vector3 size = new Vector3(radius * 2f, radius * 2f, radius * 2f);
-				size[Mathf.Clamp(direction, 0, 2)] = Mathf.Max(height, radius * 2f);
-				return Physics.WorldBounds(transform, center, size);
-			}
-		}
-	}
-
-	public class MeshCollider : Collider
-	{
-		public Mesh sharedMesh;
-		public bool convex;
-		public bool smoothSphereCollisions;
-		public override Bounds bounds {
-			get {
-				if (sharedMesh != null) { Bounds m = sharedMesh.bounds; return Physics.WorldBounds(transform, m.center, m.size); }
-				Renderer r = GetComponent<Renderer>();
-				if (r != null) return r.bounds;
-				return Physics.WorldBounds(transform, Vector3.zero, Vector3.one);
-			}
-		}
-	}
-
 	public class CharacterController : Collider
 	{
 		public Vector3 center = Vector3.zero;
 		public float radius = 0.5f;
 		public float height = 2f;
-		public float slopeLimit = 45f;
-		public float stepOffset = 0.3f;
 		public bool detectCollisions = true;
 		Vector3 m_Velocity;
 		public Vector3 velocity { get { return m_Velocity; } }
-		public bool isGrounded { get { return true; } }
-		public CollisionFlags collisionFlags { get { return CollisionFlags.None; } }
 		public override Bounds bounds {
 			get { return Physics.WorldBounds(transform, center, new Vector3(radius * 2f, Mathf.Max(height, radius * 2f), radius * 2f)); }
 		}
@@ -274,12 +202,6 @@ namespace UnityEngine
 			m_Velocity = Time.deltaTime > 0f ? motion / Time.deltaTime : Vector3.zero;
 			return CollisionFlags.None;
 		}
-		public bool SimpleMove(Vector3 speed)
-		{
-			speed.y = 0f;
-			Move(speed * Time.deltaTime);
-			return true;
-		}
 	}
 
 	// holds what scripts set; forces change the velocity, nothing is simulated
@@ -289,23 +211,13 @@ namespace UnityEngine
 		public Vector3 angularVelocity;
 		public float mass = 1f;
 		public float drag;
-		public float angularDrag = 0.05f;
 		public bool useGravity = true;
 		public bool isKinematic;
-		public bool freezeRotation;
 		public bool detectCollisions = true;
-		public RigidbodyConstraints constraints;
-		public RigidbodyInterpolation interpolation;
-		public CollisionDetectionMode collisionDetectionMode;
-		public Vector3 centerOfMass;
-		public float maxAngularVelocity = 7f;
-		public float sleepVelocity = 0.14f;
 		bool m_Sleeping;
 
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-		public void MovePosition(Vector3 position) { transform.position = position; }
-		public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
 		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z), ForceMode.Force); }
 		public void AddForce(float x, float y, float z, ForceMode mode) { AddForce(new Vector3(x, y, z), mode); }
@@ -324,7 +236,6 @@ namespace UnityEngine
 		public void AddRelativeForce(Vector3 force, ForceMode mode) { AddForce(transform.TransformDirection(force), mode); }
 		public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
 		public void AddTorque(Vector3 torque, ForceMode mode) { if (!isKinematic) angularVelocity += mode == ForceMode.Force ? torque / mass * Time.fixedDeltaTime : torque; }
-		public void AddRelativeTorque(Vector3 torque) { AddTorque(transform.TransformDirection(torque)); }
 		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius) { AddExplosionForce(explosionForce, explosionPosition, explosionRadius, 0f, ForceMode.Force); }
 		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier) { AddExplosionForce(explosionForce, explosionPosition, explosionRadius, upwardsModifier, ForceMode.Force); }
 		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier, ForceMode mode)
@@ -337,6 +248,5 @@ namespace UnityEngine
 		}
 		public void Sleep() { m_Sleeping = true; velocity = Vector3.zero; angularVelocity = Vector3.zero; }
 		public void WakeUp() { m_Sleeping = false; }
-		public bool IsSleeping() { return m_Sleeping; }
 	}
 }

@@ -104,7 +104,7 @@ namespace UnityEngine
 			Type setupType = FindType("Scene_" + name);
 			MethodInfo setup = setupType != null ? setupType.GetMethod("Setup", BindingFlags.Public | BindingFlags.Static, null, Type.EmptyTypes, null) : null;
 			if (setup == null) throw new ArgumentException("No scene named " + name + " (no type Scene_" + name + " with a static Setup())");
-			foreach (GameObject go in RootObjects(false)) if (!go.m_DontDestroy && (go.hideFlags & HideFlags.DontSave) == 0) DestroyNow(go);
+			foreach (GameObject go in RootObjects(false)) if (!go.m_DontDestroy) DestroyNow(go);
 			Application.SetLoadedLevel(name);
 			Time.s_LevelLoadTime = Time.time;
 			s_Suspend++;
