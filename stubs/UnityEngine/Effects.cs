@@ -20,7 +20,6 @@ namespace UnityEngine
 		public float pitch = 1f;
 		public bool loop;
 		public bool playOnAwake = true;
-		public int priority = 128;
 		public float maxDistance = 500f;
 		[NonSerialized] bool m_Playing;
 		[NonSerialized] bool m_Paused;

@@ -1,4 +1,4 @@
-// Stands in for part of Unity's UnityEngine: Input (fed by the host), KeyCode and Touch.
+// Stands in for part of Unity's UnityEngine: Input (fed by the host) and KeyCode.
 using System;
 using System.Collections.Generic;
 
@@ -25,33 +25,14 @@ namespace UnityEngine
 		JoystickButton6 = 336, JoystickButton7 = 337, JoystickButton8 = 338, JoystickButton9 = 339
 	}
 
-	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
-
-	public struct Touch
-	{
-		public int fingerId;
-		public Vector2 position;
-		public Vector2 deltaPosition;
-		public float deltaTime;
-		public int tapCount;
-		public TouchPhase phase;
-	}
-
 	public static class Input
 	{
 		// what the host has fed in, and the edges since the last frame
 		static HashSet<KeyCode> s_Held = new HashSet<KeyCode>(), s_PressedSince = new HashSet<KeyCode>(), s_ReleasedSince = new HashSet<KeyCode>();
 		static HashSet<KeyCode> s_Down = new HashSet<KeyCode>(), s_Up = new HashSet<KeyCode>();
-		static HashSet<string> s_Buttons = new HashSet<string>(), s_ButtonPressedSince = new HashSet<string>(), s_ButtonReleasedSince = new HashSet<string>();
-		static HashSet<string> s_ButtonDown = new HashSet<string>(), s_ButtonUp = new HashSet<string>();
 		static Dictionary<string, float> s_Axes = new Dictionary<string, float>();
 		static Vector3 s_Mouse, s_LastMouse, s_MouseDelta;
 		static string s_PendingString = "", s_InputString = "";
-		public static bool multiTouchEnabled = true;
-		public static bool simulateMouseWithTouches = true;
-		public static bool imeIsSelected;
-		public static string compositionString { get { return ""; } }
-		public static Vector2 compositionCursorPos;
 
 		// ---- the host's feed (contract) ----
 		public static void SetMousePosition(Vector3 position) { s_Mouse = position; }
@@ -62,19 +43,12 @@ namespace UnityEngine
 			if (!down && s_Held.Remove(key)) s_ReleasedSince.Add(key);
 		}
 		public static void SetAxis(string axisName, float value) { s_Axes[axisName] = value; }
-		public static void SetButton(string buttonName, bool down)
-		{
-			if (down && s_Buttons.Add(buttonName)) s_ButtonPressedSince.Add(buttonName);
-			if (!down && s_Buttons.Remove(buttonName)) s_ButtonReleasedSince.Add(buttonName);
-		}
 		public static void SetInputString(string text) { s_PendingString += text ?? ""; }
 
 		internal static void BeginFrame()
 		{
 			Swap(s_Down, s_PressedSince);
 			Swap(s_Up, s_ReleasedSince);
-			s_ButtonDown.Clear(); s_ButtonDown.UnionWith(s_ButtonPressedSince); s_ButtonPressedSince.Clear();
-			s_ButtonUp.Clear(); s_ButtonUp.UnionWith(s_ButtonReleasedSince); s_ButtonReleasedSince.Clear();
 			s_InputString = s_PendingString;
 			s_PendingString = "";
 			s_MouseDelta = s_Mouse - s_LastMouse;
@@ -85,7 +59,6 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			s_Held.Clear(); s_PressedSince.Clear(); s_ReleasedSince.Clear(); s_Down.Clear(); s_Up.Clear();
-			s_Buttons.Clear(); s_ButtonPressedSince.Clear(); s_ButtonReleasedSince.Clear(); s_ButtonDown.Clear(); s_ButtonUp.Clear();
 			s_Axes.Clear();
 			s_Mouse = s_LastMouse = s_MouseDelta = Vector3.zero;
 			s_PendingString = s_InputString = "";
@@ -93,14 +66,9 @@ namespace UnityEngine
 
 		// ---- Unity's API ----
 		public static Vector3 mousePosition { get { return s_Mouse; } }
-		public static bool mousePresent { get { return true; } }
 		public static string inputString { get { return s_InputString; } }
-		public static bool anyKey { get { return s_Held.Count > 0 || s_Buttons.Count > 0; } }
-		public static bool anyKeyDown { get { return s_Down.Count > 0 || s_ButtonDown.Count > 0; } }
+		public static bool anyKeyDown { get { return s_Down.Count > 0; } }
 		public static int touchCount { get { return 0; } }
-		public static Touch[] touches { get { return new Touch[0]; } }
-		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
-		public static Vector3 acceleration { get { return Vector3.zero; } }
 
 		public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
@@ -113,7 +81,7 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 
-		// buttons: what the host set, and Unity's default bindings of the fire buttons
+		// buttons: Unity's default bindings of the fire buttons
 		static KeyCode[] DefaultKeys(string button)
 		{
 			switch (button) {
@@ -128,19 +96,16 @@ namespace UnityEngine
 		}
 		public static bool GetButton(string buttonName)
 		{
-			if (s_Buttons.Contains(buttonName)) return true;
 			foreach (KeyCode k in DefaultKeys(buttonName)) if (GetKey(k)) return true;
 			return false;
 		}
 		public static bool GetButtonDown(string buttonName)
 		{
-			if (s_ButtonDown.Contains(buttonName)) return true;
 			foreach (KeyCode k in DefaultKeys(buttonName)) if (GetKeyDown(k)) return true;
 			return false;
 		}
 		public static bool GetButtonUp(string buttonName)
 		{
-			if (s_ButtonUp.Contains(buttonName)) return true;
 			foreach (KeyCode k in DefaultKeys(buttonName)) if (GetKeyUp(k)) return true;
 			return false;
 		}
@@ -159,7 +124,6 @@ namespace UnityEngine
 			return 0f;
 		}
 		public static float GetAxis(string axisName) { return GetAxisRaw(axisName); }
-		public static void ResetInputAxes() { s_Axes.Clear(); }
 
 		// Unity's key names: "a", "1", "[1]", "space", "left shift", "up", "f1", "mouse 0" ...
 		public static KeyCode KeyFromName(string name)

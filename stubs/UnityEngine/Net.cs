@@ -42,7 +42,6 @@ namespace UnityEngine
 		{
 			public byte[] bytes = new byte[0];
 			public string error;
-			public Dictionary<string, string> headers = new Dictionary<string, string>();
 		}
 
 		public WWW(string url) : this(url, (byte[])null, null) { }
@@ -77,8 +76,6 @@ namespace UnityEngine
 					}
 				using (HttpResponseMessage resp = await s_Client.SendAsync(req).ConfigureAwait(false)) {
 					r.bytes = await resp.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-					foreach (KeyValuePair<string, IEnumerable<string>> h in resp.Headers) r.headers[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-					foreach (KeyValuePair<string, IEnumerable<string>> h in resp.Content.Headers) r.headers[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
 					if (!resp.IsSuccessStatusCode) r.error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
 				}
 			} catch (Exception e) {
@@ -92,16 +89,11 @@ namespace UnityEngine
 		public string url { get { return m_Url; } }
 		public bool isDone { get { return m_Task.IsCompleted; } }
 		public float progress { get { return isDone ? 1f : 0f; } }
-		public float uploadProgress { get { return isDone ? 1f : 0f; } }
 		public string error { get { Result r = Done; return r != null ? r.error : null; } }
 		public byte[] bytes { get { Result r = Done; return r != null ? r.bytes : new byte[0]; } }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
 		public int size { get { return bytes.Length; } }
-		public Dictionary<string, string> responseHeaders { get { Result r = Done; return r != null ? r.headers : new Dictionary<string, string>(); } }
 		public Texture2D texture { get { Texture2D t = new Texture2D(2, 2); t.LoadImage(bytes); return t; } }
-		public AudioClip audioClip { get { return new AudioClip(); } }
-		public AudioClip GetAudioClip(bool threeD) { return new AudioClip(); }
-		public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(bytes); }
 		public void Dispose() { }
 
 		public static string EscapeURL(string s) { return EscapeURL(s, Encoding.UTF8); }

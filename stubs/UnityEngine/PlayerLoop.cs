@@ -26,17 +26,8 @@ namespace UnityEngine
 		internal int m_Kind;            // what it waits for: see Engine.Wait*
 		internal int m_Frame;           // frame of its last yield
 		internal float m_Until;         // WaitForSeconds: Time.time to resume at
-		internal object m_On;           // WWW / AsyncOperation / Coroutine waited on
+		internal object m_On;           // WWW / Coroutine waited on
 		internal List<Coroutine> m_Waiters;
-	}
-
-	public class AsyncOperation : YieldInstruction
-	{
-		internal bool m_Done = true;
-		public bool isDone { get { return m_Done; } }
-		public float progress { get { return m_Done ? 1f : 0f; } }
-		public int priority;
-		public bool allowSceneActivation = true;
 	}
 
 	public static class Engine
@@ -639,7 +630,7 @@ namespace UnityEngine
 					child.m_Waiters.Add(c);
 				}
 			}
-			else if (y is WWW || y is AsyncOperation) { c.m_Kind = WaitDone; c.m_On = y; }
+			else if (y is WWW) { c.m_Kind = WaitDone; c.m_On = y; }
 			else c.m_Kind = WaitFrame;
 		}
 
@@ -661,7 +652,7 @@ namespace UnityEngine
 					if (c.m_Frame >= Time.frameCount) continue;
 					if (c.m_Kind == WaitFrame) go = true;
 					else if (c.m_Kind == WaitTime) go = Time.time >= c.m_Until;
-					else if (c.m_Kind == WaitDone) go = c.m_On is WWW ? ((WWW)c.m_On).isDone : ((AsyncOperation)c.m_On).isDone;
+					else if (c.m_Kind == WaitDone) go = ((WWW)c.m_On).isDone;
 				} else if (c.m_Kind == phase) go = true;
 				if (go) Step(c);
 			}

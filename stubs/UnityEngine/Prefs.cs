@@ -88,8 +88,6 @@ namespace UnityEngine
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { object v; return Values().TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
 		public static bool HasKey(string key) { return Values().ContainsKey(key); }
-		public static void DeleteKey(string key) { if (Values().Remove(key)) Write(); }
-		public static void DeleteAll() { Values().Clear(); Write(); }
 		public static void Save() { Values(); Write(); }
 	}
 }

@@ -108,8 +108,5 @@ namespace UnityEngine
 			for (int i = 0; i < all.Length; i++) r[i] = (T)all[i];
 			return r;
 		}
-		public static void UnloadAsset(Object assetToUnload) { }
-		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
-		public static Object[] FindObjectsOfTypeAll(Type type) { return Engine.FindObjectsOfType(type); }
 	}
 }
