@@ -14,11 +14,6 @@ namespace UnityEngine
 		public MissingReferenceException() { }
 		public MissingReferenceException(string message) : base(message) { }
 	}
-	public class MissingComponentException : Exception
-	{
-		public MissingComponentException() { }
-		public MissingComponentException(string message) : base(message) { }
-	}
 
 	public static class Time
 	{

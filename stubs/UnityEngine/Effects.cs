@@ -51,13 +51,6 @@ namespace UnityEngine
 		public WrapMode wrapMode;
 		public Bounds localBounds;
 		public AnimationClip() { }
-		public void AddEvent(AnimationEvent evt) { }
-	}
-
-	public sealed class AnimationEvent
-	{
-		public string functionName;
-		public float time;
 	}
 
 	public sealed class AnimationState

@@ -1,4 +1,4 @@
-// Stands in for part of Unity's UnityEngine: WWW (real HTTP GET/POST through HttpClient; file:// URLs read the file) and WWWForm.
+// Stands in for part of Unity's UnityEngine: WWW (real HTTP GET/POST through HttpClient; file:// URLs read the file).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -8,29 +8,6 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public sealed class WWWForm
-	{
-		List<KeyValuePair<string, string>> m_Fields = new List<KeyValuePair<string, string>>();
-		public Dictionary<string, string> headers {
-			get { Dictionary<string, string> h = new Dictionary<string, string>(); h["Content-Type"] = "application/x-www-form-urlencoded"; return h; }
-		}
-		public void AddField(string fieldName, string value) { m_Fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-		public void AddBinaryData(string fieldName, byte[] contents) { AddField(fieldName, Convert.ToBase64String(contents)); }
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName) { AddBinaryData(fieldName, contents); }
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType) { AddBinaryData(fieldName, contents); }
-		public byte[] data {
-			get {
-				StringBuilder sb = new StringBuilder();
-				foreach (KeyValuePair<string, string> f in m_Fields) {
-					if (sb.Length > 0) sb.Append('&');
-					sb.Append(WWW.EscapeURL(f.Key)).Append('=').Append(WWW.EscapeURL(f.Value));
-				}
-				return Encoding.UTF8.GetBytes(sb.ToString());
-			}
-		}
-	}
-
 	public sealed class WWW : IDisposable
 	{
 		static HttpClient s_Client;
@@ -45,7 +22,6 @@ namespace UnityEngine
 		}
 
 		public WWW(string url) : this(url, (byte[])null, null) { }
-		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
 		public WWW(string url, byte[] postData) : this(url, postData, null) { }
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{

@@ -7,11 +7,6 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public class PlayerPrefsException : Exception
-	{
-		public PlayerPrefsException(string error) : base(error) { }
-	}
-
 	public sealed class PlayerPrefs
 	{
 		static string s_Folder;
