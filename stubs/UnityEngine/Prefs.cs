@@ -7,11 +7,6 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public class PlayerPrefsException : Exception
-	{
-		public PlayerPrefsException(string error) : base(error) { }
-	}
-
 	public sealed class PlayerPrefs
 	{
 		static string s_Folder;
@@ -88,8 +83,6 @@ namespace UnityEngine
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { object v; return Values().TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
 		public static bool HasKey(string key) { return Values().ContainsKey(key); }
-		public static void DeleteKey(string key) { if (Values().Remove(key)) Write(); }
-		public static void DeleteAll() { Values().Clear(); Write(); }
 		public static void Save() { Values(); Write(); }
 	}
 }
