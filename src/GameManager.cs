@@ -126,6 +126,11 @@ public class GameManager : MonoBehaviour {
 		m = this;
 		Room.allRooms = null;
 		SaveGame.Init();
+		//the mission played is the save's active one (the report's NEXT MISSION too), in its own mode
+		MetroSaveDataMissions save = MetroData.Instance != null && !PlayerValues.tutorialMode ? MetroData.Instance.CreateMissionObject() : null;
+		if (save != null && !string.IsNullOrEmpty(save.activeMissionName) && save.currentMission() != null) {
+			currGameMode = save.currentMission().missionType;
+		}
 		revealedRooms = new List<Room>();
 		knownWedges = new List<GridCell>();
 		bombs = new List<Bomb>();
@@ -1100,7 +1105,7 @@ public class GameManager : MonoBehaviour {
 			return;
 		}
 		timeForBombsToGoOff -= GameRecording.recordingDeltaTime;
-		if (timeForBombsToGoOff <= 0) {
+		if (timeForBombsToGoOff < GameRecording.recordingDeltaTime / 2) {	//up to the float drift of the ticks taken off it
 			timeForBombsToGoOff = 0;
 			foreach (Bomb bomb in bombs) {
 				if (bomb.isntDefused()) {

@@ -95,7 +95,7 @@ public class NGUI_TacOverlay : MonoBehaviour {
 			}
 		}
 		if (bombTimeText != null && gm.doingBombDefusal()) {
-			bombTimeText.text = Mathf.CeilToInt(gm.timeForBombsToGoOff).ToString();
+			bombTimeText.text = Mathf.CeilToInt(gm.timeForBombsToGoOff - GameRecording.recordingDeltaTime / 2).ToString();	//whole seconds, up to the float drift of the ticks
 		}
 		if (funFinger != null && funFinger.activeSelf && currentlyFlashingSoldierMug >= 0 && currentlyFlashingSoldierMug < squadTabs.Length) {
 			funFinger.transform.position = squadTabs[currentlyFlashingSoldierMug].transform.position;

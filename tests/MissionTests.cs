@@ -227,6 +227,40 @@ public class MissionTests : GameTest
 	}
 
 	[Fact]
+	public void TheBomb_GoesOffAtTheEndOfTheTurnItsTimeRunsOutIn()
+	{
+		BootMission(GameManager.GameMode.BombDefusal);
+		ToFirstPlan();
+		gm.timeForBombsToGoOff = gm.levelManager.easyBombTimeLimit;	// 30 s: six turns
+		for (int turn = 1; turn < 6; turn++) {
+			Do("click BreachButton", "wait 8");
+		}
+		Assert.Contains("label BombTime: 5", Do("show"));
+		Do("click BreachButton", "wait 12");
+		Assert.Equal(Bomb.BombState.exploded, gm.bombs[0].myState);
+		Assert.Contains("label Phase: FAILURE", Do("show"));
+	}
+
+	[Fact]
+	public void TheSavesActiveMission_IsPlayedInItsMode_AndItsWinRatedForIt()
+	{
+		// as the report's NEXT MISSION leaves it after Clear the Floor: the bomb mission active, the hunt's mode kept
+		MetroSaveDataMissions save = Catalogue.Build().CreateMissionObject();
+		save.activeMissionCategory = Catalogue.missionList;
+		save.activeMissionName = "OfficeMission2";
+		save.Save();
+		BootMission(GameManager.GameMode.TerroristHunt);
+		Assert.Contains("label PopupTitle: WELCOME TO BOMB DEFUSAL", Do("key Space", "show"));
+		Do("click PopupOkButton", "click DoorButton,0", "click SoldierSlot,0", "click SoldierSlot,1", "click SoldierSlot,2", "click SoldierSlot,3", "click BreachButton");
+		gm.bombs[0].becomeDefused(gm.playerCharacters[0]);
+		Do("click BreachButton", "wait 12");
+		Assert.True(AfterActionReport.eMissionSuccess);
+		save = MetroData.Instance.CreateMissionObject();
+		Assert.True(save.GetRating(Catalogue.missionList, "OfficeMission2", 2) > 0);
+		Assert.Equal(0, save.GetRating(Catalogue.missionList, "OfficeMission1", 2));
+	}
+
+	[Fact]
 	public void BombWave_CallsAsManyWaitingEnemiesAsTheDifficultySays()
 	{
 		BootMission(GameManager.GameMode.BombDefusal);
