@@ -9,7 +9,7 @@ using System.Collections.Generic;
 public static class Scene_CustomLevel
 {
 	public const string shippedLevel = "CustomLevels/Compound.bncmap";
-	public static readonly string[] enemyTypes = {"Insurgent"};
+	public static readonly string[] enemyTypes = {"Insurgent", "Zombie"};
 
 	const int uiLayer = 5;
 	const float px = 2f / 1080f;	// one virtual pixel in world units
@@ -157,6 +157,11 @@ public class CustomLevelMission : MonoBehaviour
 	{
 		CustomLevelManager clm = CustomLevelManager.clm;
 		LevelManager level = MissionLevel.levelManager;
+		// a terrorist hunt that is no catalogue mission: its result is rated for none, and its report leads back to the menu
+		GameManager.currGameMode = GameManager.GameMode.TerroristHunt;
+		MetroSaveDataMissions missions = MetroData.Instance.CreateMissionObject();
+		missions.activeMissionName = string.Empty;
+		missions.Save();
 		MissionLevel.AddRoom("Level", 0, 0, clm.width - 1, clm.height - 1, MissionLevel.Around(clm.width, clm.height, clm.levelCells));
 
 		foreach (CustomInsertionPoint ip in clm.insertionPoints) {

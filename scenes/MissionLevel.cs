@@ -441,14 +441,15 @@ public static class MissionLevel
 		return pc;
 	}
 
-	// an enemy prefab
+	// an enemy prefab; by the name Zombie a Zombie (a custom level's enemy type)
 	public static EnemyCharacter EnemyPrefab(string name)
 	{
 		GameObject asset = Engine.NewAsset(name);
 		asset.layer = 11;
 		CharacterParts(asset);
-		EnemyCharacter ec = asset.AddComponent<EnemyCharacter>();
+		EnemyCharacter ec = name == "Zombie" ? asset.AddComponent<Zombie>() : asset.AddComponent<EnemyCharacter>();
 		Catalogue.Serialized(ec);
+		if (ec is Zombie) ((Zombie)ec).memoryPrefs = new Zombie.MemoryPreferences();
 		ec.myAlignment = Character.alignment.enemy;
 		ec.voiceType = "Enemy";
 		ec.maxHealth = Statistics.HealthByRating(new CharacterInfo(name, string.Empty).health.rating);	// his info's ratings, as he makes it on waking

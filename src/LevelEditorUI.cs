@@ -97,6 +97,9 @@ public class LevelEditorUI : MonoBehaviour {
 	}
 
 	void OnSave() {
+		if (NoInsertionPoint()) {
+			return;
+		}
 		clm.SaveLevel();
 		CustomLevelManager.customLevelName = savedLevelName;
 		note = "saved " + savedLevelName;
@@ -107,12 +110,29 @@ public class LevelEditorUI : MonoBehaviour {
 		Open(true, false);
 	}
 
+	//the level saved here, in this run or an earlier one; the one opened otherwise
 	void OnLoad() {
+		if (PizzaPrefs.LoadCustomLevel(savedLevelName) != null) {
+			CustomLevelManager.customLevelName = savedLevelName;
+		}
 		Open(false, false);
 	}
 
 	void OnPlay() {
+		if (NoInsertionPoint()) {
+			return;
+		}
 		Open(false, true);
+	}
+
+	//the squad comes in by an insertion point: a level without one is neither saved nor played
+	bool NoInsertionPoint() {
+		if (clm.insertionPoints.Count > 0) {
+			return false;
+		}
+		note = "place an insertion point first";
+		ShowInfo();
+		return true;
 	}
 
 	void Open(bool blank, bool play) {

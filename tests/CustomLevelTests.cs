@@ -97,6 +97,60 @@ public class CustomLevelTests : GameTest
 	}
 
 	[Fact]
+	public void Load_OpensTheLevelSavedInAnEarlierRun()
+	{
+		Open(false, false);
+		Do("click Block (7,8)", "click Insurgent", "click Save");
+		CustomLevelManager.customLevelName = null;	// a new launch on the same prefs folder
+		Open(false, false);
+		Assert.Contains("enemies 2, insertion points 1", Do("click Load", "show"));
+	}
+
+	[Fact]
+	public void ALevelWithoutAnInsertionPoint_IsNeitherSavedNorPlayed()
+	{
+		Open(true, false);
+		Assert.Contains("insertion points 0, selected 0: place an insertion point first", Do("click Save", "click Play", "show"));
+		Assert.False(File.Exists(Path.Combine(saveFolder, "craptest.bncmap")));
+		Assert.Null(GameManager.m);
+	}
+
+	[Fact]
+	public void AWonCustomLevel_IsRatedForNoCatalogueMission_AndItsReportLeadsBackToTheMenu()
+	{
+		MetroSaveDataMissions save = Catalogue.Build().CreateMissionObject();
+		save.activeMissionCategory = Catalogue.missionList;
+		save.activeMissionName = "OfficeMission1";
+		save.SetRating(Catalogue.missionList, "OfficeMission1", 2, 2, 10f, 50f);
+		save.Save();
+		Open(false, true);
+		Do("key Space", "click DoorButton,0", "click SoldierSlot,0", "click SoldierSlot,1", "click SoldierSlot,2", "click SoldierSlot,3", "click BreachButton",
+			"click PortraitHolder,0", "wait 1", "cell 2 5", "click PortraitHolder,1", "wait 1", "cell 4 5", "click BreachButton", "wait 12");
+		Assert.True(AfterActionReport.eMissionSuccess);
+		save = MetroData.Instance.CreateMissionObject();
+		Assert.Equal(2, save.GetRating(Catalogue.missionList, "OfficeMission1", 2));
+		Assert.Equal(10f, save.GetTime(Catalogue.missionList, "OfficeMission1", 2));
+		Assert.Contains("text ContinueText: CONTINUE", Do("click ViewAARButton", "wait 12", "show"));
+		Do("click ContinueButton");
+		Assert.Equal(LoadScreen.menuLevel, LoadScreen.levelToLoad);
+	}
+
+	[Fact]
+	public void ZombiesPlacedInTheEditor_ComeAtTheSquad_ToTheEndOfTheMission()
+	{
+		Open(false, false);
+		Do("click Block (1,3)", "click Block (2,3)", "click Block (4,3)", "click Block (5,3)", "click Zombie", "click Save", "click Play",
+			"key Space", "click DoorButton,0", "click SoldierSlot,0", "click SoldierSlot,1", "click SoldierSlot,2", "click SoldierSlot,3", "click BreachButton");
+		Zombie zombie = GameManager.m.enemyCharacters[4] as Zombie;
+		PlayerCharacter breacher = GameManager.m.playerCharacters[3];
+		float before = zombie.distanceFromCharacter(breacher);
+		Do("click BreachButton", "wait 12");
+		Assert.True(zombie.isAlerted);
+		Assert.True(zombie.distanceFromCharacter(breacher) < before - 1f);
+		Assert.True(AfterActionReport.eMissionSuccess);
+	}
+
+	[Fact]
 	public void SavingALoadedLevelWritesBackEveryPieceAsLoaded()
 	{
 		OpenRulesLevel(false);
