@@ -307,7 +307,7 @@ public static class Scene_MainMenuMinotro
 		return sub;
 	}
 
-	static GameObject Child(string name, Transform parent, float x, float y)
+	public static GameObject Child(string name, Transform parent, float x, float y)
 	{
 		GameObject go = new GameObject(name);
 		go.layer = uiLayer;
@@ -317,14 +317,14 @@ public static class Scene_MainMenuMinotro
 		return go;
 	}
 
-	static TextMesh Text(string name, Transform parent, float x, float y, string text)
+	public static TextMesh Text(string name, Transform parent, float x, float y, string text)
 	{
 		TextMesh t = Child(name, parent, x, y).AddComponent<TextMesh>();
 		t.text = text;
 		return t;
 	}
 
-	static UILabel Label(string name, Transform parent, float x, float y, string text)
+	public static UILabel Label(string name, Transform parent, float x, float y, string text)
 	{
 		UILabel l = Child(name, parent, x, y).AddComponent<UILabel>();
 		l.text = text;
@@ -332,7 +332,7 @@ public static class Scene_MainMenuMinotro
 	}
 
 	// an NGUI button: a click sends ButtonPressed(its name) to the target
-	static GameObject Button(string name, Transform parent, float x, float y, GameObject target, string caption)
+	public static GameObject Button(string name, Transform parent, float x, float y, GameObject target, string caption)
 	{
 		GameObject go = Child(name, parent, x, y);
 		go.AddComponent<BoxCollider>().size = new Vector3(140, 50, 1);
