@@ -128,8 +128,9 @@ public class GameManager : MonoBehaviour {
 		SaveGame.Init();
 		//the mission played is the save's active one (the report's NEXT MISSION too), in its own mode
 		MetroSaveDataMissions save = MetroData.Instance != null && !PlayerValues.tutorialMode ? MetroData.Instance.CreateMissionObject() : null;
-		if (save != null && !string.IsNullOrEmpty(save.activeMissionName) && save.currentMission() != null) {
-			currGameMode = save.currentMission().missionType;
+		MetroListDataMission active = save != null && !string.IsNullOrEmpty(save.activeMissionName) ? save.currentMission() : null;
+		if (active != null) {
+			currGameMode = active.missionType;
 		}
 		revealedRooms = new List<Room>();
 		knownWedges = new List<GridCell>();
