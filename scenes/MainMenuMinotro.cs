@@ -58,7 +58,8 @@ public static class Scene_MainMenuMinotro
 		cam3d.uiCamera = uiCam;
 		cam3d.manCamera = manCam;
 		cam3d.manCameraLowerLeft = Child("ManCameraLowerLeft", root.transform, -300, -300).transform;
-		cam3d.manCameraUpperRight = Child("ManCameraUpperRight", root.transform, -329.8541f, 250.3256f).transform;
+		GameObject rightEdge = Child("ManCameraRightEdge", root.transform, Screen.width / 2f, 0);	// the menus set the upper corner's x from the right edge
+		cam3d.manCameraUpperRight = Child("ManCameraUpperRight", rightEdge.transform, -329.8541f, 250.3256f).transform;
 		cam3d.manSlots = new Transform[4];
 		for (int i = 0; i < 4; i++) {
 			cam3d.manSlots[i] = new GameObject("ManSlot" + (i + 1)).transform;

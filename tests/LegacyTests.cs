@@ -52,6 +52,9 @@ public class LegacyTests : GameTest
 		TeamInfo team = PlayerValues.currSquadInfo;
 		Assert.Contains("text SquadName: <i>" + team.teamName.ToUpper() + "</i>", screen);
 		Assert.Contains("text SoldierName4: " + team.teamMembers[3].firstName + " / " + team.teamMembers[3].lastName, screen);
+		Assert.True(MainMenu_3DCamera.camera3d.manCamera.pixelRect.width > 0);
+		Do("click Button2");
+		Assert.True(MainMenu_3DCamera.camera3d.manCamera.pixelRect.width > 0);
 	}
 
 	[Fact]
