@@ -20,7 +20,7 @@ public static class MissionScreens
 		pool.pooledPrefabs.Add(TimeText());
 		pool.pooledPrefabs.Add(Tracer("tracerBullet", false));
 		pool.pooledPrefabs.Add(Tracer("tracerBulletFrozenSynapse", true));
-		pool.pooledPrefabs.Add(Shown<PooledObject>("AllowedCell"));
+		pool.pooledPrefabs.Add(Shown<CellVisual>("AllowedCell"));
 		pool.pooledPrefabs.Add(Shown<CellVisual>("AllowedGrenadeCell"));
 		pool.pooledPrefabs.Add(Shown<PooledObject>("GlowyFragG"));
 		pool.pooledPrefabs.Add(Shown<PooledObject>("GlowyFlashG"));
