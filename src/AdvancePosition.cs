@@ -42,9 +42,9 @@ public class AdvancePosition : Behavior {
 			if(places == null || places.Count == 0){ return null; }
 		}
 		CharacterPlacement endPlace = places[0];
-		float shortestDistance = GridCell.LinearDistanceBetweenCells(character.MyGridCell,endPlace.cell);
+		float shortestDistance = float.MaxValue;
 		CharacterPlacementPath path = null;
-		for(int i=1;i<places.Count;i++){
+		for(int i=0;i<places.Count;i++){
 			CharacterPlacementPath pathToPlace = PathHelper.findPathAStar(character,places[i].cell,true);
 			if(pathToPlace == null){ continue; }
 			bool cellTooClose = false;

@@ -182,6 +182,11 @@ public class ActorTests : GameTest
 		GridCell end = lobby.myAI.endPlace.cell;
 		Assert.NotEqual(lobby.MyGridCell, end);
 		Assert.True(end.hasHalfCoverFromCell(pc.MyGridCell));
+		// the behaviours of the other kinds: one advances or flanks to the covered cell nearer the soldier; a flanker
+		// who flanks him from where he stands holds his cell
+		Assert.Equal(Cell(3, 7), new AdvancePosition(lobby).aiToApply().endPlace.cell);
+		Assert.Equal(Cell(3, 7), new FlankOpponentFromCover(lobby).aiToApply().endPlace.cell);
+		Assert.Equal(lobby.MyGridCell, new FlankOpponent(lobby).aiToApply().endPlace.cell);
 
 		// told where a soldier is but not fighting him, an aggressive one goes after him
 		EnemyCharacter office = EnemyAt(10, 8);
