@@ -250,6 +250,9 @@ public class AfterActionReport : MonoBehaviour {
         tContinueText.text = LocStrings.strings["nextMission"].ToUpper();
       }
     }
+    if (!cameFromMission) {
+      currentSoldierId = -1;
+    }
   }
 
   IEnumerator InitTeamReportCo() {
@@ -1029,7 +1032,7 @@ public class AfterActionReport : MonoBehaviour {
 			} else {
 				SaveUpgradedStats();
 				SaveGame.SaveToPlayerPrefs();
-        if (eMissionSuccess && thisMission != null && thisMission.nextMission != null && thisMission.nextMission.difficultyUnlocks[currDifficulty] <= totalStars) {
+        if (eMissionSuccess && eSoldiersDead <= 0 && thisMission != null && thisMission.nextMission != null && thisMission.nextMission.difficultyUnlocks[currDifficulty] <= totalStars) {
           MetroSaveDataMissions save = MetroData.Instance.CreateMissionObject();
           save.activeMissionName = thisMission.nextMission.gameObject.name;
           PlayerValues.currentMissionName = save.activeMissionName;

@@ -93,6 +93,15 @@ public class ScreensTests : GameTest
 		Assert.Equal("SCN_OFF_BLD_01", LoadScreen.levelToLoad);
 		Assert.Equal("OfficeMission2", PlayerValues.currentMissionName);
 
+		// a win with a soldier killed leads back to the menu, as its label says
+		FinishMission(true, 1, new int[] {10, 10, 10, 10});
+		AfterActionReport.eSoldiersDead = 1;
+		ActiveMission(1);
+		Boot("AfterActionReportUI");
+		Assert.Contains("text ContinueText: CONTINUE", Do("wait 12", "show"));
+		Do("click ContinueButton");
+		Assert.Equal(LoadScreen.menuLevel, LoadScreen.levelToLoad);
+
 		FinishMission(false, 0, new int[] {10, 10, 10, 10});
 		ActiveMission(0);
 		Boot("AfterActionReportUI");
