@@ -24,6 +24,9 @@ public class BehaviorKnowledge {
 	}
 	
 	public void refreshKnowledge(){
+		opposingCells.Clear();
+		playerInRoom = false;
+		numPlayersInRoom = 0;
 		numOpposingInFullCover = 0;
 		numHaveHalfCoverFrom = 0;
 		numOpposingInHalfCover = 0;
