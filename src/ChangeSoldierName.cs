@@ -108,8 +108,10 @@ Profiler.EndSample();
 		}
 		else if( buttonId == "ConfirmNameChange" ){
 			if( firstNameKeyboard == null && lastNameKeyboard == null ){
-				soldier.firstName = firstNameLabel.text;
-				soldier.lastName = lastNameLabel.text;
+				if( soldier != null ){
+					soldier.firstName = firstNameLabel.text;
+					soldier.lastName = lastNameLabel.text;
+				}
 				SaveGame.SaveToPlayerPrefs();
 				this.gameObject.SetActiveRecursively( false );
 			}
