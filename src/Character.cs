@@ -2711,7 +2711,7 @@ public class Character : MonoBehaviour {
 	public int ModifiedSpecial() {
 		int result = myInfo.special.rating;
 		//penalty for moving
-		if (isDirectAction() && myInfo.level >= 10) {
+		if (myAlignment != alignment.player && isDirectAction() && myInfo.level >= 10) {
 			result += numKills;
 		}
 		//bonus from xp? No! not currently, my soldiers are experts!
