@@ -17,8 +17,11 @@ public class CharacterPlacementPath
     public CharacterPlacementPath Copy()
     {
         CharacterPlacementPath cpp = new CharacterPlacementPath();
-        cpp.placements = this.placements;
-        cpp.framePoints = this.framePoints;
+        foreach (CharacterPlacement pl in this.placements)
+        {
+            cpp.placements.Add(pl.copy());
+        }
+        cpp.framePoints = new List<int>(this.framePoints);
         return cpp;
     }
 
@@ -104,6 +107,11 @@ public class CharacterPlacementPath
         if (placements.Count > 0)
         {
             placements.RemoveAt(0);
+            framePoints.Remove(0);
+            for (int i = 0; i < framePoints.Count; i++)
+            {
+                framePoints[i]--;
+            }
         }
     }
     public GridCell getCell(int index)
