@@ -172,7 +172,9 @@ public class ChooseThrowTwoGrenades : Choice
 		//GarnotixInput passes through all mouse events, so you can just use it inplace of the normal checks
 		GarnotixInput.Tick();
 		
-		grenadeModel.transform.Rotate(0,GarnotixTimer.deltaTime * 150,0, Space.World);
+		if (grenadeModel) {
+			grenadeModel.transform.Rotate(0,GarnotixTimer.deltaTime * 150,0, Space.World);
+		}
 		
 		if(!gameCam.enabled && !UICamera.hoveredObject){
 			return;
@@ -194,7 +196,9 @@ public class ChooseThrowTwoGrenades : Choice
 		if(!GarnotixInput.wasHoveredObject && !GarnotixInput.FingerMovedOnFirstDown()){
 			//func use legacy Input - GetMouseButtonUp	
 			if(GarnotixInput.GetMouseButtonUp()){
+				bool placedFirst = placingFirst;
 				mouseUp();
+				if (placedFirst) return;
 				//Other Activity - Fingers up, moved off, or left off the screen
 			//func use legacy Input - FingerMovedSinceMouseDown
 			}else if(GarnotixInput.GetMouseButton()){
@@ -360,7 +364,6 @@ public class ChooseThrowTwoGrenades : Choice
                 {
                     x.myDoorState = GridCell.doorState.Closed;
                 }
-                x.wasWedged = false;
                 List<GridCell> cellsResults2 = FieldOfViewHelper.visibleCells(activeCharacter.MyGridCell, null, 180, 0, maxThrowDistance);
 
                 if (!cellsResults2.Contains(cellToThrowTo))
@@ -389,7 +392,6 @@ public class ChooseThrowTwoGrenades : Choice
                 {
                     x.myDoorState = GridCell.doorState.Closed;
                 }
-                x.wasWedged = false;
                 List<GridCell> cellsResults2 = FieldOfViewHelper.visibleCells(activeCharacter.MyGridCell, null, 180, 0, maxThrowDistance);
 
                 if (!cellsResults2.Contains(cellToThrowTo2))
@@ -462,7 +464,6 @@ public class ChooseThrowTwoGrenades : Choice
                         {
                             y.myDoorState = GridCell.doorState.Closed;
                         }
-                        y.wasWedged = false;
                         List<GridCell> cellsResults2 = FieldOfViewHelper.visibleCells(firstCellLeaningTo, null, 90, newExpectedAngle, maxThrowDistance);
 
                         if (!cellsResults2.Contains(cellToThrowTo))
@@ -517,7 +518,6 @@ public class ChooseThrowTwoGrenades : Choice
                         {
                             y.myDoorState = GridCell.doorState.Closed;
                         }
-                        y.wasWedged = false;
                         leaningCellsResults = FieldOfViewHelper.visibleCells(secondCellLeaningTo, null, 90, newExpectedAngle, maxThrowDistance);
 
                         if (!leaningCellsResults.Contains(cellToThrowTo2))
@@ -527,7 +527,7 @@ public class ChooseThrowTwoGrenades : Choice
                         }
                     }
 					
-                    break;
+                    if (needToBreakLoop) break;
                 }
 
 
