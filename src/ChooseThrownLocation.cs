@@ -109,7 +109,9 @@ public class ChooseThrownLocation : Choice {
 
     public override void checkChoice() {
         GarnotixInput.Tick();
-        grenadeModel.transform.Rotate(0,GarnotixTimer.deltaTime*150f,0);
+        if (grenadeModel) {
+            grenadeModel.transform.Rotate(0,GarnotixTimer.deltaTime*150f,0);
+        }
         if (!gameCam.enabled && !UICamera.hoveredObject)
             return;
         if (choiceMade) {
@@ -230,7 +232,6 @@ public class ChooseThrownLocation : Choice {
                 else {
                     gc.myDoorState = GridCell.doorState.Closed;
                 }
-                gc.wasWedged = false;
                 visibleAroundMe = FieldOfViewHelper.visibleCells(activeCharacter.MyGridCell, null, 180, 0, maxThrowDistance);
                 if (!visibleAroundMe.Contains(cellToThrowTo)) {
                     doorNeedToOpen = gc;
@@ -283,7 +284,6 @@ public class ChooseThrownLocation : Choice {
                         else {
                             gc.myDoorState = GridCell.doorState.Closed;
                         }
-                        gc.wasWedged = false;
                         visibleAroundMe = FieldOfViewHelper.visibleCells(leanCell, null, 90, rightBound, maxThrowDistance);
                         if (!visibleAroundMe.Contains(cellToThrowTo)) {
                             doorNeedToOpen = gc;

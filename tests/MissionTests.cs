@@ -142,8 +142,10 @@ public class MissionTests : GameTest
 		ToFirstPlan();
 		PlayerCharacter pc = gm.playerCharacters[3];
 		Assert.IsType<Grenade>(pc.itemOne);
+		Cell(6, 3).myDoorState = GridCell.doorState.Wedged;
 		Do("click PortraitHolder,3", "wait 1", "click Tactic,Grenade", "cell 5 8", "click ConfirmButton");
 		Assert.IsType<ThrowGrenadeAI>(pc.myAI);
+		Assert.Equal(GridCell.doorState.Wedged, Cell(6, 3).myDoorState);
 		Do("click BreachButton", "wait 8");
 		Assert.IsType<RecEventThrowGrenade>(gm.gameRecording.turns[0].timerEvents[0]);
 		Assert.Null(pc.itemOne);
