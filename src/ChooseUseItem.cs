@@ -49,7 +49,7 @@ public class ChooseUseItem : Choice {
 	
 	public ChooseUseItem(ChooseUseItem oldChoice) {
 		character = oldChoice.character;
-		hasMedpackPlus = character.isMedic() && !(character.myInfo.level < 0);
+		hasMedpackPlus = character.isMedic() && !(character.myInfo.level < 5);
 		itemToUse = oldChoice.character.SelectedItem;
 		gameCam = GameManager.m.gameCamera.camera;
 		allowedMoveIndicators = new List<PooledObject>();		
