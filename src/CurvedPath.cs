@@ -40,7 +40,7 @@ public class CurvedPath {
     placements = new List<CharacterPlacement>();
     foreach (CharacterPlacement cp in cps) {
       noControlPointNodes.Add(cp.cell.position);
-      if (usingRotations)
+      if (usingRotations || generateMesh)
         placements.Add(cp.copy());
       noControlPointNodes[noControlPointNodes.Count - 1] = new Vector3(
         noControlPointNodes[noControlPointNodes.Count - 1].x,
@@ -65,8 +65,10 @@ public class CurvedPath {
 
     List<Vector3> allPoints = new List<Vector3>();
 
-    allPoints.Add(noControlPointNodes[0]);
-    allPoints[0] = new Vector3(allPoints[0].x, 0.01f, allPoints[0].z);
+    if (noControlPointNodes.Count > 0) {
+      allPoints.Add(noControlPointNodes[0]);
+      allPoints[0] = new Vector3(allPoints[0].x, 0.01f, allPoints[0].z);
+    }
    
     for (int i = 1; i < noControlPointNodes.Count; i ++) {
       Vector3 nextNode = noControlPointNodes[i];
@@ -191,7 +193,7 @@ public class CurvedPath {
           texStart = 0;
       }
       int trisIndex = 0;
-      for (int i = 0; i < trianglesArr.Length - 6; i += 6) {
+      for (int i = 0; i < trianglesArr.Length; i += 6) {
         trianglesArr[i] = trisIndex;
         trianglesArr[i + 1] = trisIndex + 1;
         trianglesArr[i + 2] = trisIndex + 3;
