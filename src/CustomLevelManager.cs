@@ -119,7 +119,7 @@ public class CustomLevelManager : MonoBehaviour {
             thisDoor.mPosition = new Coordinates(int.Parse(dict["position"].ToString().Split(","[0])[0]), int.Parse(dict["position"].ToString().Split(","[0])[1]));
             thisDoor.mRotation = int.Parse(dict["rotation"].ToString());
             thisDoor.transform.position = new Vector3(thisDoor.mPosition.x, 0, thisDoor.mPosition.y);
-            thisDoor.transform.eulerAngles = new Vector3(0, thisDoor.mRotation, 0);
+            thisDoor.transform.eulerAngles = new Vector3(0, -thisDoor.mRotation, 0);
             doors.Add(thisDoor);
             thisDoor.transform.parent = meshParent.transform;
         }

@@ -160,7 +160,7 @@ public class CustomLevelTests : GameTest
 		Assert.Equal(EnemySpawnPoint.behaviorType.Defensive, clm.enemySpawnsHunt[0].combatBehavior);
 		Assert.Equal(new bool[] {true, false, true, false}, clm.insertionPoints[0].allowedEntryTypes);
 		Assert.Equal(270f, clm.decoMeshes[0].transform.eulerAngles.y, 3);
-		Assert.Equal(90f, clm.doors[0].transform.eulerAngles.y, 3);
+		Assert.Equal(270f, clm.doors[0].transform.eulerAngles.y, 3);
 		Do("click Save");
 		Assert.Equal(EveryplayMiniJSON.Json.Serialize(EveryplayMiniJSON.Json.Deserialize(rulesLevel)), Saved(saveFolder));
 	}
