@@ -19,7 +19,8 @@ public class DoorGlow : MonoBehaviour, IToggleShader
 	{
 		if (!aEnable)
 		{
-			mIntensity = renderer.sharedMaterial.GetFloat("_Intensity");
+			if (renderer.sharedMaterial.GetFloat("_Intensity") != 0.0f)
+				mIntensity = renderer.sharedMaterial.GetFloat("_Intensity");
 			renderer.sharedMaterial.SetFloat("_Intensity", 0.0f);
 		}
 		else
