@@ -65,7 +65,7 @@ public class DuctTape : MonoBehaviour {
 		}
 		
 		int v=0;
-		for (int a=0; a<tri.Length-6; a+=6) {
+		for (int a=0; a<tri.Length; a+=6) {
 			tri[a]=v;
 			tri[a+1]=v+1;
 			tri[a+2]=v+3;
