@@ -27,9 +27,9 @@ public class FlankOpponent : Behavior {
 		}
 		if(validPlaces == null || validPlaces.Count == 0){ return null; }
 		CharacterPlacement endPlace = validPlaces[0];
-		float shortestDistance = GridCell.LinearDistanceBetweenCells(character.MyGridCell,endPlace.cell);
+		float shortestDistance = float.MaxValue;
 		CharacterPlacementPath bestPath = null;
-		for(int i=1;i<validPlaces.Count;i++){
+		for(int i=0;i<validPlaces.Count;i++){
 			CharacterPlacementPath pathToPlace = PathHelper.findPathAStar(character,validPlaces[i].cell,true);
 			if(pathToPlace == null){ continue; }
 			bool cellTooClose = false;
