@@ -21,9 +21,9 @@ public class FlankOpponentFromCover : Behavior {
 		List<CharacterPlacement> placements = EnemyPlaceFinder.flankingWithCoverWithinRange(character,maxDistToFlank);
 		if(placements == null || placements.Count == 0){ return null; }
 		CharacterPlacement endPlace = placements[0];
-		float shortestDistance = GridCell.LinearDistanceBetweenCells(character.MyGridCell,endPlace.cell);
+		float shortestDistance = float.MaxValue;
 		CharacterPlacementPath path = null;
-		for(int i=1;i<placements.Count;i++){
+		for(int i=0;i<placements.Count;i++){
 			CharacterPlacementPath pathToPlace = PathHelper.findPathAStar(character,placements[i].cell,true);
 			if(pathToPlace == null){ continue; }
 			bool cellTooClose = false;
