@@ -816,7 +816,7 @@ public class GameCamera : MonoBehaviour
 	public void GoBehindShoulder(Character _shoulderChar, bool toShoulder)
 	{
 		shoulderChar = _shoulderChar;
-        Time.timeScale = 1e-05f;
+        if (toShoulder) Time.timeScale = 1e-05f;
 
             if (toShoulder)
             {
