@@ -94,6 +94,9 @@ public class GameRecording : MonoBehaviour {
 	}
 
 	public void AddTimerEvent(RecTimerEvent newTimerEvent) {
+		if(currentTurn < 0) {
+			return;
+		}
 		CurrentTurn.timerEvents.Add(newTimerEvent);
 	}
 
