@@ -66,6 +66,13 @@ public class GridManager : MonoBehaviour {
 						cell.transform.Translate(Vector3.up * grid[i, k].height);
 						cell.gameObject.layer = 12;
 					}
+					else {
+						grid[i, k] = new GridCell();
+						grid[i, k].xCoordinate = i;
+						grid[i, k].zCoordinate = k;
+						grid[i, k].passable = true;
+						grid[i, k].height = terrainHeight;
+					}
 				}
 			}
 			ScDebug.Log("Created "+grid.cellsWide+"x"+grid.cellsLong+" grid named "+grid.name);
