@@ -202,7 +202,6 @@ public class LevelManager : MonoBehaviour {
 	[ContextMenu ("Destroy Spawn Point visuals")]
 	void DestroyEnemySpawnVisuals () {
 		var unorderedList = FindObjectsOfType (typeof(EnemySpawnPoint)) as EnemySpawnPoint[];
-		enemyLayouts[ 0 ].spawnPoints = new System.Collections.Generic.List<EnemySpawnPoint>();
 
 		foreach ( EnemySpawnPoint m in unorderedList ) {
 			m.turnOffVisual();
@@ -212,7 +211,6 @@ public class LevelManager : MonoBehaviour {
 	[ContextMenu ("Show Spawn Point visuals")]
 	void ShowEnemySpawnVisuals () {
 		var unorderedList = FindObjectsOfType (typeof(EnemySpawnPoint)) as EnemySpawnPoint[];
-		enemyLayouts[ 0 ].spawnPoints = new System.Collections.Generic.List<EnemySpawnPoint>();
 
 		foreach ( EnemySpawnPoint m in unorderedList ) {
 			m.turnOnVisual();
