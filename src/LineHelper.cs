@@ -556,28 +556,31 @@ public class LineHelper {
 		else if (directionOfView >= 360f) {
 			directionOfView -= 360f;
 		}
-		if (directionOfView < 45f) {
+		if (directionOfView < 22.5f) {
 			return cellLooking.upCell();
 		}
-		if (directionOfView < 90f) {
+		if (directionOfView < 67.5f) {
 			return cellLooking.upRightCell();
 		}
-		if (directionOfView < 135f) {
+		if (directionOfView < 112.5f) {
 			return cellLooking.rightCell();
 		}
-		if (directionOfView < 180f) {
+		if (directionOfView < 157.5f) {
 			return cellLooking.downRightCell();
 		}
-		if (directionOfView < 225f) {
+		if (directionOfView < 202.5f) {
 			return cellLooking.downCell();
 		}
-		if (directionOfView < 270f) {
+		if (directionOfView < 247.5f) {
 			return cellLooking.downLeftCell();
 		}
-		if (directionOfView < 315f) {
+		if (directionOfView < 292.5f) {
 			return cellLooking.leftCell();
 		}
-		return cellLooking.upLeftCell();
+		if (directionOfView < 337.5f) {
+			return cellLooking.upLeftCell();
+		}
+		return cellLooking.upCell();
 	}
 
 	public static bool isAngleOutOfView (float testedAngle, float directOfView, float angleOfView) {
