@@ -1232,14 +1232,14 @@ public class AfterActionReport : MonoBehaviour {
       } else {
         string unlockString = string.Empty;
         if (unlockOne) {
-            string given = LocStrings.strings["Prefab_Mk16_Desert_Raider"];
-            if (given == null) {
+            string given;
+            if (!LocStrings.strings.TryGetValue("Prefab_Mk16_Desert_Raider", out given)) {
                 given = "Mk16 Desert Raider Rifle";
             }
             unlockString = given;
         } else {
-            string given = LocStrings.strings["Prefab_Mk18_Jungle_Warfare"];
-            if (given == null) {
+            string given;
+            if (!LocStrings.strings.TryGetValue("Prefab_Mk18_Jungle_Warfare", out given)) {
                 given = "Mk18 Jungle Warfare Rifle";
             }
             unlockString = given;

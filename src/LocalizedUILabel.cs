@@ -15,8 +15,8 @@ public class LocalizedUILabel : MonoBehaviour {
 	public void initialize() {
 		LocStrings.Init ();
 		
-		string val = LocStrings.strings[stringId];
-		if (val == null) return;
+		string val;
+		if (!LocStrings.strings.TryGetValue(stringId, out val) || val == null) return;
 		
 		if (toUpper) val = val.ToUpper();
 

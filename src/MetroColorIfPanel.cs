@@ -19,8 +19,8 @@ public class MetroColorIfPanel : MonoBehaviour
 
 	void Update()
 	{
-		string str = LocStrings.strings[localizedText];
-		if (str == null) return;
+		string str;
+		if (!LocStrings.strings.TryGetValue(localizedText, out str) || str == null) return;
 
 		if (buttonDisabled)
 		{
