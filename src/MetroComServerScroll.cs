@@ -34,7 +34,7 @@ public class MetroComServerScroll : MonoBehaviour {
 	
 	void Update () {
 		transform.localPosition = transform.localPosition + new Vector3(scrollSpeed*Time.deltaTime, 0, 0);
-		if ( transform.localPosition.x < minimumX ) {
+		if ( transform.localPosition.x > minimumX ) {
 			transform.localPosition = new Vector3(initX, -103.1462f, -174.8918f);
 			if ( remoteStrings != null ) {
 				stringIndex++;
