@@ -57,7 +57,9 @@ public class MetroEquipTab : MonoBehaviour {
 						MetroData.Instance.CreateInventoryObject().AddItem(squaddie.invSlot1, "Consumables", 0);
 						squaddie.invSlot1 = string.Empty;
 					}
-					MetroUISlider.Instance.TabBack();
+					squaddie.Save();
+					squaddie.RefreshLinks();
+					doHotJump = true;
 				}
 				else
 				{
@@ -170,6 +172,7 @@ public class MetroEquipTab : MonoBehaviour {
 				otherSquaddie.RefreshLinks();
 				if( equippedBy != soldierID)
 				{
+					mySquaddie.Save();
 					mySquaddie.RefreshLinks();
 				}
 			}
@@ -315,6 +318,7 @@ public class MetroEquipTab : MonoBehaviour {
 				MetroData.Instance.CreateInventoryObject().AddItem(sq.invSlot1, "Consumables", 0);
 				sq.invSlot1 = string.Empty;
 			}
+			sq.Save();
 			sq.RefreshLinks();
 			
 			MetroUISlider.Instance.TabBack();

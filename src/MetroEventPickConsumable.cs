@@ -75,7 +75,7 @@ public class MetroEventPickConsumable : MonoBehaviour {
 				{
 					sq.invSlot1 = string.Empty;
 				}
-			
+				sq.Save();
 		}
 		else
 		{

@@ -189,10 +189,24 @@ public class MetroTests : GameTest
 		Assert.Equal(1, MetroData.Instance.CurrentItemSlot);
 		Do("click PickCard(Clone)#4", "wait 3");
 		Assert.Equal("conGenericMedpack", Soldier(1).invSlot0);
+		// emptied through the None card, the slot is saved empty
+		Do("click Slot1Button", "wait 3", "click PickCard(Clone)#1", "wait 3");
+		Assert.Contains("\"InvSlot0\":\"\"", PizzaPrefs.GetString("Squad1Soldier1", string.Empty));
 
 		Do("click Patch1Button", "wait 3", "click PickCard(Clone)#3", "wait 3");
 		Assert.Equal(1, Soldier(1).patchID);
 		Assert.Contains("Patch1Icon: CharityPatch2", Do("show"));
+	}
+
+	[Fact]
+	public void TakingGearWornByAnotherSoldierSavesHisSwappedGear()
+	{
+		BootWithSquad();
+		Soldier(2).uniform = "Prefab_Uniform_Desert";
+		Soldier(2).Save();
+		Open("SquadButton", "Member1");
+		Do("click UniformButton", "wait 3", "click ItemCard(Clone)#2", "wait 3", "click PurchasableButton", "wait 3");
+		Assert.Contains("\"Uniform\":\"Prefab_Uniform_Multicam\"", PizzaPrefs.GetString("Squad1Soldier2", string.Empty));
 	}
 
 	[Fact]
