@@ -40,7 +40,14 @@ public static class MetroHelper
 		for (int i = 0; i < array.Length; i++)
 		{
 			Renderer renderer = array[i];
-			result.Encapsulate(renderer.bounds);
+			if (i == 0)
+			{
+				result = renderer.bounds;
+			}
+			else
+			{
+				result.Encapsulate(renderer.bounds);
+			}
 		}
 		return result;
 	}
