@@ -185,6 +185,7 @@ public class MetroItemCard : MonoBehaviour {
 	public static bool IsModifiedGun(MetroGunSaveInfo gunData) {
 		MetroListDataWeapon originalGun =
 			MetroData.Instance.Get("Guns", gunData.originalGunId) as MetroListDataWeapon;
+		if (originalGun == null) return false;
 		if (originalGun.includedParts.suppId == gunData.suppId &&
 			originalGun.includedParts.triggerId == gunData.triggerId &&
 			originalGun.includedParts.gripId == gunData.gripId &&

@@ -34,6 +34,7 @@ public class MetroShowSellback : MonoBehaviour
         {
             MetroListDataWeapon gunLibInfo = ((MetroListDataWeapon)MetroData.Instance.Get("Guns", saveInfo.Value.baseGunId));
             MetroListDataWeapon gunLibInfoMod = ((MetroListDataWeapon)MetroData.Instance.Get("Guns", saveInfo.Value.originalGunId));
+            if (gunLibInfoMod == null) gunLibInfoMod = gunLibInfo;
 
             int doll;
             int loadout;
@@ -261,6 +262,7 @@ public class MetroShowSellback : MonoBehaviour
         {
             MetroListDataWeapon gunLibInfo = ((MetroListDataWeapon)MetroData.Instance.Get("Guns", saveInfo.Value.baseGunId));
             MetroListDataWeapon gunLibInfoMod = ((MetroListDataWeapon)MetroData.Instance.Get("Guns", saveInfo.Value.originalGunId));
+            if (gunLibInfoMod == null) gunLibInfoMod = gunLibInfo;
             
             int doll;
             int loadout;
