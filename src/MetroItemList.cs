@@ -310,7 +310,7 @@ public class MetroItemList : MonoBehaviour, IRefreshable
             aCards[num].transform.localPosition = GetPos(num + offset, 0.0f);
         }
 
-        if (num == max && activeItems.Count > num)
+        if (num == max && activeItems.Count > aStartIndex + num)
         {
             aCards[nextCard].SetActive(true);
         }

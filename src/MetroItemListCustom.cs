@@ -65,7 +65,7 @@ public class MetroItemListCustom : MonoBehaviour, IRefreshable
         nextPage.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
         nextPage.transform.localScale = new Vector3(1, 1, 1);
 
-        if (currIndex % 2 == 0)
+        if (currCards[0] != null && currCards[0].transform.parent == nextPage.transform)
         {
             GameObject temp = currPage;
             currPage = nextPage;
@@ -73,6 +73,7 @@ public class MetroItemListCustom : MonoBehaviour, IRefreshable
             slide = false;
             nextPage.SetActive(false);
         }
+        currPage.SetActive(true);
 		
 		InitCards(currCards, currPage.transform);
 		InitCards(nextCards, nextPage.transform);
@@ -241,7 +242,7 @@ public class MetroItemListCustom : MonoBehaviour, IRefreshable
 			aCards[num].transform.localPosition = GetPos(num + offset, 0.0f);
 		}
 		
-		if(num == max && items.Count > num)
+		if(num == max && items.Count > aStartIndex + num)
 		{
 			aCards[nextCard].SetActive(true);
 		}

@@ -227,7 +227,7 @@ public class MetroOwnedWeaponList : MonoBehaviour, IRefreshable {
             aCards[cardIndex].transform.localPosition = GetPos(cardIndex + indexOffset, 0f);
         }
 
-        if (cardIndex == maxCount) {
+        if (cardIndex == maxCount && activeItems.Count > aStartIndex + cardIndex) {
             aCards[nextCard].SetActive(true);
         }
         else {
