@@ -17,6 +17,7 @@ public class MetroMissionPanel : MonoBehaviour
 		map.material = Resources.Load("MapImages/ART_" + levelImage, typeof(Material)) as Material;
 		if (mission.missionTex != null)
 		{
+			map.material = new Material(map.material);
 			map.material.mainTexture = mission.missionTex;
 		}
 
