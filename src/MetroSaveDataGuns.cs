@@ -25,7 +25,10 @@ public class MetroSaveDataGuns : MetroSaveDataItem
 			
 			string total = PizzaPrefs.GetString("save_GunDatabase", string.Empty);
 			
-			LoadFromItems(total.Split('|')[2]);
+			if (total != string.Empty)
+			{
+				LoadFromItems(total.Split('|')[2]);
+			}
 		}
 	}
 	
@@ -118,6 +121,7 @@ public class MetroSaveDataGuns : MetroSaveDataItem
 		MetroGunSaveInfo aGun = new MetroGunSaveInfo();
 		
 		aGun.accuracy = newGun.accuracy;
+		aGun.weight = newGun.weight;
 		aGun.baseGunColor = newGun.baseGunColor;
 		aGun.baseGunId = newGun.baseGunId;
 		aGun.customName = newGun.customName;
