@@ -216,7 +216,7 @@ public class MetroSoldierPreview : MonoBehaviour, IRefreshable
 		if (squaddie.hasPatch(12)) health = Mathf.RoundToInt(health*1.25f);
 		if (soldierMan.myVest != null) health += soldierMan.myVest.health;
 		if (soldierMan.myHelmet != null) health += soldierMan.myHelmet.health;
-		if (squaddie.hasPatch(2)) health = Mathf.RoundToInt(health*1.05f);
+		if (squaddie.hasPatch(1)) health = Mathf.RoundToInt(health*1.05f);
 
 		if (effectiveAccuracy == oldAcc &&
 		    moveSpeed == oldMoveSpeed &&
