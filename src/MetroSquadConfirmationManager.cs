@@ -89,7 +89,7 @@ public class MetroSquadConfirmationManager : MonoBehaviour
 			{
 				setSquadNameText(squadName);
 			}
-			MetroSquadCreationData.squadName = squadName;
+			MetroSquadCreationData.squadName = this.squadName;
 			finishedTime = Time.time;
 			
 			squadNamePcKeyboard = false;
