@@ -162,7 +162,7 @@ public class MetroSquadCreationManager : MonoBehaviour
             {
                 setFirstNameText(s);
             }
-            MetroSquadCreationData.setCurrentFirstName(s);
+            MetroSquadCreationData.setCurrentFirstName(firstName);
             firstNamePcKeyboard = false;
             finishedTime = Time.time;
             MetroUISlider.Instance.enableSliding = true;
@@ -179,7 +179,7 @@ public class MetroSquadCreationManager : MonoBehaviour
             {
                 setLastNameText(s);
             }
-            MetroSquadCreationData.setCurrentLastName(s);
+            MetroSquadCreationData.setCurrentLastName(lastName);
             lastNamePcKeyboard = false;
             finishedTime = Time.time;
             MetroUISlider.Instance.enableSliding = true;
