@@ -8,6 +8,8 @@ public class MetroSquadMainPanel : MonoBehaviour, IRefreshable
 {
     public int soldierIndex;
 
+    private string linkedSquaddieKey;
+
     public void Awake()
     {
         MetroSoldierPreview soldier = MetroHelper.GetComponent<MetroSoldierPreview>(transform, "Soldier");
@@ -18,7 +20,8 @@ public class MetroSquadMainPanel : MonoBehaviour, IRefreshable
     {
         MetroSaveDataSquad squad = (MetroSaveDataSquad)MetroData.Instance.GetSave("SelectedSquad");
         squad.AddRefreshLink(this);
-        MetroData.Instance.GetSave("Sq" + squad.SquadIndex + "Squaddie" + soldierIndex).AddRefreshLink(this);
+        linkedSquaddieKey = "Sq" + squad.SquadIndex + "Squaddie" + soldierIndex;
+        MetroData.Instance.GetSave(linkedSquaddieKey).AddRefreshLink(this);
         Refresh();
     }
 
@@ -26,7 +29,10 @@ public class MetroSquadMainPanel : MonoBehaviour, IRefreshable
     {
         MetroSaveDataSquad squad = (MetroSaveDataSquad)MetroData.Instance.GetSave("SelectedSquad");
         squad.RemoveRefreshLink(this);
-        MetroData.Instance.GetSave("Sq" + squad.SquadIndex + "Squaddie" + soldierIndex).RemoveRefreshLink(this);
+        if (linkedSquaddieKey != null)
+        {
+            MetroData.Instance.GetSave(linkedSquaddieKey).RemoveRefreshLink(this);
+        }
     }
 
     public void Refresh()

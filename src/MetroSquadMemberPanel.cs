@@ -6,6 +6,7 @@ public class MetroSquadMemberPanel : MonoBehaviour, IRefreshable
 {
 	public GameObject statPrefab;
 	public int soldierIndex;
+	private MetroSaveData linkedMan;
 	
 	public void Awake()
 	{
@@ -17,8 +18,8 @@ public class MetroSquadMemberPanel : MonoBehaviour, IRefreshable
 	{
 		MetroSaveDataSquad squad = (MetroSaveDataSquad)MetroData.Instance.GetSave("SelectedSquad");
 		squad.AddRefreshLink(this);
-		MetroSaveData man = MetroData.Instance.GetSave("Sq" + squad.SquadIndex + "Squaddie" + soldierIndex);
-		man.AddRefreshLink(this);
+		linkedMan = MetroData.Instance.GetSave("Sq" + squad.SquadIndex + "Squaddie" + soldierIndex);
+		linkedMan.AddRefreshLink(this);
 		Refresh();
 	}
 
@@ -31,8 +32,7 @@ public class MetroSquadMemberPanel : MonoBehaviour, IRefreshable
 	{
 		MetroSaveDataSquad squad = (MetroSaveDataSquad)MetroData.Instance.GetSave("SelectedSquad");
 		squad.RemoveRefreshLink(this);
-		MetroSaveData man = MetroData.Instance.GetSave("Sq" + squad.SquadIndex + "Squaddie" + soldierIndex);
-		man.RemoveRefreshLink(this);
+		if (linkedMan != null) linkedMan.RemoveRefreshLink(this);
 	}
 	
 	public void Refresh()

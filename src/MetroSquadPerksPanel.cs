@@ -5,6 +5,7 @@ using System;
 public class MetroSquadPerksPanel : MonoBehaviour, IRefreshable
 {
 	public int soldierIndex;
+	private MetroSaveData linkedMan;
 
 	public TextMesh factionText;
 	public UISprite usaFlag;
@@ -31,8 +32,8 @@ public class MetroSquadPerksPanel : MonoBehaviour, IRefreshable
 		
 		MetroSaveDataSquad squad = (MetroSaveDataSquad)MetroData.Instance.GetSave("SelectedSquad");
 		squad.AddRefreshLink(this);
-		MetroSaveData man = MetroData.Instance.GetSave("Sq" + squad.SquadIndex + "Squaddie" + soldierIndex);
-		man.AddRefreshLink(this);
+		linkedMan = MetroData.Instance.GetSave("Sq" + squad.SquadIndex + "Squaddie" + soldierIndex);
+		linkedMan.AddRefreshLink(this);
 		Refresh();
 		started = true;
 	}
@@ -46,8 +47,7 @@ public class MetroSquadPerksPanel : MonoBehaviour, IRefreshable
 	{
 		MetroSaveDataSquad squad = (MetroSaveDataSquad)MetroData.Instance.GetSave("SelectedSquad");
 		squad.RemoveRefreshLink(this);
-		MetroSaveData man = MetroData.Instance.GetSave("Sq" + squad.SquadIndex + "Squaddie" + soldierIndex);
-		man.RemoveRefreshLink(this);
+		if (linkedMan != null) linkedMan.RemoveRefreshLink(this);
 	}
 	
 	public void Refresh()

@@ -8,6 +8,7 @@ public class MetroSquadStatsPanel : MonoBehaviour, IRefreshable
 {
 	// Which soldier (out of four) is being edited?
 	public int soldierIndex;
+	private MetroSaveData linkedMan;
 	
 	// Faction stuff (top)
 	public TextMesh factionText;
@@ -71,7 +72,8 @@ public class MetroSquadStatsPanel : MonoBehaviour, IRefreshable
 		// Get the soldier.
 		MetroSaveDataSquad currSq = (MetroSaveDataSquad)MetroData.Instance.GetSave("SelectedSquad");
 		currSq.AddRefreshLink(this);
-		MetroData.Instance.GetSave("Sq" + currSq.SquadIndex.ToString() + "Squaddie" + soldierIndex.ToString()).AddRefreshLink(this);
+		linkedMan = MetroData.Instance.GetSave("Sq" + currSq.SquadIndex.ToString() + "Squaddie" + soldierIndex.ToString());
+		linkedMan.AddRefreshLink(this);
 		Refresh();
 		started = true;
 	}
@@ -80,7 +82,7 @@ public class MetroSquadStatsPanel : MonoBehaviour, IRefreshable
 	{
 		MetroSaveDataSquad currSq = (MetroSaveDataSquad)MetroData.Instance.GetSave("SelectedSquad");
 		currSq.RemoveRefreshLink(this);
-		MetroData.Instance.GetSave("Sq" + currSq.SquadIndex.ToString() + "Squaddie" + soldierIndex.ToString()).RemoveRefreshLink(this);
+		if (linkedMan != null) linkedMan.RemoveRefreshLink(this);
 	}
 	
 	// Update the panel when it is enabled.
