@@ -30,6 +30,10 @@ public class MetroStarLock : MonoBehaviour
 			lockPanel.SetActive(true);
 		}
 		else {
+			int childcount = this.transform.childCount;
+			for (int i = 0; i < childcount; i++) {
+				this.transform.GetChild(i).gameObject.SetActive(true);
+			}
 			lockPanel.SetActive(false);
 		}
 
