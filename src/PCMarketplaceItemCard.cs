@@ -33,10 +33,14 @@ public class PCMarketplaceItemCard : MonoBehaviour
 	public PCTooltipObject toolTip;
 
 	private UIButtonScale scaley;
+
+	//the sprite's tint before any locked styling was applied
+	private Color spriteColor;
 	
 	void Awake()
 	{
 		scaley = GetComponent<UIButtonScale>();
+		spriteColor = sprite.color;
 		toolTip.enabled = false;
 	}
 
@@ -50,6 +54,12 @@ public class PCMarketplaceItemCard : MonoBehaviour
 	{
 		toolTip.enabled = false;
 		wrench.enabled = false;
+		sprite.color = spriteColor;
+		collider.enabled = true;
+		if ((bool)scaley)
+		{
+			scaley.enabled = true;
+		}
 		
 		if (isBlank)
 		{
