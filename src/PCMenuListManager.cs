@@ -849,7 +849,7 @@ public class PCMenuListManager : MonoBehaviour
 			selectLabel(m);
 			
 			//select the current squad
-			m = menuElements[0].children[2].children[PlayerValues.CurrentlySelectedSquadIndex - 1];
+			m = menuElements[0].children[2].children[Mathf.Max(PlayerValues.CurrentlySelectedSquadIndex - 1, 0)];
 		}
 		else if(m == menuElements[0].children[0])
 		{
