@@ -131,6 +131,7 @@ public class PaxMenu : MonoBehaviour {
 			string[] strs = buttonId.Split(',');
 			lvlName = strs[2];
 			lvlId = strs[1];
+			selectedLocationTurkey = lvlName == "SIVAS";	// the Turkey map's level (Sivas), as its flavour text tells
 
 
 			flickerMe = turkeyMap.gameObject;
