@@ -529,9 +529,10 @@ public class RecEventSightLineTargeting : RecEvent {
         
         if ( personShootingAt == null ) {
             RaycastHit hit = new RaycastHit();
-            if ( Physics.Raycast(  eC.myGun.sightLinePosition.transform.position, eC.transform.forward, out hit, Mathf.Infinity, LayerMasks.environmentAndObstructions ) ) {
+            Vector3 sightOrigin = eC.myGun.sightLinePosition != null ? eC.myGun.sightLinePosition.position : eC.myGun.muzzleFlash.transform.position;
+            if ( Physics.Raycast(  sightOrigin, eC.transform.forward, out hit, Mathf.Infinity, LayerMasks.environmentAndObstructions ) ) {
                 eC.mySightLine.SetPosition( 1, hit.point );
-            } else if ( Physics.Raycast(  eC.myGun.sightLinePosition.transform.position, eC.transform.forward, out hit, Mathf.Infinity, LayerMasks.onlyImpassableGrid ) ) {
+            } else if ( Physics.Raycast(  sightOrigin, eC.transform.forward, out hit, Mathf.Infinity, LayerMasks.onlyImpassableGrid ) ) {
                 eC.mySightLine.SetPosition( 1, hit.point );
             }
         } else {
