@@ -59,7 +59,7 @@ public class Room : Zone
 
     void Awake()
 	{
-        if (allRooms == null)
+        if (allRooms == null || System.Array.IndexOf(allRooms, this) < 0)
             allRooms = FindObjectsOfType(typeof (Room)) as Room[];
         
         for(int i = 0; i < allRooms.Length; i++)
@@ -171,6 +171,7 @@ public class Room : Zone
         foreach (Renderer roomOverheadRenderer in roomOverheads)
         {
             roomOverheadRenderer.material.SetColor("_TintColor", new Color(colorTo.r, colorTo.g, colorTo.b, 0));
+            roomOverheadRenderer.gameObject.SetActive(enable);
             roomOverheadRenderer.enabled = enable;
         }
     }
