@@ -87,10 +87,12 @@ public class Server {
 		}
 	}
 
+	private class ServerBehaviour : MonoBehaviour {}
+
 	static MonoBehaviour Create () {
 		
 		GameObject go = new GameObject("ServerObject");
-		return go.AddComponent<MonoBehaviour> ();
+		return go.AddComponent<ServerBehaviour> ();
 	}
 
 	public void Log (string aType, string aMessage) {

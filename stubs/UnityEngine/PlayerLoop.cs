@@ -176,8 +176,8 @@ namespace UnityEngine
 			if (type == null) { Debug.LogError("AddComponent asking for invalid type"); return null; }
 			if (go == null || go.m_Destroyed) throw new MissingReferenceException("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
 			if (type == typeof(Transform) && go.m_Transform != null) return go.m_Transform;
-			if (type.IsAbstract || !typeof(Component).IsAssignableFrom(type)) {
-				Debug.LogError("AddComponent: can't add " + type.Name + " because it is abstract or not a component");
+			if (type.IsAbstract || type == typeof(MonoBehaviour) || !typeof(Component).IsAssignableFrom(type)) {
+				Debug.LogError("AddComponent: can't add " + type.Name + " because it is abstract, MonoBehaviour itself or not a component");
 				return null;
 			}
 			GameObject outer = s_Constructing;
