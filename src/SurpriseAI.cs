@@ -66,7 +66,12 @@ public class SurpriseAI : CharacterAI {
 
 		if(GameManager.m.gameRecording.VirtualTotalTime - timeAcquired >= acquireTime)
 		{
+			if(character.myGun.timeToNextShot > 0){ return; }
 			takeShot();
+			if(!target.isDead())
+			{
+				endAction();
+			}
 		}else{
 
 			float angle = character.MyGridCell.angleToFaceCell(target.MyGridCell);

@@ -234,4 +234,25 @@ public class ActorTests : GameTest
 		}
 		Assert.True(hit);
 	}
+
+	[Fact]
+	public void Surprise_TheWeaponsSergeantFiresOneShotAtTheEnemyHeChose()
+	{
+		SaveGame.Init();
+		TeamInfo team = TeamInfo.generateNewTeam();
+		team.teamMembers[0].setSpecialization(CharacterInfo.EnumeratedSpec.WeaponsSergeant);
+		team.teamMembers[0].level = 30;
+		PlayerValues.currSquadInfo = team;
+		BootToFirstPlan();
+		// both tough, so that the fight lasts the whole turn
+		EnemyCharacter lobby = EnemyAt(4, 9);
+		lobby.maxHealth = lobby.health = 100000;
+		PlayerCharacter pc = gm.playerCharacters[0];
+		pc.maxHealth = pc.health = 100000;
+		// in the lobby, so that the enemy is seen and may be chosen as the target
+		pc.placeOnCell(Cell(4, 6));
+		pc.recalculateVisibleCells();
+		Do("click PortraitHolder,0", "wait 1", "click Tactic,Surprise", "cell 4 9", "click ConfirmButton", "click BreachButton", "wait 8");
+		Assert.Single(gm.gameRecording.turns[0].events, e => e is RecEventSurpriseShotParticles);
+	}
 }
