@@ -131,9 +131,10 @@ public class MetroSaveDataMissions : MetroSaveDataItem
             if (times[mission][i] <= 0)
                 times[mission][i] = -1;
         }
+        bool firstRecord = times[mission][aDifficulty] <= 0;
         if (aTime < times[mission][aDifficulty] || times[mission][aDifficulty] <= 0)
             times[mission][aDifficulty] = aTime;
-        if (aDamageTaken < damage[mission][aDifficulty])
+        if (aDamageTaken < damage[mission][aDifficulty] || firstRecord)
             damage[mission][aDifficulty] = aDamageTaken;
 
         if ( (aDifficulty > 0) && (aRating > 0) && (aDamageTaken == 0.0f))
