@@ -5,7 +5,7 @@ using System.IO;
 using System.Text;
 
 // The game's own key-value store, kept in memory and written to <PlayerPrefs.folder>/pizzaprefs.txt by SaveToDisk, which each Set calls
-// (the first commit's callers count on the store persisting by itself, as PlayerPrefs does).
+// (the game's callers count on the store persisting by itself, as PlayerPrefs does).
 // One line a key: kind (i, f, s), key and value, tab-separated, with \ escapes. Read again whenever the folder changes.
 public class PizzaPrefs {
 	const string fileName = "pizzaprefs.txt";

@@ -1,4 +1,4 @@
-// Custom levels (J23): the editor on a blank level, its save and load, the shipped level played as a mission,
+// Custom levels: the editor on a blank level, its save and load, the shipped level played as a mission,
 // and the level format's rules as CustomLevelManager.GenerateLevel and SaveLevel apply them.
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// The server mercenary exchange (J25): Server's own calls, driven on the engine, against the stand-in server.
+// The server mercenary exchange: Server's own calls, driven on the engine, against the stand-in server.
 using System;
 using System.Diagnostics;
 using System.IO;
