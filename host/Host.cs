@@ -210,7 +210,7 @@ public static class Host
 		foreach (TextMesh t in UnityEngine.Object.FindObjectsOfType(typeof(TextMesh)))
 			output.WriteLine("  text " + t.name + ": " + (t.text ?? "").Replace("\n", " / "));
 		foreach (Collider c in UnityEngine.Object.FindObjectsOfType(typeof(Collider))) {
-			if (c.enabled && c.gameObject.layer != 8 && c.gameObject.layer != 12)
+			if (c.enabled && c.gameObject.layer != MissionLevel.passableGridLayer && c.gameObject.layer != MissionLevel.impassableGridLayer)
 				output.WriteLine("  button " + c.name);
 		}
 	}

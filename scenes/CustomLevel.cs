@@ -59,7 +59,7 @@ public static class Scene_CustomLevel
 
 		GridManagerEditMode grid = new GameObject("GridManagerEditMode").AddComponent<GridManagerEditMode>();
 		GameObject block = Engine.NewAsset("DecoBlock");
-		block.layer = 12;
+		block.layer = MissionLevel.impassableGridLayer;
 		block.AddComponent<MeshRenderer>();
 		block.AddComponent<BoxCollider>();
 		grid.decoBlockPrefab = block.transform;

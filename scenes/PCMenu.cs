@@ -65,7 +65,7 @@ public static class Scene_PCMenu
 		manager.funLines = new UISprite[] {Sprite(managerObject.transform, "FunLineTop", "Blank", 180f, 500f),
 			Sprite(managerObject.transform, "FunLineBottom", "Blank", 180f, -500f)};
 
-		PCPopupWindow popup = PopupWindow(ui);
+		PopupWindow(ui);
 		Tooltip(ui);
 		PCMenuSoldierMeshes meshes = Node(null, "PCMenuSoldierMeshes", 0f, 0f).AddComponent<PCMenuSoldierMeshes>();
 

@@ -425,7 +425,7 @@ public class PCMarketplacePage : PCMenu {
 		}
 		itemNameLabel.text = (LocStrings.strings.ContainsKey(data.gameObject.name) ? LocStrings.strings[data.gameObject.name] : data.gameObject.name).ToUpper();
 		itemDescLabel.text = data.description;
-		itemPriceLabel.text = isMarketplace ? (isSellback ? "SELLS FOR " + (int)(data.silverCost * 0.2f) : "COSTS " + data.silverCost) : string.Empty;
+		itemPriceLabel.text = isMarketplace ? (isSellback ? "SELLS FOR " + (int)(data.silverCost * MetroShowSellback.resellValue) : "COSTS " + data.silverCost) : string.Empty;
 	}
 	
 	public void updateSilver() {

@@ -28,7 +28,7 @@ public class ServerTests : GameTest, IDisposable
 	[Fact]
 	public void GetsPlayerId()
 	{
-		Server server = Server.Instance;
+		_ = Server.Instance;
 		Assert.Equal(1, PlayerID());
 	}
 
