@@ -161,12 +161,12 @@ public class DoorEntryManager : MonoBehaviour
 	{
 		if (doorIcons[0] && doorIcons[0].enabled)
 		{
-			int num = Mathf.RoundToInt((float)Screen.width / (float)Screen.height * 768f);
+			int uiWidth = Mathf.RoundToInt((float)Screen.width / (float)Screen.height * 768f);
 			Camera activeCamera = GameManager.m.gameCamera.ActiveCamera;
 			for (int i = 0; i < doorIcons.Length; i++)
 			{
-				Vector3 vector = activeCamera.WorldToScreenPoint(GameManager.m.levelManager.insertionPoints[i].doorIconDrawPoint.transform.position);
-				doorIcons[i].transform.parent.localPosition = new Vector3(((vector.x - (float)(Screen.width / 2)) * ((float)num / (float)Screen.width)), ((vector.y - (float)(Screen.height / 2)) * ((float)768 / Screen.height)), 50f);
+				Vector3 screenPoint = activeCamera.WorldToScreenPoint(GameManager.m.levelManager.insertionPoints[i].doorIconDrawPoint.transform.position);
+				doorIcons[i].transform.parent.localPosition = new Vector3(((screenPoint.x - (float)(Screen.width / 2)) * ((float)uiWidth / (float)Screen.width)), ((screenPoint.y - (float)(Screen.height / 2)) * (768f / Screen.height)), 50f);
 				doorIconNames[i].text = "<color=black>" + ((char)(65 + i)).ToString() + "</color>";
 			}
 		}
@@ -348,9 +348,9 @@ public class DoorEntryManager : MonoBehaviour
 		Initialize();
 		lastNames[0].transform.parent.parent.gameObject.SetActive(true);
 		currentDoorId = doorId;
-		string text = LocStrings.strings["doorBreadCrumb"];
-		text = text.Replace("{index}", ((char)(65 + doorId)).ToString());
-		doorName.text = text;
+		string breadCrumb = LocStrings.strings["doorBreadCrumb"];
+		breadCrumb = breadCrumb.Replace("{index}", ((char)(65 + doorId)).ToString());
+		doorName.text = breadCrumb;
 		for (int i = 0; i < 4; i++)
 		{
 			currentDoor[i].text = ((doorAssignments[i] == -1) ? string.Empty : ((char)(65 + doorAssignments[i])).ToString());
@@ -403,11 +403,11 @@ public class DoorEntryManager : MonoBehaviour
 		if (buttonId.Split(',')[0] == "DoorButton")
 		{
 			PizzaPrefs.SetInt("PressedDoorButton", 1);
-			int num = int.Parse(buttonId.Split(',')[1]);
+			int doorIndex = int.Parse(buttonId.Split(',')[1]);
 			GameManager.m.overlayCam.enabled = false;
 			NGUI_TacOverlay.tacOverlay.cameraButton.SetActive(false);
-			GameManager.m.gameCamera.ToggleOutsideDoor(GameManager.m.levelManager.insertionPoints[num].cameraPoint, true);
-			NGUI_TacOverlay.tacOverlay.doorEntryManager.DisplayDoor(num);
+			GameManager.m.gameCamera.ToggleOutsideDoor(GameManager.m.levelManager.insertionPoints[doorIndex].cameraPoint, true);
+			NGUI_TacOverlay.tacOverlay.doorEntryManager.DisplayDoor(doorIndex);
 			NGUI_TacOverlay.tacOverlay.quitButtonText.text = LocStrings.strings["back"].ToUpper();
 			NGUI_TacOverlay.tacOverlay.playButtonSound();
 		}
@@ -432,15 +432,15 @@ public class DoorEntryManager : MonoBehaviour
 		}
 		else
 		{
-			int num2 = int.Parse(buttonId.Split(',')[1]);
+			int soldierIndex = int.Parse(buttonId.Split(',')[1]);
 
-			if (doorAssignments[num2] == currentDoorId)
+			if (doorAssignments[soldierIndex] == currentDoorId)
 			{
-				doorAssignments[num2] = -1;
+				doorAssignments[soldierIndex] = -1;
 			}
 			else
 			{
-				doorAssignments[num2] = currentDoorId;
+				doorAssignments[soldierIndex] = currentDoorId;
 			}
 			DisplayDoor(currentDoorId);
 			NGUI_TacOverlay.tacOverlay.playButtonSound();
@@ -449,28 +449,28 @@ public class DoorEntryManager : MonoBehaviour
 
 	public int AssignSpawnPoints()
 	{
-		int[] array = new int[GameManager.m.levelManager.insertionPoints.Length];
+		int[] soldiersAtDoor = new int[GameManager.m.levelManager.insertionPoints.Length];
 		for (int i = 3; i >= 0; i--)
 		{
-			int num = reorderer.reversePortraitLocations[i];
-			int num2 = doorAssignments[num];
-			GameManager.m.levelManager.insertionPoints[num2].spawnPoints[array[num2]].PlaceInWorld(squad[num], null, true);
-			squad[num].setPortraitNum(squad[num].myInfo.portrait);
-			squad[num].loadMyGear();
-			squad[num].placeInStack = array[num2];
-			squad[num].insertionPoint = GameManager.m.levelManager.insertionPoints[num2];
-			squad[num].mecanimAnimator.SetInteger("breachMan", array[num2] + 1);
-			squad[num].setupGridCoordinates();
-			squad[num].recalculateVisibleCells();
-			GameManager.InsertionPoint insertionPoint = GameManager.m.levelManager.insertionPoints[num2];
-			squad[num].entryDoor = GridManager.gridManager.grids[0][Mathf.RoundToInt(insertionPoint.doorCell.x), Mathf.RoundToInt(insertionPoint.doorCell.y)];
+			int soldierIndex = reorderer.reversePortraitLocations[i];
+			int doorIndex = doorAssignments[soldierIndex];
+			GameManager.m.levelManager.insertionPoints[doorIndex].spawnPoints[soldiersAtDoor[doorIndex]].PlaceInWorld(squad[soldierIndex], null, true);
+			squad[soldierIndex].setPortraitNum(squad[soldierIndex].myInfo.portrait);
+			squad[soldierIndex].loadMyGear();
+			squad[soldierIndex].placeInStack = soldiersAtDoor[doorIndex];
+			squad[soldierIndex].insertionPoint = GameManager.m.levelManager.insertionPoints[doorIndex];
+			squad[soldierIndex].mecanimAnimator.SetInteger("breachMan", soldiersAtDoor[doorIndex] + 1);
+			squad[soldierIndex].setupGridCoordinates();
+			squad[soldierIndex].recalculateVisibleCells();
+			GameManager.InsertionPoint insertionPoint = GameManager.m.levelManager.insertionPoints[doorIndex];
+			squad[soldierIndex].entryDoor = GridManager.gridManager.grids[0][Mathf.RoundToInt(insertionPoint.doorCell.x), Mathf.RoundToInt(insertionPoint.doorCell.y)];
 			if (insertionPoint.startsOpen)
 			{
-				var entryDoor = squad[num].entryDoor;
-				entryDoor.openDoor(false, 0f, squad[num]);
+				var entryDoor = squad[soldierIndex].entryDoor;
+				entryDoor.openDoor(false, 0f, squad[soldierIndex]);
 			}
-			array[num2]++;
-			SkinnedMeshRenderer[] componentsInChildren =  squad[num].GetComponentsInChildren<SkinnedMeshRenderer>();
+			soldiersAtDoor[doorIndex]++;
+			SkinnedMeshRenderer[] componentsInChildren =  squad[soldierIndex].GetComponentsInChildren<SkinnedMeshRenderer>();
 			foreach (SkinnedMeshRenderer skinnedMeshRenderer in componentsInChildren)
 			{
 				Bounds localBounds = skinnedMeshRenderer.localBounds;
@@ -496,14 +496,14 @@ public class DoorEntryManager : MonoBehaviour
 		GameManager.m.gameCamera.ToggleOutsideDoor(null, false);
 		AudioController.Play(GameManager.m.playerCharacters[0].voiceType + "Stackup", 0.7f, 0.5f);
 		UnityEngine.Object.Destroy(doorIcons[0].transform.parent.parent.gameObject);
-		int num3 = 0;
+		int mostSoldiers = 0;
 		int result = -1;
-		for (int l = 0; l < array.Length; l++)
+		for (int l = 0; l < soldiersAtDoor.Length; l++)
 		{
-			if (array[l] > num3)
+			if (soldiersAtDoor[l] > mostSoldiers)
 			{
 				result = l;
-				num3 = array[l];
+				mostSoldiers = soldiersAtDoor[l];
 			}
 		}
 		NGUI_TacOverlay.tacOverlay.UpdateSoldierHealthOverlays();
