@@ -49,58 +49,58 @@ public class CurvedTextRenderer : MonoBehaviour
 		}
 		lastText = text;
 
-		List<Vector3> list = new List<Vector3>();
-		List<Vector2> list2 = new List<Vector2>();
-		List<int> list3 = new List<int>();
-		float num = 0f;
-		float num2 = 0f;
-		float num3 = 0f;
-		float num4 = 0f;
+		List<Vector3> vertices = new List<Vector3>();
+		List<Vector2> uvs = new List<Vector2>();
+		List<int> triangles = new List<int>();
+		float totalWidth = 0f;
+		float angle = 0f;
+		float spiralOffset = 0f;
+		float step = 0f;
 		for (int i = 0; i < text.Length; i++)
 		{
 			BMGlyph bmGlyph = font.bmFont.GetGlyph((int)text[i]);
 			Rect rect = NormalizedGlyph(bmGlyph);
-			Vector3 vector = new Vector3(rect.width * (float)characterHeight * -0.5f, 0f, 0f);
-			Vector3 vector2 = new Vector3(rect.width * (float)characterHeight * -0.5f, rect.height * (float)characterHeight * 1f, 0f);
-			Vector3 vector3 = new Vector3(rect.width * (float)characterHeight * 0.5f, rect.height * (float)characterHeight * 1f, 0f);
-			Vector3 vector4 = new Vector3(rect.width * (float)characterHeight * 0.5f, 0f, 0f);
+			Vector3 bottomLeft = new Vector3(rect.width * (float)characterHeight * -0.5f, 0f, 0f);
+			Vector3 topLeft = new Vector3(rect.width * (float)characterHeight * -0.5f, rect.height * (float)characterHeight * 1f, 0f);
+			Vector3 topRight = new Vector3(rect.width * (float)characterHeight * 0.5f, rect.height * (float)characterHeight * 1f, 0f);
+			Vector3 bottomRight = new Vector3(rect.width * (float)characterHeight * 0.5f, 0f, 0f);
 
-			Vector3 rotatePoint = vector + vector4;
+			Vector3 rotatePoint = bottomLeft + bottomRight;
 			rotatePoint *= 0.5f;
-			vector = RotatePoint(vector, rotatePoint, num2, (float)innerCircleRadius + num3);
-			vector2 = RotatePoint(vector2, rotatePoint, num2, (float)innerCircleRadius + num3);
-			vector3 = RotatePoint(vector3, rotatePoint, num2, (float)innerCircleRadius + num3);
-			vector4 = RotatePoint(vector4, rotatePoint, num2, (float)innerCircleRadius + num3);
-			list.Add(vector);
-			list.Add(vector2);
-			list.Add(vector3);
-			list.Add(vector4);
-			num += rect.width * (float)characterHeight + (float)bmGlyph.offsetX / fontImageSize.x;
-			list2.Add(new Vector2(rect.x, rect.y));
-			list2.Add(new Vector2(rect.x, rect.y + rect.height));
-			list2.Add(new Vector2(rect.x + rect.width, rect.y + rect.height));
-			list2.Add(new Vector2(rect.x + rect.width, rect.y));
-			list3.Add(i * 4);
-			list3.Add(i * 4 + 1);
-			list3.Add(i * 4 + 2);
-			list3.Add(i * 4);
-			list3.Add(i * 4 + 2);
-			list3.Add(i * 4 + 3);
-			num4 = Mathf.Max(offsetStepMultiplier * (rect.width * (float)characterHeight + (float)bmGlyph.offsetX / fontImageSize.x), minStepOffset);
-			num2 -= num4;
-			num3 += spiralAmount;
+			bottomLeft = RotatePoint(bottomLeft, rotatePoint, angle, (float)innerCircleRadius + spiralOffset);
+			topLeft = RotatePoint(topLeft, rotatePoint, angle, (float)innerCircleRadius + spiralOffset);
+			topRight = RotatePoint(topRight, rotatePoint, angle, (float)innerCircleRadius + spiralOffset);
+			bottomRight = RotatePoint(bottomRight, rotatePoint, angle, (float)innerCircleRadius + spiralOffset);
+			vertices.Add(bottomLeft);
+			vertices.Add(topLeft);
+			vertices.Add(topRight);
+			vertices.Add(bottomRight);
+			totalWidth += rect.width * (float)characterHeight + (float)bmGlyph.offsetX / fontImageSize.x;
+			uvs.Add(new Vector2(rect.x, rect.y));
+			uvs.Add(new Vector2(rect.x, rect.y + rect.height));
+			uvs.Add(new Vector2(rect.x + rect.width, rect.y + rect.height));
+			uvs.Add(new Vector2(rect.x + rect.width, rect.y));
+			triangles.Add(i * 4);
+			triangles.Add(i * 4 + 1);
+			triangles.Add(i * 4 + 2);
+			triangles.Add(i * 4);
+			triangles.Add(i * 4 + 2);
+			triangles.Add(i * 4 + 3);
+			step = Mathf.Max(offsetStepMultiplier * (rect.width * (float)characterHeight + (float)bmGlyph.offsetX / fontImageSize.x), minStepOffset);
+			angle -= step;
+			spiralOffset += spiralAmount;
 		}
-		transform.localEulerAngles = new Vector3(0f, 0f, num2 - num2 * 0.5f + num4 * 0.5f);
-		Color32[] array = new Color32[list.Count];
-		for (int j = 0; j < array.Length; j++)
+		transform.localEulerAngles = new Vector3(0f, 0f, angle - angle * 0.5f + step * 0.5f);
+		Color32[] colors = new Color32[vertices.Count];
+		for (int j = 0; j < colors.Length; j++)
 		{
-			array[j] = new Color32(byte.MaxValue,byte.MaxValue,byte.MaxValue, (byte)alphaColor);
+			colors[j] = new Color32(byte.MaxValue,byte.MaxValue,byte.MaxValue, (byte)alphaColor);
 		}
 		filter.sharedMesh.Clear();
-		filter.sharedMesh.vertices = list.ToArray();
-		filter.sharedMesh.uv = list2.ToArray();
-		filter.sharedMesh.triangles = list3.ToArray();
-		filter.sharedMesh.colors32 = array;
+		filter.sharedMesh.vertices = vertices.ToArray();
+		filter.sharedMesh.uv = uvs.ToArray();
+		filter.sharedMesh.triangles = triangles.ToArray();
+		filter.sharedMesh.colors32 = colors;
 	}
 
 
@@ -110,12 +110,12 @@ public class CurvedTextRenderer : MonoBehaviour
 		Vector3 a = new Vector3(Mathf.Sin(angle * 0.017453292f) * -radius, Mathf.Cos(angle * 0.017453292f) * -radius, 0f);
 		vec += a;
 		rotatePoint += a;
-		float num = Mathf.Sin(-angle * 0.017453292f);
-		float num2 = Mathf.Cos(-angle * 0.017453292f);
+		float sin = Mathf.Sin(-angle * 0.017453292f);
+		float cos = Mathf.Cos(-angle * 0.017453292f);
 		vec.x -= rotatePoint.x;
 		vec.y -= rotatePoint.y;
-		float x = vec.x * num2 - vec.y * num;
-		float y = vec.x * num + vec.y * num2;
+		float x = vec.x * cos - vec.y * sin;
+		float y = vec.x * sin + vec.y * cos;
 		vec.x = x + rotatePoint.x;
 		vec.y = y + rotatePoint.y;
 		return vec;
