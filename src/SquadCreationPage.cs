@@ -60,32 +60,32 @@ public class SquadCreationPage : PCMenu
 
 	public void createSquad()
 	{
-		int num = costOfSquad(MetroData.numSquadsOwned);
+		int cost = costOfSquad(MetroData.numSquadsOwned);
 		PCMenuSoldierMeshes.Instance.hideDudes();
-		int num2 = MetroData.numSquadsOwned += 1;
+		int squadIndex = MetroData.numSquadsOwned += 1;
 		Transform transform = MetroData.Instance.saveTransform();
 		GameObject gameObject = new GameObject();
-		gameObject.name = "Squad" + num2;
+		gameObject.name = "Squad" + squadIndex;
 		MetroSaveDataSquad metroSaveDataSquad = gameObject.AddComponent<MetroSaveDataSquad>();
-		metroSaveDataSquad.SquadIndex = num2;
+		metroSaveDataSquad.SquadIndex = squadIndex;
 		metroSaveDataSquad.transform.parent = transform;
-		PlayerValues.CurrentlySelectedSquadIndex = num2 - 1;
+		PlayerValues.CurrentlySelectedSquadIndex = squadIndex - 1;
 		metroSaveDataSquad.teamName = squadName;
 		metroSaveDataSquad.squadType = squadType;
 		metroSaveDataSquad.isCreated = true;
 		MetroListDataSquad metroListDataSquad = (MetroListDataSquad)MetroData.Instance.Get("Squads", "Squad" + squadType);
 		for (int i = 0; i < 4; i++)
 		{
-			GameObject gameObject2 = new GameObject();
-			gameObject2.name = string.Concat(new object[]
+			GameObject squaddieObject = new GameObject();
+			squaddieObject.name = string.Concat(new object[]
 			{
 				"Sq",
-				num2,
+				squadIndex,
 				"Squaddie",
 				i + 1
 			});
-			MetroSaveDataSquaddie metroSaveDataSquaddie = gameObject2.AddComponent<MetroSaveDataSquaddie>();
-			metroSaveDataSquaddie.squadID = num2;
+			MetroSaveDataSquaddie metroSaveDataSquaddie = squaddieObject.AddComponent<MetroSaveDataSquaddie>();
+			metroSaveDataSquaddie.squadID = squadIndex;
 			metroSaveDataSquaddie.soldierID = i + 1;
 			metroSaveDataSquaddie.transform.parent = transform;
 			metroSaveDataSquaddie.firstName = soldiers[i].firstName;
@@ -163,7 +163,7 @@ public class SquadCreationPage : PCMenu
 			AchievementManager.madePetrovsShard();
 			break;
 		}
-		MetroData.Instance.Silver -= num;
+		MetroData.Instance.Silver -= cost;
 		MetroData.Instance.SaveAll();
 		PCMenuListManager.instance.addSquad(metroSaveDataSquad.name);
 		PCMenuListManager.instance.setAllOptionsActive(true, null);
@@ -188,10 +188,10 @@ public class SquadCreationPage : PCMenu
 		squadOptionGroupFrozenSynapse.SetActive(false);
 		nameOptionGroup.SetActive(false);
 		overviewGroup.SetActive(false);
-		UISprite[] array = classToggles;
-		for (int i = 0; i < array.Length; i++)
+		UISprite[] toggles = classToggles;
+		for (int i = 0; i < toggles.Length; i++)
 		{
-			array[i].enabled = false;
+			toggles[i].enabled = false;
 		}
 		boxClassName.transform.parent.gameObject.SetActive(false);
 		confirmClassButton.SetActive(false);
@@ -302,10 +302,10 @@ public class SquadCreationPage : PCMenu
 
 	public void toggleClassDisplay(int classIndex)
 	{
-		UISprite[] array = classToggles;
-		for (int i = 0; i < array.Length; i++)
+		UISprite[] toggles = classToggles;
+		for (int i = 0; i < toggles.Length; i++)
 		{
-			array[i].enabled = false;
+			toggles[i].enabled = false;
 		}
 		classToggles[classIndex].enabled = true;
 		boxClassName.transform.parent.gameObject.SetActive(true);
@@ -368,7 +368,7 @@ public class SquadCreationPage : PCMenu
 		PCMenuSoldierMeshes.Instance.ChangeSquad(squadType, true);
 		PCMenuSoldierMeshes.Instance.parentGuysToTransform(base.transform);
 		PCMenuSoldierMeshes.Instance.lineup4Guys(-154.159f);
-		bool flag = true;
+		bool allComplete = true;
 		for (int i = 0; i < 4; i++)
 		{
 			if (soldiers[i].isComplete)
@@ -382,12 +382,12 @@ public class SquadCreationPage : PCMenu
 			}
 			else
 			{
-				flag = false;
+				allComplete = false;
 				silhouetteHolders[i].showSilhoutte();
 				PCMenuSoldierMeshes.Instance.hideDude(i);
 			}
 		}
-		if (flag)
+		if (allComplete)
 		{
 			completeButton.SetActive(true);
 		}
@@ -399,31 +399,31 @@ public class SquadCreationPage : PCMenu
 
 	private string soldierString(int i)
 	{
-		string text = soldiers[i].firstName.Substring(0, 1) + ". " + soldiers[i].lastName;
-		text = text.ToUpper();
-		text += "\n";
+		string label = soldiers[i].firstName.Substring(0, 1) + ". " + soldiers[i].lastName;
+		label = label.ToUpper();
+		label += "\n";
 		switch (soldiers[i].specialization)
 		{
 		case 0:
-			text += "FT LEADER";
+			label += "FT LEADER";
 			break;
 		case 1:
-			text += "WEAPONS SGT.";
+			label += "WEAPONS SGT.";
 			break;
 		case 2:
-			text += "BREACHER";
+			label += "BREACHER";
 			break;
 		case 3:
-			text += "MEDIC";
+			label += "MEDIC";
 			break;
 		case 4:
-			text += "DIR. ACTION";
+			label += "DIR. ACTION";
 			break;
 		case 5:
-			text += "INTELLIGENCE";
+			label += "INTELLIGENCE";
 			break;
 		}
-		return text;
+		return label;
 	}
 
 	public void selectMan(int manIndex)
@@ -465,16 +465,16 @@ public class SquadCreationPage : PCMenu
 
 	public static int costOfSquad(int currNumSquads)
 	{
-		int num = 0;
+		int cost = 0;
 		if (currNumSquads > 0)
 		{
-			num = 500;
+			cost = 500;
 		}
 		for (int i = 0; i < currNumSquads - 1; i++)
 		{
-			num *= 2;
+			cost *= 2;
 		}
-		return num;
+		return cost;
 	}
 
 	public PCFirstNameSoldierButton firstNameButton;
