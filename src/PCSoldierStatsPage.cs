@@ -163,8 +163,8 @@ public class PCSoldierStatsPage : PCMenu
 	public void ReloadMan()
 	{
 		PCMenuSoldierMeshes.Instance.ChangeSquad(PCSquadPage.squadViewingIndex, false);
-		int num = currentSoldier - 1;
-		Transform transform = PCMenuSoldierMeshes.Instance.characters[num].transform;
+		int soldierIndex = currentSoldier - 1;
+		Transform transform = PCMenuSoldierMeshes.Instance.characters[soldierIndex].transform;
 		transform.parent = theManZone;
 		transform.localPosition = Vector3.zero;
 		transform.localRotation = Quaternion.identity;
@@ -197,7 +197,7 @@ public class PCSoldierStatsPage : PCMenu
 
 	public void plusMinusButtons(AttributeEnum attributeEnum, bool isPlus, bool dummy = false)
 	{
-		bool flag = true;
+		bool changed = true;
 		if (attributeEnum == AttributeEnum.accuracy)
 		{
 			if (isPlus && skillPointsVal > 0 && accuracyVal <= 99)
@@ -210,7 +210,7 @@ public class PCSoldierStatsPage : PCMenu
 			}
 			else
 			{
-				flag = false;
+				changed = false;
 			}
 		}
 		if (attributeEnum == AttributeEnum.evasion)
@@ -225,7 +225,7 @@ public class PCSoldierStatsPage : PCMenu
 			}
 			else
 			{
-				flag = false;
+				changed = false;
 			}
 		}
 		if (attributeEnum == AttributeEnum.health)
@@ -240,7 +240,7 @@ public class PCSoldierStatsPage : PCMenu
 			}
 			else
 			{
-				flag = false;
+				changed = false;
 			}
 		}
 		if (attributeEnum == AttributeEnum.reaction)
@@ -255,7 +255,7 @@ public class PCSoldierStatsPage : PCMenu
 			}
 			else
 			{
-				flag = false;
+				changed = false;
 			}
 		}
 		if (attributeEnum == AttributeEnum.special)
@@ -270,7 +270,7 @@ public class PCSoldierStatsPage : PCMenu
 			}
 			else
 			{
-				flag = false;
+				changed = false;
 			}
 		}
 		if (attributeEnum == AttributeEnum.speed)
@@ -285,10 +285,10 @@ public class PCSoldierStatsPage : PCMenu
 			}
 			else
 			{
-				flag = false;
+				changed = false;
 			}
 		}
-		if (flag)
+		if (changed)
 		{
 			AudioController.Play("UI_Click");
 			skillPointsVal -= ((!isPlus) ? (-1) : 1);
@@ -521,13 +521,13 @@ public class PCSoldierStatsPage : PCMenu
 			}
 			else if (perkIcons[i].sprite.inner.width > perkIcons[i].sprite.inner.height)
 			{
-				float num = perkIcons[i].sprite.inner.width / perkIcons[i].sprite.inner.height;
-				perkIcons[i].transform.localScale = new Vector3(50f, 50f / num, 1f);
+				float aspect = perkIcons[i].sprite.inner.width / perkIcons[i].sprite.inner.height;
+				perkIcons[i].transform.localScale = new Vector3(50f, 50f / aspect, 1f);
 			}
 			else
 			{
-				float num2 = perkIcons[i].sprite.inner.height / perkIcons[i].sprite.inner.width;
-				perkIcons[i].transform.localScale = new Vector3(50f / num2, 50f, 1f);
+				float aspect = perkIcons[i].sprite.inner.height / perkIcons[i].sprite.inner.width;
+				perkIcons[i].transform.localScale = new Vector3(50f / aspect, 50f, 1f);
 			}
 		}
 		for (int j = 0; j < tacticIcons.Length; j++)
@@ -538,13 +538,13 @@ public class PCSoldierStatsPage : PCMenu
 			}
 			else if (tacticIcons[j].sprite.inner.width > tacticIcons[j].sprite.inner.height)
 			{
-				float num3 = tacticIcons[j].sprite.inner.width / tacticIcons[j].sprite.inner.height;
-				tacticIcons[j].transform.localScale = new Vector3(50f, 50f / num3, 1f);
+				float aspect = tacticIcons[j].sprite.inner.width / tacticIcons[j].sprite.inner.height;
+				tacticIcons[j].transform.localScale = new Vector3(50f, 50f / aspect, 1f);
 			}
 			else
 			{
-				float num4 = tacticIcons[j].sprite.inner.height / tacticIcons[j].sprite.inner.width;
-				tacticIcons[j].transform.localScale = new Vector3(50f / num4, 50f, 1f);
+				float aspect = tacticIcons[j].sprite.inner.height / tacticIcons[j].sprite.inner.width;
+				tacticIcons[j].transform.localScale = new Vector3(50f / aspect, 50f, 1f);
 			}
 		}
 		tacticIcons[1].color = new Color(0.2f, 0.2f, 0.2f);
