@@ -129,18 +129,18 @@ public class MetroFullscreenView : MonoBehaviour
 			if (this.focus)
 			{
 				Vector3 a = Vector3.Lerp(this.focus.transform.localPosition, this.viewPos, this.scaleSpeed * Time.deltaTime);
-				float num = this.viewPos.x;
+				float x = this.viewPos.x;
 				if (this.hasMoved)
 				{
-					num = this.focus.transform.localPosition.x;
+					x = this.focus.transform.localPosition.x;
 				}
-				this.focus.transform.localPosition = new Vector3(num, this.focus.transform.localPosition.y, a.z);
+				this.focus.transform.localPosition = new Vector3(x, this.focus.transform.localPosition.y, a.z);
 				if (this.rotate)
 				{
-					float num2 = this.focus.transform.localScale.x;
-					num2 += Input.GetAxis("Mouse ScrollWheel") * 500f;
-					num2 = Mathf.Clamp(num2, this.minScale, this.maxScale);
-					this.focus.transform.localScale = new Vector3(num2, num2, num2);
+					float scale = this.focus.transform.localScale.x;
+					scale += Input.GetAxis("Mouse ScrollWheel") * 500f;
+					scale = Mathf.Clamp(scale, this.minScale, this.maxScale);
+					this.focus.transform.localScale = new Vector3(scale, scale, scale);
 				}
 			}
 			this.oldTouchPos = Input.mousePosition;
@@ -220,9 +220,9 @@ public class MetroFullscreenView : MonoBehaviour
 			}
 			if (this.stuffToDeactivate != null)
 			{
-				foreach (GameObject gameObject2 in this.stuffToDeactivate)
+				foreach (GameObject gameObject in this.stuffToDeactivate)
 				{
-					gameObject2.SetActive(true);
+					gameObject.SetActive(true);
 				}
 			}
 			MetroUISlider.Instance.enableSliding = true;
@@ -300,19 +300,19 @@ public class MetroFullscreenView : MonoBehaviour
 			this.OnMFDragging(dragInfo);
 			return;
 		}
-		float num = dragInfo.delta.x + this.focus.transform.localPosition.x;
-		float num2 = dragInfo.delta.y * 0.6f + this.focus.transform.localPosition.y;
+		float x = dragInfo.delta.x + this.focus.transform.localPosition.x;
+		float y = dragInfo.delta.y * 0.6f + this.focus.transform.localPosition.y;
 		float z = this.focus.transform.localPosition.z;
-		num = Mathf.Clamp(num, this.minX, this.maxX);
+		x = Mathf.Clamp(x, this.minX, this.maxX);
 		if (MetroColorpicker.IsActive || MetroEquipmentpicker.IsActive)
 		{
-			num2 = Mathf.Clamp(num2, this.minY + 300f, this.maxY);
+			y = Mathf.Clamp(y, this.minY + 300f, this.maxY);
 		}
 		else
 		{
-			num2 = Mathf.Clamp(num2, this.minY, this.maxY);
+			y = Mathf.Clamp(y, this.minY, this.maxY);
 		}
-		this.focus.transform.localPosition = new Vector3(num, num2, z);
+		this.focus.transform.localPosition = new Vector3(x, y, z);
 	}
 
 	private void OnPinch(PinchInfo pinchInfo)
@@ -326,10 +326,10 @@ public class MetroFullscreenView : MonoBehaviour
 			return;
 		}
 		pinchInfo.magnitude = Mathf.Clamp(pinchInfo.magnitude, -100f, 100f);
-		float num = this.focus.transform.localScale.x;
-		num += pinchInfo.magnitude * -10f;
-		num = Mathf.Clamp(num, this.minScale, this.maxScale);
-		this.focus.transform.localScale = new Vector3(num, num, num);
+		float scale = this.focus.transform.localScale.x;
+		scale += pinchInfo.magnitude * -10f;
+		scale = Mathf.Clamp(scale, this.minScale, this.maxScale);
+		this.focus.transform.localScale = new Vector3(scale, scale, scale);
 	}
 
 	private void OnMFDragging(DragInfo dragInfo)
