@@ -74,12 +74,12 @@ public class PCSquadPage : PCMenu
 	public void deleteSquadViewing()
 	{
 		MetroSaveDataInventory metroSaveDataInventory = (MetroSaveDataInventory)MetroData.Instance.GetSave("Inventory");
-		int num = squadViewingIndex;
-		MetroSaveDataSquad metroSaveDataSquad = MetroData.Instance.GetSave("Squad" + num) as MetroSaveDataSquad;
+		int squadIndex = squadViewingIndex;
+		MetroSaveDataSquad metroSaveDataSquad = MetroData.Instance.GetSave("Squad" + squadIndex) as MetroSaveDataSquad;
 		metroSaveDataSquad.gameObject.name = "DELETING";
 		for (int i = 0; i < 4; i++)
 		{
-			MetroSaveDataSquaddie squaddie = MetroData.Instance.GetSquaddie(num, i + 1);
+			MetroSaveDataSquaddie squaddie = MetroData.Instance.GetSquaddie(squadIndex, i + 1);
 			if (!(squaddie == null))
 			{
 				if (squaddie.facegear != string.Empty && squaddie.facegear != "None")
@@ -103,7 +103,7 @@ public class PCSquadPage : PCMenu
 			}
 		}
 		metroSaveDataInventory.Save();
-		for (int j = num + 1; j <= MetroData.numSquadsOwned; j++)
+		for (int j = squadIndex + 1; j <= MetroData.numSquadsOwned; j++)
 		{
 			MetroSaveDataSquad metroSaveDataSquad2 = MetroData.Instance.GetSave("Squad" + j) as MetroSaveDataSquad;
 			metroSaveDataSquad2.gameObject.name = "Squad" + (j - 1);
