@@ -23,19 +23,19 @@ public class PCSquadSelectGuy : MonoBehaviour
 			lerpy = Mathf.MoveTowards(lerpy, 0f, Time.deltaTime * 5f);
 		}
 		myTexture.color = Color.Lerp(new Color(0.5f, 0.5f, 0.5f, 1f), Color.white, lerpy);
-		float num = 520f;
-		float num2 = 580f;
+		float unselectedScale = 520f;
+		float selectedScale = 580f;
 		if (mySquadID == 2)
 		{
-			num2 = 600f;
-			num = 540f;
+			selectedScale = 600f;
+			unselectedScale = 540f;
 		}
-		float num3 = -10f;
-		float num4 = -100f;
-		float num5 = Mathf.Lerp(num, num2, lerpy);
-		float num6 = Mathf.Lerp(num3, num4, lerpy);
-		base.transform.localScale = new Vector3(num5, num5, 1f);
-		base.transform.localPosition = new Vector3(base.transform.localPosition.x, base.transform.localPosition.y, num6);
+		float unselectedZ = -10f;
+		float selectedZ = -100f;
+		float scale = Mathf.Lerp(unselectedScale, selectedScale, lerpy);
+		float z = Mathf.Lerp(unselectedZ, selectedZ, lerpy);
+		base.transform.localScale = new Vector3(scale, scale, 1f);
+		base.transform.localPosition = new Vector3(base.transform.localPosition.x, base.transform.localPosition.y, z);
 	}
 
 	private void OnClick()
