@@ -48,67 +48,67 @@ public class ManFace : MonoBehaviour {
     public void SetupSkinnedObjects()
     {
         skinnedScalpObjects = new List<GameObject>();
-        foreach (GameObject obj1 in allSkinnedObjects)
+        foreach (GameObject skinnedObject in allSkinnedObjects)
         {
-            foreach (GameObject obj2 in scalpObjects)
+            foreach (GameObject scalpObject in scalpObjects)
             {
-                if (obj1.name == obj2.name)
+                if (skinnedObject.name == scalpObject.name)
                 {
-                    skinnedScalpObjects.Add(obj1);
+                    skinnedScalpObjects.Add(skinnedObject);
                 }
             }
         }
 
         skinnedBeardObjects = new List<GameObject>();
-        foreach (GameObject obj1 in allSkinnedObjects)
+        foreach (GameObject skinnedObject in allSkinnedObjects)
         {
-            foreach (GameObject obj2 in beardObjects)
+            foreach (GameObject beardObject in beardObjects)
             {
-                if (obj1.name == obj2.name)
+                if (skinnedObject.name == beardObject.name)
                 {
-                    skinnedBeardObjects.Add(obj1);
+                    skinnedBeardObjects.Add(skinnedObject);
                 }
             }
         }
 
         skinnedAccessories = new List<GameObject>();
-        foreach (GameObject obj1 in allSkinnedObjects)
+        foreach (GameObject skinnedObject in allSkinnedObjects)
         {
-            foreach (GameObject obj2 in accessories)
+            foreach (GameObject accessory in accessories)
             {
-                if (obj1.name == obj2.name)
+                if (skinnedObject.name == accessory.name)
                 {
-                    skinnedAccessories.Add(obj1);
+                    skinnedAccessories.Add(skinnedObject);
                 }
             }
         }
 
         skinnedNeckObjects = new List<GameObject>();
-        foreach (GameObject obj1 in allSkinnedObjects)
+        foreach (GameObject skinnedObject in allSkinnedObjects)
         {
-            foreach (GameObject obj2 in neckObjects)
+            foreach (GameObject neckObject in neckObjects)
             {
-                if (obj1.name == obj2.name)
+                if (skinnedObject.name == neckObject.name)
                 {
-                    skinnedNeckObjects.Add(obj1);
+                    skinnedNeckObjects.Add(skinnedObject);
                 }
             }
         }
 
         skinnedSkinMeshes = new List<Renderer>();
-        foreach (GameObject obj1 in allSkinnedObjects)
+        foreach (GameObject skinnedObject in allSkinnedObjects)
         {
-            foreach (GameObject obj2 in skinMeshes)
+            foreach (GameObject skinMesh in skinMeshes)
             {
-                if (obj1.name == obj2.name)
+                if (skinnedObject.name == skinMesh.name)
                 {
-                    skinnedSkinMeshes.Add(obj1.renderer);
+                    skinnedSkinMeshes.Add(skinnedObject.renderer);
                 }
             }
 
-            if (eyes != null && obj1.name == eyes.name)
+            if (eyes != null && skinnedObject.name == eyes.name)
             {
-                eyes = obj1;
+                eyes = skinnedObject;
             }
         }
     }
