@@ -286,31 +286,31 @@ public class MetroItemList : MonoBehaviour, IRefreshable
             max = 15;
         }
 
-        int num = 0;
-        for (int i = aStartIndex; i < activeItems.Count & num < max; num++, i++)
+        int cardIndex = 0;
+        for (int i = aStartIndex; i < activeItems.Count & cardIndex < max; cardIndex++, i++)
         {
-            MetroItemCard script = aCards[num].GetComponent<MetroItemCard>();
+            MetroItemCard script = aCards[cardIndex].GetComponent<MetroItemCard>();
             script.SetData((detailTab == null ? string.Empty : detailTab.name) + "Panel" + i, activeItems[i], soldierID);
             script.workbench = workbench;
             script.equippedBy = 0;
             script.consumableSlot = consumableSlot;
 
-            aCards[num].SetActive(true);
+            aCards[cardIndex].SetActive(true);
 
             if (ownedSquaddieIDs[i] != 0)
             {
                 script.equippedBy = ownedSquaddieIDs[i];
-                MetroHelper.GetComponent<UILabel>(aCards[num].transform, "Count").text = MetroData.Instance.GetSquaddieName(ownedSquaddieIDs[i]);
+                MetroHelper.GetComponent<UILabel>(aCards[cardIndex].transform, "Count").text = MetroData.Instance.GetSquaddieName(ownedSquaddieIDs[i]);
             }
             else
             {
-                MetroHelper.GetComponent<UILabel>(aCards[num].transform, "Count").text = string.Empty;
+                MetroHelper.GetComponent<UILabel>(aCards[cardIndex].transform, "Count").text = string.Empty;
             }
 
-            aCards[num].transform.localPosition = GetPos(num + offset, 0.0f);
+            aCards[cardIndex].transform.localPosition = GetPos(cardIndex + offset, 0.0f);
         }
 
-        if (num == max && activeItems.Count > aStartIndex + num)
+        if (cardIndex == max && activeItems.Count > aStartIndex + cardIndex)
         {
             aCards[nextCard].SetActive(true);
         }
