@@ -230,19 +230,19 @@ public class MetroItemListCustom : MonoBehaviour, IRefreshable
 			max = numColumns * numRows - 1;
 		}
 		
-		int num = 0;
-		for (int i = aStartIndex; i < items.Count & num < max; num++, i++)
+		int cardIndex = 0;
+		for (int i = aStartIndex; i < items.Count & cardIndex < max; cardIndex++, i++)
 		{
-			MetroItemListCustomCard script = aCards[num].GetComponent<MetroItemListCustomCard>();
+			MetroItemListCustomCard script = aCards[cardIndex].GetComponent<MetroItemListCustomCard>();
 			script.display = itemDisplays[i];
 			script.item = items[i];
 			script.parentList = this;
 			script.Refresh();
-			aCards[num].SetActive(true);
-			aCards[num].transform.localPosition = GetPos(num + offset, 0.0f);
+			aCards[cardIndex].SetActive(true);
+			aCards[cardIndex].transform.localPosition = GetPos(cardIndex + offset, 0.0f);
 		}
 		
-		if(num == max && items.Count > aStartIndex + num)
+		if(cardIndex == max && items.Count > aStartIndex + cardIndex)
 		{
 			aCards[nextCard].SetActive(true);
 		}
