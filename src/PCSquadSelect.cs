@@ -10,10 +10,10 @@ public class PCSquadSelect : PCMenu
 
 	public void selectCurrentSquad()
 	{
-		PCSquadSelectGuy[] array = squadSelectGuys;
-		for (int i = 0; i < array.Length; i++)
+		PCSquadSelectGuy[] guys = squadSelectGuys;
+		for (int i = 0; i < guys.Length; i++)
 		{
-			PCSquadSelectGuy pcsquadSelectGuy = array[i];
+			PCSquadSelectGuy pcsquadSelectGuy = guys[i];
 			if (pcsquadSelectGuy.mySquadID == PlayerValues.CurrentlySelectedSquadIndex)
 			{
 				currentlySelected = pcsquadSelectGuy;
@@ -29,10 +29,10 @@ public class PCSquadSelect : PCMenu
 
 	public void selectGuy(PCSquadSelectGuy dude)
 	{
-		PCSquadSelectGuy[] array = squadSelectGuys;
-		for (int i = 0; i < array.Length; i++)
+		PCSquadSelectGuy[] guys = squadSelectGuys;
+		for (int i = 0; i < guys.Length; i++)
 		{
-			PCSquadSelectGuy pcsquadSelectGuy = array[i];
+			PCSquadSelectGuy pcsquadSelectGuy = guys[i];
 			if (pcsquadSelectGuy.mySquadID == dude.mySquadID)
 			{
 				currentlySelected = pcsquadSelectGuy;
