@@ -91,16 +91,16 @@ public class MetroMapDot : MonoBehaviour {
 		{
 			pulsor.enabled = true;
 
-			float num = Time.time*0.5f;
-			for (; num > 1; num--) {}
-			pulsor.transform.localScale = Vector3.one * Mathf.Lerp( 33.45052f, 85.52873f, num);
+			float pulse = Time.time*0.5f;
+			for (; pulse > 1; pulse--) {}
+			pulsor.transform.localScale = Vector3.one * Mathf.Lerp( 33.45052f, 85.52873f, pulse);
 			if(iapGlowLock != string.Empty && PizzaPrefs.GetInt(iapGlowLock, 0) == 0)
 			{
-				pulsor.color = Color.Lerp(iapGlowColor, new Color(iapGlowColor.r, iapGlowColor.g, iapGlowColor.b, 0), num);
+				pulsor.color = Color.Lerp(iapGlowColor, new Color(iapGlowColor.r, iapGlowColor.g, iapGlowColor.b, 0), pulse);
 			}
 			else
 			{
-				pulsor.color = Color.Lerp(glowColor, new Color(glowColor.r, glowColor.g, glowColor.b, 0), num);
+				pulsor.color = Color.Lerp(glowColor, new Color(glowColor.r, glowColor.g, glowColor.b, 0), pulse);
 			}
 		}
 	}
