@@ -27,7 +27,7 @@ public class MetroShowSellback : MonoBehaviour
         aData = new List<object>();
         aDisplay = new List<MetroCardDisplayData>();
 
-        MetroSaveDataGuns gunSave = (MetroSaveDataGuns)(object)MetroData.Instance.GetSave("GunDatabase");
+        MetroSaveDataGuns gunSave = (MetroSaveDataGuns)MetroData.Instance.GetSave("GunDatabase");
 
         List<MetroGunSaveInfo> removeSaves = new List<MetroGunSaveInfo>();
         foreach (KeyValuePair<int, MetroGunSaveInfo> saveInfo in MetroSaveDataGuns.GunSave)
@@ -85,7 +85,7 @@ public class MetroShowSellback : MonoBehaviour
 
     public void OnSellAttachements()
     {
-        MetroSaveDataGuns gunSave = (MetroSaveDataGuns)(object)MetroData.Instance.GetSave("GunDatabase");
+        MetroSaveDataGuns gunSave = (MetroSaveDataGuns)MetroData.Instance.GetSave("GunDatabase");
 
         MetroData.Instance.Silver += (int)(GetGunValue(selectedGun) * resellValue);
         MetroHeaderBar.Instance.Silver = MetroData.Instance.Silver;
@@ -131,7 +131,7 @@ public class MetroShowSellback : MonoBehaviour
 	
     public void OnSellNoAttachments()
     {
-        MetroSaveDataGuns gunSave = (MetroSaveDataGuns)(object)MetroData.Instance.GetSave("GunDatabase");
+        MetroSaveDataGuns gunSave = (MetroSaveDataGuns)MetroData.Instance.GetSave("GunDatabase");
 
         MetroData.Instance.Silver += (int)(GetGunValue(selectedGun, false) * resellValue);
         MetroHeaderBar.Instance.Silver = MetroData.Instance.Silver;
@@ -183,7 +183,7 @@ public class MetroShowSellback : MonoBehaviour
         aData = new List<object>();
         aDisplay = new List<MetroCardDisplayData>();
 
-        MetroSaveDataInventory inv = (MetroSaveDataInventory)(object)MetroData.Instance.GetSave("Inventory");
+        MetroSaveDataInventory inv = (MetroSaveDataInventory)MetroData.Instance.GetSave("Inventory");
 
         string[] categories = inv.GetCategories();
         for (int i = 0; i < categories.Length; i++)
@@ -225,7 +225,7 @@ public class MetroShowSellback : MonoBehaviour
         aData = new List<object>();
         aDisplay = new List<MetroCardDisplayData>();
 
-        MetroSaveDataInventory inv = (MetroSaveDataInventory)(object)MetroData.Instance.GetSave("Inventory");
+        MetroSaveDataInventory inv = (MetroSaveDataInventory)MetroData.Instance.GetSave("Inventory");
 
         string[] categories = inv.GetCategories();
         for (int i = 0; i < categories.Length; i++)
@@ -255,7 +255,7 @@ public class MetroShowSellback : MonoBehaviour
             }
         }
 
-        MetroSaveDataGuns gunSave = (MetroSaveDataGuns)(object)MetroData.Instance.GetSave("GunDatabase");
+        MetroSaveDataGuns gunSave = (MetroSaveDataGuns)MetroData.Instance.GetSave("GunDatabase");
 
         List<MetroGunSaveInfo> removeSaves = new List<MetroGunSaveInfo>();
         foreach (KeyValuePair<int, MetroGunSaveInfo> saveInfo in MetroSaveDataGuns.GunSave)
@@ -292,7 +292,7 @@ public class MetroShowSellback : MonoBehaviour
 
         MetroListDataItem data = aData as MetroListDataItem;
 
-        MetroSaveDataInventory inv = (object)MetroData.Instance.GetSave("Inventory") as MetroSaveDataInventory;
+        MetroSaveDataInventory inv = MetroData.Instance.GetSave("Inventory") as MetroSaveDataInventory;
         InventoryItem item = inv.Get(data.name);
 
         MetroMessageBox.Show(LocStrings.strings["sell"], LocStrings.strings["sellbackHowMany"], MetroMsg.OKCancel, new System.Action(OnSellOK), LocStrings.strings["sell"], null, LocStrings.strings["cancel"], aData as MetroListDataItem, 1, null, false, true);
@@ -305,7 +305,7 @@ public class MetroShowSellback : MonoBehaviour
 
     public void OnSellOK()
     {
-        MetroSaveDataInventory inv = (object)MetroData.Instance.GetSave("Inventory") as MetroSaveDataInventory;
+        MetroSaveDataInventory inv = MetroData.Instance.GetSave("Inventory") as MetroSaveDataInventory;
         MetroListDataItem data = MetroMessageBox.instance.itemToBuy;
 
         MetroData.Instance.Silver += (int)(MetroMessageBox.currQty * data.silverCost * resellValue);
