@@ -108,16 +108,16 @@ public class Squad {
 	
 	public Vector3 UpdateBounds() {
 		Vector3 meanPos = Vector3.zero;
-		int num = 0;
+		int aliveCount = 0;
 		foreach( PlayerCharacter pc in characters ) {
 			if( pc.isAlive() && !pc.isOutOfTheGame() ) {
 				meanPos += pc.transform.position;
-				num++;
+				aliveCount++;
 			}
 		}
 		
-		if( num != 0 ) {
-			meanPos /= num;
+		if( aliveCount != 0 ) {
+			meanPos /= aliveCount;
 		}
 		if ( meanPos.magnitude > 300 ) {
 			return Vector3.zero;
