@@ -26,8 +26,8 @@ public class PathNodeGraphic : PooledObject
 			renderer.material = ((!isActive) ? idleMaterial : activeMaterial);
 		}
 		PathNodeGraphic[] componentsInChildren = GetComponentsInChildren<PathNodeGraphic>();
-		PathNodeGraphic[] array = componentsInChildren;
-		foreach (PathNodeGraphic pathNodeGraphic in array)
+		PathNodeGraphic[] nodeGraphics = componentsInChildren;
+		foreach (PathNodeGraphic pathNodeGraphic in nodeGraphics)
 		{
 			if (pathNodeGraphic.renderer != null)
 			{
@@ -43,8 +43,8 @@ public class PathNodeGraphic : PooledObject
 			renderer.enabled = isEnabled;
 		}
 		PathNodeGraphic[] componentsInChildren = GetComponentsInChildren<PathNodeGraphic>();
-		PathNodeGraphic[] array = componentsInChildren;
-		foreach (PathNodeGraphic pathNodeGraphic in array)
+		PathNodeGraphic[] nodeGraphics = componentsInChildren;
+		foreach (PathNodeGraphic pathNodeGraphic in nodeGraphics)
 		{
 			if (pathNodeGraphic.renderer != null)
 			{
