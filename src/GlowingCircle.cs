@@ -10,11 +10,11 @@ public class GlowingCircle : MonoBehaviour
 
 	public void LateUpdate()
 	{
-		Color[] array = new Color[pizzaMesh.mesh.colors.Length];
-		for (int i = 0; i < array.Length; i++)
+		Color[] colors = new Color[pizzaMesh.mesh.colors.Length];
+		for (int i = 0; i < colors.Length; i++)
 		{
-			array[i] = Color.Lerp(unselectedColor, Color.white, Mathf.PingPong(Time.realtimeSinceStartup, 0.6f));
+			colors[i] = Color.Lerp(unselectedColor, Color.white, Mathf.PingPong(Time.realtimeSinceStartup, 0.6f));
 		}
-		pizzaMesh.mesh.colors = array;
+		pizzaMesh.mesh.colors = colors;
 	}
 }
