@@ -36,10 +36,10 @@ public static class MetroHelper
 	{
 		Bounds result = default(Bounds);
 		Renderer[] componentsInChildren = aRoot.transform.GetComponentsInChildren<Renderer>();
-		Renderer[] array = componentsInChildren;
-		for (int i = 0; i < array.Length; i++)
+		Renderer[] renderers = componentsInChildren;
+		for (int i = 0; i < renderers.Length; i++)
 		{
-			Renderer renderer = array[i];
+			Renderer renderer = renderers[i];
 			if (i == 0)
 			{
 				result = renderer.bounds;
@@ -63,16 +63,16 @@ public static class MetroHelper
 
 	public static List<T> GetComponents<T>(Transform aRoot) where T : Component
 	{
-		List<T> list = new List<T>();
+		List<T> components = new List<T>();
 		T component = aRoot.gameObject.GetComponent<T>();
 		if (component != null)
 		{
-			list.Add(component);
+			components.Add(component);
 		}
 		for (int i = 0; i < aRoot.childCount; i++)
 		{
-			list.AddRange(MetroHelper.GetComponents<T>(aRoot.GetChild(i)));
+			components.AddRange(MetroHelper.GetComponents<T>(aRoot.GetChild(i)));
 		}
-		return list;
+		return components;
 	}
 }
