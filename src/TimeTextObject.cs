@@ -33,8 +33,8 @@ public class TimeTextObject : PooledObject
 				
 		renderer.material = ((!isActive) ? idleMaterial : activeMaterial);
 		TextMesh[] componentsInChildren = GetComponentsInChildren<TextMesh>();
-		TextMesh[] array = componentsInChildren;
-		foreach (TextMesh textMesh in array)
+		TextMesh[] textMeshes = componentsInChildren;
+		foreach (TextMesh textMesh in textMeshes)
 		{
 			textMesh.text = displayText;
 		}
