@@ -5,27 +5,27 @@ public class UnlockedGunDisplay : MonoBehaviour
 {
 	public void Setup(MetroListDataItem data)
 	{
-		string text = string.Empty;
+		string gunName = string.Empty;
 		if (LocStrings.strings.ContainsKey(data.name + "_abbrev"))
 		{
-			text = LocStrings.strings[data.name + "_abbrev"].ToUpper();
+			gunName = LocStrings.strings[data.name + "_abbrev"].ToUpper();
 		}
 		else if (LocStrings.strings.ContainsKey(data.name))
 		{
-			text = LocStrings.strings[data.name].ToUpper();
+			gunName = LocStrings.strings[data.name].ToUpper();
 		}
 		else
 		{
-			text = data.name.ToUpper();
+			gunName = data.name.ToUpper();
 		}
-		unlockedText.text = text + " UNLOCKED!";
+		unlockedText.text = gunName + " UNLOCKED!";
 		if (gunSprite.atlas.GetListOfSprites().Contains(data.icon + "_Trans"))
 		{
 			gunSprite.spriteName = data.icon + "_Trans";
 			if (gunSprite.sprite.outer.width > 185f || gunSprite.sprite.outer.height > 90f)
 			{
-				bool flag = gunSprite.sprite.outer.width >= gunSprite.sprite.outer.height * 2.0555f;
-				if (flag)
+				bool wide = gunSprite.sprite.outer.width >= gunSprite.sprite.outer.height * 2.0555f;
+				if (wide)
 				{
 					float y = 185f / gunSprite.sprite.outer.width * gunSprite.sprite.outer.height;
 					gunSprite.transform.localScale = new Vector3(185f, y, 1f);
