@@ -76,11 +76,11 @@ public class MetroHeaderBar : MonoBehaviour
 
 	private void ShowBreadcrumbs()
 	{
-		string text = breadcrumbs;
+		string crumbs = breadcrumbs;
 		foreach (KeyValuePair<string, string> replacer in replacers)
 		{
-			text = text.Replace("{" + replacer.Key + "}", replacer.Value);
+			crumbs = crumbs.Replace("{" + replacer.Key + "}", replacer.Value);
 		}
-		breadcrumbsLabel.text = text;
+		breadcrumbsLabel.text = crumbs;
 	}
 }
