@@ -35,8 +35,7 @@ public static class MetroHelper
 	public static Bounds GetChildBounds(Transform aRoot)
 	{
 		Bounds result = default(Bounds);
-		Renderer[] componentsInChildren = aRoot.transform.GetComponentsInChildren<Renderer>();
-		Renderer[] renderers = componentsInChildren;
+		Renderer[] renderers = aRoot.transform.GetComponentsInChildren<Renderer>();
 		for (int i = 0; i < renderers.Length; i++)
 		{
 			Renderer renderer = renderers[i];

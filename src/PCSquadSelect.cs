@@ -10,10 +10,9 @@ public class PCSquadSelect : PCMenu
 
 	public void selectCurrentSquad()
 	{
-		PCSquadSelectGuy[] guys = squadSelectGuys;
-		for (int i = 0; i < guys.Length; i++)
+		for (int i = 0; i < squadSelectGuys.Length; i++)
 		{
-			PCSquadSelectGuy pcsquadSelectGuy = guys[i];
+			PCSquadSelectGuy pcsquadSelectGuy = squadSelectGuys[i];
 			if (pcsquadSelectGuy.mySquadID == PlayerValues.CurrentlySelectedSquadIndex)
 			{
 				currentlySelected = pcsquadSelectGuy;
@@ -29,10 +28,9 @@ public class PCSquadSelect : PCMenu
 
 	public void selectGuy(PCSquadSelectGuy dude)
 	{
-		PCSquadSelectGuy[] guys = squadSelectGuys;
-		for (int i = 0; i < guys.Length; i++)
+		for (int i = 0; i < squadSelectGuys.Length; i++)
 		{
-			PCSquadSelectGuy pcsquadSelectGuy = guys[i];
+			PCSquadSelectGuy pcsquadSelectGuy = squadSelectGuys[i];
 			if (pcsquadSelectGuy.mySquadID == dude.mySquadID)
 			{
 				currentlySelected = pcsquadSelectGuy;

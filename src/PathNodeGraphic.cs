@@ -25,8 +25,7 @@ public class PathNodeGraphic : PooledObject
 		{
 			renderer.material = ((!isActive) ? idleMaterial : activeMaterial);
 		}
-		PathNodeGraphic[] componentsInChildren = GetComponentsInChildren<PathNodeGraphic>();
-		PathNodeGraphic[] nodeGraphics = componentsInChildren;
+		PathNodeGraphic[] nodeGraphics = GetComponentsInChildren<PathNodeGraphic>();
 		foreach (PathNodeGraphic pathNodeGraphic in nodeGraphics)
 		{
 			if (pathNodeGraphic.renderer != null)
@@ -42,8 +41,7 @@ public class PathNodeGraphic : PooledObject
 		{
 			renderer.enabled = isEnabled;
 		}
-		PathNodeGraphic[] componentsInChildren = GetComponentsInChildren<PathNodeGraphic>();
-		PathNodeGraphic[] nodeGraphics = componentsInChildren;
+		PathNodeGraphic[] nodeGraphics = GetComponentsInChildren<PathNodeGraphic>();
 		foreach (PathNodeGraphic pathNodeGraphic in nodeGraphics)
 		{
 			if (pathNodeGraphic.renderer != null)

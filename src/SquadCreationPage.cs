@@ -188,10 +188,9 @@ public class SquadCreationPage : PCMenu
 		squadOptionGroupFrozenSynapse.SetActive(false);
 		nameOptionGroup.SetActive(false);
 		overviewGroup.SetActive(false);
-		UISprite[] toggles = classToggles;
-		for (int i = 0; i < toggles.Length; i++)
+		for (int i = 0; i < classToggles.Length; i++)
 		{
-			toggles[i].enabled = false;
+			classToggles[i].enabled = false;
 		}
 		boxClassName.transform.parent.gameObject.SetActive(false);
 		confirmClassButton.SetActive(false);
@@ -302,10 +301,9 @@ public class SquadCreationPage : PCMenu
 
 	public void toggleClassDisplay(int classIndex)
 	{
-		UISprite[] toggles = classToggles;
-		for (int i = 0; i < toggles.Length; i++)
+		for (int i = 0; i < classToggles.Length; i++)
 		{
-			toggles[i].enabled = false;
+			classToggles[i].enabled = false;
 		}
 		classToggles[classIndex].enabled = true;
 		boxClassName.transform.parent.gameObject.SetActive(true);

@@ -32,8 +32,7 @@ public class TimeTextObject : PooledObject
 		}
 				
 		renderer.material = ((!isActive) ? idleMaterial : activeMaterial);
-		TextMesh[] componentsInChildren = GetComponentsInChildren<TextMesh>();
-		TextMesh[] textMeshes = componentsInChildren;
+		TextMesh[] textMeshes = GetComponentsInChildren<TextMesh>();
 		foreach (TextMesh textMesh in textMeshes)
 		{
 			textMesh.text = displayText;
