@@ -101,7 +101,7 @@ public class HealthBlocks : MonoBehaviour {
 
 			for (int i = 0; i < healthBlocks.Length; ++i) {
 				if (currentHealth > i*singleBlockHealth) {
-					if (!healthBlocks[i].gameObject.activeSelf) {
+					if (!healthBlocks[i].gameObject.activeSelf || healthBlocks[i].isDeactivating) {
 						healthBlocks[i].gameObject.SetActive(true);
 
 						healthBlocks[i].reactivate();
@@ -201,7 +201,7 @@ public class HealthBlocks : MonoBehaviour {
 
 				if (currentArmor > i*singleBlockArmor) {
 
-					if (!armorBlocks[i].gameObject.activeSelf) {
+					if (!armorBlocks[i].gameObject.activeSelf || armorBlocks[i].isDeactivating) {
 
 						armorBlocks[i].gameObject.SetActive(true);
 						armorBlocks[i].reactivate();

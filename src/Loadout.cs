@@ -159,10 +159,6 @@ public class Loadout
             Inventory.equipmentStatus[gripId].equipped--;
         if (muzzleId != string.Empty && !Inventory.equipmentStatus[muzzleId].isStock)
             Inventory.equipmentStatus[muzzleId].equipped--;
-        if (invSlot0 != string.Empty && !Inventory.equipmentStatus[invSlot0].isStock)
-            Inventory.equipmentStatus[invSlot0].equipped--;
-        if (invSlot1 != string.Empty && !Inventory.equipmentStatus[invSlot1].isStock)
-            Inventory.equipmentStatus[invSlot1].equipped--;
     }
     
     public EquipmentPiece getGun() 

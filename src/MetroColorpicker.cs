@@ -34,9 +34,9 @@ public class MetroColorpicker : MonoBehaviour
 	public static void Show(Color aStartColor, Action<Color> aOnColorConfirm = null, Action<Color> aOnColorUpdate = null)
 	{
 		Instance.startColor = aStartColor;
-		Instance.SetColor(aStartColor);
 		Instance.onColorConfirm = aOnColorConfirm;
 		Instance.onColorUpdate = aOnColorUpdate;
+		Instance.SetColor(aStartColor);
 		Instance.gameObject.SetActive(true);
 		MetroUISlider.Instance.enableSliding = false;
 	}

@@ -39,9 +39,9 @@ public class PCScrollBar : MonoBehaviour
 			else
 			{
 				if( topToBottom )
-					transform.localPosition = new Vector3( transform.localPosition.x, Mathf.Lerp( lowerRange, upperRange, value ), transform.localPosition.z);
-				else
 					transform.localPosition = new Vector3( transform.localPosition.x, Mathf.Lerp( upperRange, lowerRange, value ), transform.localPosition.z);
+				else
+					transform.localPosition = new Vector3( transform.localPosition.x, Mathf.Lerp( lowerRange, upperRange, value ), transform.localPosition.z);
 			}
 		}
 	}

@@ -239,6 +239,10 @@ public class MetroTests : GameTest
 		int colour = MetroSaveDataGuns.GunSave[Soldier(1).gunId].baseGunColor;
 		Assert.NotEqual(0, colour);
 		Assert.False(PizzaPrefs.HasKey("Squad1Soldier-1"));
+		// the soldier's colour picker opened next colours the uniform, not the gun
+		Open("SquadButton", "Member1");
+		Do("click ColorButton", "wait 1", "click PickUniform", "wait 1", "click Swatch#2", "click ConfirmButton", "wait 1");
+		Assert.Equal(colour, MetroSaveDataGuns.GunSave[Soldier(1).gunId].baseGunColor);
 
 		MetroSaveDataGuns.GunSave.Clear();
 		Boot("MetroUI");
